@@ -1,0 +1,9 @@
+using System;
+
+namespace ElneRex.ZendeNor {
+	[Serializable]
+	public class cGoogleServicesLeaderboard : cNativeSocialLeaderboard
+	{
+		
+	}
+}

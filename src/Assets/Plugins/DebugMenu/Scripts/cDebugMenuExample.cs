@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+
+using Examples;
+
+public class cDebugMenuExample : MonoBehaviour
+{
+}

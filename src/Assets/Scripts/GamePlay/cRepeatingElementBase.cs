@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class cRepeatingElementBase : MonoBehaviour
+{
+	public abstract void Setup(int index);
+}

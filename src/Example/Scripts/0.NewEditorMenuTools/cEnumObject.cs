@@ -1,0 +1,14 @@
+using UnityEngine;
+using System;
+
+namespace Examples
+{
+	[Serializable]
+	public class cEnumObject
+	{
+		public int m_Integer;
+		public float m_FloatintPoint;
+
+		public GameObject m_GameObject;
+	}
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+//Create a PropertyAttribute class to reference
+public class EnumFlagAttribute : PropertyAttribute
+{
+
+    public int columnCount;
+
+    public EnumFlagAttribute(int rowCount)
+    {
+        columnCount = rowCount;
+    }
+}

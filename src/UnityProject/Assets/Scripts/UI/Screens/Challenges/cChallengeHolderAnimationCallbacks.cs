@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class cChallengeHolderAnimationCallbacks : MonoBehaviour
+{
+    public void ChallengeCompleteAnimationComplete()
+    {
+        Main.UIManager.HidePage(cPage.ePage.CHALLENGE_SCREEN);
+    }
+}
