@@ -124,7 +124,7 @@ public class cTapToPlay : MonoBehaviour
 
         Vector2 tapPoint;
         tapPoint = new Vector2();
-        Main.InputManager.IsPressed(ref this.m_InputStart);
+        Main.InputManager.IsPressed(ref this.m_InputStart, true);
 
         return Main.InputManager.IsPressed(ref tapPoint, false) && TappedToPlay(tapPoint);
     }

@@ -195,7 +195,7 @@ public class cResultsScreen : MonoBehaviour, IAwake
 			Main.SaveDataPlayer.ReedemedXPGift();
 			Main.SaveDataManager.SaveGame();
 
-			Main.AudioManager.TryPlaySound(cAudioManager.eSound.RESULTS_PRESENT_OPEN, forceSound: true);
+			Main.AudioManager.TryPlaySound(cAudioManager.eSound.RESULTS_PRESENT_OPEN, allowDuplicates: true);
 
 			m_VideoController.Show(m_bDoubleXPEnabled && !m_LevelUpPrizeButton.activeSelf);
 			
@@ -243,7 +243,7 @@ public class cResultsScreen : MonoBehaviour, IAwake
 		if ((m_fXPBarFillDelay - Time.deltaTime) <= 0.0f && m_fXPBarFillDelay > 0.0f)
 		{
 			Main.PickupManager.SpawnUIPickup(cPickupManager.ePickupType.XP, cPickupManager.ePickupDestination.XP_BAR_RESULTS, cPickupManager.ePickupSource.GAME_SCORE, 1);
-			Main.AudioManager.TryPlaySound(cAudioManager.eSound.SCORE_TO_XP, forceSound: true);
+			Main.AudioManager.TryPlaySound(cAudioManager.eSound.SCORE_TO_XP, allowDuplicates: true);
 		}
 
 		m_fXPBarFillDelay = Mathf.Max(m_fXPBarFillDelay - Time.deltaTime, -1.0f); //--- Just some overkill to make sure it doesn't go out of control.

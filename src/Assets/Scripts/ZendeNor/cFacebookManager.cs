@@ -799,9 +799,9 @@ namespace ElneRex.ZendeNor
 				for(int i = 0; i < friendListCount; i++)
 				{
 					Dictionary<string, string> friend = cFacebookUtil.GetFriendAtIndex(friendList, i);
-					Main.SocialPlayerManager.AddSocialPlayer(eSocialType.SOCIAL_FACEBOOK, friend);
+					Main.SocialPlayerManager.AddSocialPlayer(eSocialType.SOCIAL_FACEBOOK, friend, false);
 				}
-				Main.SocialPlayerManager.RefreshAllAvatarsForSocialService(eSocialType.SOCIAL_FACEBOOK);
+				Main.SocialPlayerManager.RefreshAllAvatarsForSocialService(eSocialType.SOCIAL_FACEBOOK, false);
 				
 				if(m_DownloadInvitableFriends && (m_NumInvitableFriendsToGet > 0))
 				{

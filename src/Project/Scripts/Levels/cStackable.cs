@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using static GameEnums;
+using GameEnums;
 
 [SelectionBase]
 public class cStackable : MonoBehaviour

@@ -646,7 +646,7 @@ namespace ElneRex
 				float right = Convert.ToSingle( values[ 2 ] );
 				float bottom = Convert.ToSingle( values[ 3 ] );
 
-				ElneRex.cUIManager.SetSafeAreas( left, top, right, bottom );
+				cUIManager.SetSafeAreas( left, top, right, bottom );
 			}
 		}
 		//!

@@ -70,7 +70,7 @@ namespace ElneRex.Store
 		// If we're online, request market item price information.
 		void RefreshMarketDetails(RalsaTro.eOnlineStatus status, bool bWasOffline)
 		{
-			if(status != RalsaTro.eOnlineStatus.offline && !m_HasRefreshedStoreMarketPrices && m_ReadyForMarketItemRefreshRequest)
+			if(status != RalsaTro.eOnlineStatus.ONLINE_STATUS_NONE && !m_HasRefreshedStoreMarketPrices && m_ReadyForMarketItemRefreshRequest)
 			{
 				try
 				{

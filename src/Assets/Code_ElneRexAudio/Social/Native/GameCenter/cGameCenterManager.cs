@@ -144,7 +144,7 @@ namespace ElneRex.ZendeNor {
 		
 		void Awake()
 		{
-			ElneRex.Main.GameCenterManager = this;
+			Main.GameCenterManager = this;
 
 			m_Wrapper = new cGameCenterWrapper(this);
 		}
@@ -176,7 +176,7 @@ namespace ElneRex.ZendeNor {
 		{
 			if (m_Players.Count > 0)
 			{
-				cSocialPlayerManager playerManager = ElneRex.Main.SocialPlayerManager;
+				cSocialPlayerManager playerManager = Main.SocialPlayerManager;
 				foreach (string playerId in m_Players)
 				{
 					playerManager.RemoveSocialPlayer(eSocialType.SOCIAL_NATIVE, playerId);
@@ -367,7 +367,7 @@ namespace ElneRex.ZendeNor {
 			dic.Add("underage", playerStrings[2]);
 			dic.Add("avatar", playerStrings[3]);
 			
-			ElneRex.Main.SocialPlayerManager.AddSocialPlayer(eSocialType.SOCIAL_NATIVE, dic, true);
+			Main.SocialPlayerManager.AddSocialPlayer(eSocialType.SOCIAL_NATIVE, dic, true);
 
 			if (PlayerPrefs.GetInt(cGameCenterManager.m_GCFirstTimeKey) == 0)
 			{
@@ -442,7 +442,7 @@ namespace ElneRex.ZendeNor {
 			dic.Add("underage", playerStrings[2]);
 			dic.Add("avatar", playerStrings[3]);
 			
-			ElneRex.Main.SocialPlayerManager.AddSocialPlayer(eSocialType.SOCIAL_NATIVE, dic, false);
+			Main.SocialPlayerManager.AddSocialPlayer(eSocialType.SOCIAL_NATIVE, dic, false);
 			
 			OnGetPlayerDataSuccess();
 		}
@@ -482,7 +482,7 @@ namespace ElneRex.ZendeNor {
 				//update in global leaderboard
 				if (m_LeaderboardStatus == cNativeSocialManager.eLeaderboardStatus.STATE_REQUESTING_GLOBAL)
 				{
-					cSocialPlayer player = ElneRex.Main.SocialPlayerManager.AddNativeGlobalPlayer(player_id, player_name);
+					cSocialPlayer player = Main.SocialPlayerManager.AddNativeGlobalPlayer(player_id, player_name);
 					if (player != null)
 					{
 						player.SetScoreFromExternalSource(score, social_leaderboardName, 0, extra, rank, true, false);
@@ -490,7 +490,7 @@ namespace ElneRex.ZendeNor {
 				}
 				else //update in local social leaderboard
 				{
-					cSocialPlayer player = ElneRex.Main.SocialPlayerManager.GetSocialPlayerWithID(player_id, eSocialType.SOCIAL_NATIVE);
+					cSocialPlayer player = Main.SocialPlayerManager.GetSocialPlayerWithID(player_id, eSocialType.SOCIAL_NATIVE);
 					if (player != null)
 					{
 						player.SetScoreFromExternalSource(score, social_leaderboardName, 0, extra, rank, true, true);
@@ -501,7 +501,7 @@ namespace ElneRex.ZendeNor {
 			if (m_LeaderboardStatus == cNativeSocialManager.eLeaderboardStatus.STATE_REQUESTING_GLOBAL)
 			{
 				//update player rank
-				ElneRex.Main.SocialPlayerManager.SetMyGlobalRank(localPlayerRank);
+				Main.SocialPlayerManager.SetMyGlobalRank(localPlayerRank);
 				
 				MarkLeaderboardAsLoaded(gc_leaderboardName, cNativeSocialManager.eLeaderboardPlayerScope.COLLECTION_GLOBAL);
 			}

@@ -35,7 +35,7 @@ namespace ElneRex.ZendeNor {
 		
 		void Awake()
 		{
-			ElneRex.Main.GameCircleManager = this;
+			Main.GameCircleManager = this;
 			this.gameObject.SetActive(false);
 		}
 		
@@ -55,7 +55,7 @@ namespace ElneRex.ZendeNor {
 			dic.Add("underage", "FALSE");
 			dic.Add("avatar", playerStrings[2]);
 			
-			ElneRex.Main.SocialPlayerManager.AddSocialPlayer(eSocialType.SOCIAL_NATIVE, dic, true);
+			Main.SocialPlayerManager.AddSocialPlayer(eSocialType.SOCIAL_NATIVE, dic, true);
 
 			if (PlayerPrefs.GetInt(cGameCircleManager.m_GCFirstTimeKey) == 0)
 			{

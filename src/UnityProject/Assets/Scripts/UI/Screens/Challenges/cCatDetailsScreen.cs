@@ -37,13 +37,13 @@ public class cCatDetailsScreen : MonoBehaviour, IAwake
         //Find all running cats
         if (m_CurrentStackablePreview != null)
         {
-            SpriteRenderer[] t_SpriteRenderers = m_CurrentStackablePreview.GetComponentsInChildren<SpriteRenderer>();
-            foreach(SpriteRenderer t_Renderer in t_SpriteRenderers)
+            SpriteRenderer[] t_OldSpriteRenderers = m_CurrentStackablePreview.GetComponentsInChildren<SpriteRenderer>();
+            foreach(SpriteRenderer t_Renderer in t_OldSpriteRenderers)
                 t_Renderer.sortingLayerName = m_sNormalCatLayer;
 
             //Find all running particles
-            ParticleSystem[] t_PlayingParticles = m_CurrentStackablePreview.GetComponentsInChildren<ParticleSystem>();
-            foreach (ParticleSystem t_Particles in t_PlayingParticles)
+            ParticleSystem[] t_OldPlayingParticles = m_CurrentStackablePreview.GetComponentsInChildren<ParticleSystem>();
+            foreach (ParticleSystem t_Particles in t_OldPlayingParticles)
             {
                 ParticleSystemRenderer t_ParticleRenderer = t_Particles.GetComponent<ParticleSystemRenderer>();
                 t_ParticleRenderer.sortingLayerName = m_sNormalParticleLayer;

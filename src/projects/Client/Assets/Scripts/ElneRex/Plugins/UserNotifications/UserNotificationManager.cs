@@ -459,7 +459,7 @@ namespace ElneRex
 						{
 							if (Main.SocialPlayerManager != null)
 							{
-								cSocialPlayerManager.LeaderboardMode leaderboard = Main.SocialPlayerManager.GetLeaderboardMode(leaderboardName);
+								cLeaderboardModes leaderboard = Main.SocialPlayerManager.GetLeaderboardMode(leaderboardName);
 								if (leaderboard != null)
 								{
 									if (leaderboard.IsWeeklyTournament == true)
@@ -475,7 +475,7 @@ namespace ElneRex
 						{
 							if (Main.SocialPlayerManager != null)
 							{
-								cSocialPlayerManager.LeaderboardMode leaderboard = Main.SocialPlayerManager.GetLeaderboardMode(leaderboardName);
+								cLeaderboardModes leaderboard = Main.SocialPlayerManager.GetLeaderboardMode(leaderboardName);
 								if (leaderboard != null)
 								{
 									Main.SocialPlayerManager.SortListByScore(leaderboardName, 0, cSocialPlayerManager.eEqualResult.ME_FIRST);
@@ -498,7 +498,7 @@ namespace ElneRex
 						{
 							if (Main.SocialPlayerManager != null)
 							{
-								cSocialPlayerManager.LeaderboardMode leaderboard = Main.SocialPlayerManager.GetLeaderboardMode(leaderboardName);
+								cLeaderboardModes leaderboard = Main.SocialPlayerManager.GetLeaderboardMode(leaderboardName);
 								if (leaderboard != null)
 								{
 									Main.SocialPlayerManager.SortListByScore(leaderboardName, 0, cSocialPlayerManager.eEqualResult.ME_FIRST);
@@ -516,7 +516,7 @@ namespace ElneRex
 						{
 							if (Main.SocialPlayerManager != null)
 							{
-								cSocialPlayerManager.LeaderboardMode leaderboard = Main.SocialPlayerManager.GetLeaderboardMode(leaderboardName);
+								cLeaderboardModes leaderboard = Main.SocialPlayerManager.GetLeaderboardMode(leaderboardName);
 								if (leaderboard != null)
 								{
 									Main.SocialPlayerManager.SortListByScore(leaderboardName, 0, cSocialPlayerManager.eEqualResult.ME_FIRST);
@@ -550,7 +550,7 @@ namespace ElneRex
 						{
 							if (Main.SocialPlayerManager != null)
 							{
-								cSocialPlayerManager.LeaderboardMode leaderboard = Main.SocialPlayerManager.GetLeaderboardMode(leaderboardName);
+								cLeaderboardModes leaderboard = Main.SocialPlayerManager.GetLeaderboardMode(leaderboardName);
 								if (leaderboard != null)
 								{
 									Main.SocialPlayerManager.SortListByScore(leaderboardName, 0, cSocialPlayerManager.eEqualResult.ME_FIRST);
@@ -579,7 +579,7 @@ namespace ElneRex
 						{
 							if (Main.SocialPlayerManager != null)
 							{
-								cSocialPlayerManager.LeaderboardMode leaderboard = Main.SocialPlayerManager.GetLeaderboardMode(leaderboardName);
+								cLeaderboardModes leaderboard = Main.SocialPlayerManager.GetLeaderboardMode(leaderboardName);
 								if (leaderboard != null)
 								{
 									if (Main.SocialPlayerManager.GetNumberOfSocialPlayersForSocialService(eSocialType.SOCIAL_FACEBOOK) == 1)
@@ -593,7 +593,7 @@ namespace ElneRex
 					case eNotificationRule.REQUIRE_AT_LEAST_1_FACEBOOK_FRIEND:
 						if (Main.SocialPlayerManager != null)
 						{
-							cSocialPlayerManager.LeaderboardMode leaderboard = Main.SocialPlayerManager.GetLeaderboardMode(leaderboardName);
+							cLeaderboardModes leaderboard = Main.SocialPlayerManager.GetLeaderboardMode(leaderboardName);
 							if (leaderboard != null)
 							{
 								if (Main.SocialPlayerManager.GetNumberOfSocialPlayersForSocialService(eSocialType.SOCIAL_FACEBOOK) > 1)
@@ -607,7 +607,7 @@ namespace ElneRex
 						{
 							if (Main.SocialPlayerManager != null)
 							{
-								cSocialPlayerManager.LeaderboardMode leaderboard = Main.SocialPlayerManager.GetLeaderboardMode(leaderboardName);
+								cLeaderboardModes leaderboard = Main.SocialPlayerManager.GetLeaderboardMode(leaderboardName);
 								if (leaderboard != null)
 								{
 									if (Main.SocialPlayerManager.GetNumberOfSocialPlayers() > 1)
@@ -621,7 +621,7 @@ namespace ElneRex
 					case eNotificationRule.REQUIRE_AT_LEAST_1_FRIEND_ON_ANY_SERVICE:
 						if (Main.SocialPlayerManager != null)
 						{
-							cSocialPlayerManager.LeaderboardMode leaderboard = Main.SocialPlayerManager.GetLeaderboardMode(leaderboardName);
+							cLeaderboardModes leaderboard = Main.SocialPlayerManager.GetLeaderboardMode(leaderboardName);
 							if (leaderboard != null)
 							{
 								if (Main.SocialPlayerManager.GetNumberOfSocialPlayers() > 1)

@@ -1,0 +1,9 @@
+using System;
+
+namespace ElneRex.ZendeNor {
+	[System.Serializable]
+	public class cGameCenterLeaderboard : cNativeSocialLeaderboard
+	{
+	
+	}
+}

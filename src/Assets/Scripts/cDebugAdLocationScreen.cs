@@ -1,0 +1,6 @@
+using UnityEngine;
+
+//Main.AdLocationsScreen slot; no behaviour is referenced by the game
+public class cDebugAdLocationScreen : MonoBehaviour
+{
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+//Main.HUDFPS slot; no behaviour is referenced by the game
+public class cHUDFPS : MonoBehaviour
+{
+}

@@ -1,0 +1,5 @@
+// Registered with cTweakablesManager: told when the remote tweakable values change
+public interface ITweakable
+{
+	void UpdateTweakables();
+}
