@@ -1,4 +1,4 @@
-//Called by the UI manager on every page component at start, active or not, before their own Awake
+//Called once from cUIManager.Awake (early in the execution order) on every component under the UI root, active or not
 public interface IAwake
 {
 	void OnAwake();

@@ -99,7 +99,7 @@ namespace UnityEngine.EventSystems
 		[SerializeField] bool m_ForceModuleActive;
 		public bool forceModuleActive { get { return m_ForceModuleActive; } set { m_ForceModuleActive = value; } }
 
-		readonly Dictionary<int, PointerEventData> m_Pointers = new Dictionary<int, PointerEventData>();
+		[NonSerialized] readonly Dictionary<int, PointerEventData> m_Pointers = new Dictionary<int, PointerEventData>();
 
 		public override void Process()
 		{
@@ -177,7 +177,7 @@ namespace UnityEngine.EventSystems
 
 		public static EventSystem current
 		{
-			get { return s_EventSystems.Count > 0 ? s_EventSystems[0] : null; }
+			get { s_EventSystems.RemoveAll(e => e == null); return s_EventSystems.Count > 0 ? s_EventSystems[0] : null; }
 			set
 			{
 				int i = s_EventSystems.IndexOf(value);
@@ -202,8 +202,10 @@ namespace UnityEngine.EventSystems
 		{
 			raycastResults.Clear();
 			Canvas.ForceUpdateCanvases();
+			BaseRaycaster.s_Raycasters.RemoveAll(r => r == null);
+			Graphic.s_Enabled.RemoveAll(g => g == null);
 			foreach (BaseRaycaster r in BaseRaycaster.s_Raycasters.ToArray())
-				if (r != null && r.IsActive())
+				if (r.IsActive())
 					r.Raycast(eventData, raycastResults);
 			raycastResults.Sort(Compare);
 		}

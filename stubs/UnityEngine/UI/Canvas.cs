@@ -13,11 +13,13 @@ namespace UnityEngine
 		bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera);
 	}
 
+	[RequireComponent(typeof(RectTransform))]
 	public sealed class Canvas : Behaviour
 	{
 		static readonly List<Canvas> s_Canvases = new List<Canvas>();
 
-		public Canvas() { lock (s_Canvases) s_Canvases.Add(this); }
+		internal override void OnEngineAdded() { s_Canvases.Add(this); }
+		internal override void OnEngineRemoved() { s_Canvases.Remove(this); }
 
 		[SerializeField] RenderMode m_RenderMode;
 		[SerializeField] Camera m_Camera;
@@ -62,13 +64,8 @@ namespace UnityEngine
 		// Sizes and places every active root screen-space canvas, as Unity does before it renders canvases.
 		public static void ForceUpdateCanvases()
 		{
-			Canvas[] all;
-			lock (s_Canvases)
-			{
-				s_Canvases.RemoveAll(c => c == null);
-				all = s_Canvases.ToArray();
-			}
-			foreach (Canvas c in all)
+			s_Canvases.RemoveAll(c => c == null);
+			foreach (Canvas c in s_Canvases.ToArray())
 				if (c.isActiveAndEnabled && c.m_RenderMode != RenderMode.WorldSpace && c.isRootCanvas)
 					c.FitToScreen();
 		}
@@ -78,6 +75,9 @@ namespace UnityEngine
 			var rt = transform as RectTransform;
 			if (rt == null)
 				return;
+			var scaler = GetComponent<UI.CanvasScaler>();
+			if (scaler != null && scaler.enabled)
+				m_ScaleFactor = scaler.ComputeScaleFactor();
 			float w = Screen.width, h = Screen.height, s = m_ScaleFactor;
 			rt.anchorMin = Vector2.zero;
 			rt.anchorMax = Vector2.zero;

@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	[RequireComponent(typeof(CanvasRenderer))]
+	[RequireComponent(typeof(RectTransform)), RequireComponent(typeof(CanvasRenderer))]
 	public abstract class Graphic : UIBehaviour
 	{
 		internal static readonly List<Graphic> s_Enabled = new List<Graphic>();
@@ -246,6 +246,7 @@ namespace UnityEngine.UI
 		}
 	}
 
+	[RequireComponent(typeof(RectTransform))]
 	public class Mask : UIBehaviour, ICanvasRaycastFilter
 	{
 		[SerializeField] bool m_ShowMaskGraphic = true;
@@ -258,6 +259,7 @@ namespace UnityEngine.UI
 		}
 	}
 
+	[RequireComponent(typeof(RectTransform))]
 	public class RectMask2D : UIBehaviour, ICanvasRaycastFilter
 	{
 		public RectTransform rectTransform => transform as RectTransform;

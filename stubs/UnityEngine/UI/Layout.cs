@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.UI layout and scrolling (Unity UI): CanvasScaler (Unity's scale-factor maths, applied to its
-// root Canvas each frame), ScrollRect (normalized positions computed from the content and viewport rects and applied
+// root Canvas each frame and whenever the canvas is laid out), ScrollRect (normalized positions computed from the content and viewport rects and applied
 // by moving the content, as Unity does; no drag inertia), layout groups keeping their settings.
 using System;
 using UnityEngine.Events;
@@ -35,25 +35,25 @@ namespace UnityEngine.UI
 			Canvas canvas = GetComponent<Canvas>();
 			if (canvas == null || !canvas.isRootCanvas || canvas.renderMode == RenderMode.WorldSpace)
 				return;
-			float factor = m_ScaleFactor;
-			if (m_UiScaleMode == ScaleMode.ScaleWithScreenSize)
-			{
-				float w = Screen.width / m_ReferenceResolution.x, h = Screen.height / m_ReferenceResolution.y;
-				switch (m_ScreenMatchMode)
-				{
-					case ScreenMatchMode.MatchWidthOrHeight:
-						factor = Mathf.Pow(2f, Mathf.Lerp((float)Math.Log2(w), (float)Math.Log2(h), m_MatchWidthOrHeight));
-						break;
-					case ScreenMatchMode.Expand: factor = Mathf.Min(w, h); break;
-					default: factor = Mathf.Max(w, h); break;
-				}
-			}
-			canvas.scaleFactor = factor;
+			canvas.scaleFactor = ComputeScaleFactor();
 			canvas.referencePixelsPerUnit = m_ReferencePixelsPerUnit;
-			Canvas.ForceUpdateCanvases();
+		}
+
+		internal float ComputeScaleFactor()
+		{
+			if (m_UiScaleMode != ScaleMode.ScaleWithScreenSize)
+				return m_ScaleFactor;
+			float w = Screen.width / m_ReferenceResolution.x, h = Screen.height / m_ReferenceResolution.y;
+			switch (m_ScreenMatchMode)
+			{
+				case ScreenMatchMode.MatchWidthOrHeight: return Mathf.Pow(2f, Mathf.Lerp((float)Math.Log2(w), (float)Math.Log2(h), m_MatchWidthOrHeight));
+				case ScreenMatchMode.Expand: return Mathf.Min(w, h);
+				default: return Mathf.Max(w, h);
+			}
 		}
 	}
 
+	[RequireComponent(typeof(RectTransform))]
 	public class ScrollRect : UIBehaviour
 	{
 		public enum MovementType { Unrestricted, Elastic, Clamped }
@@ -137,6 +137,7 @@ namespace UnityEngine.UI
 		}
 	}
 
+	[RequireComponent(typeof(RectTransform))]
 	public abstract class LayoutGroup : UIBehaviour { }
 
 	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup

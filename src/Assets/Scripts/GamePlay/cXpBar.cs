@@ -17,6 +17,9 @@ public class cXpBar : MonoBehaviour
 	//The title screen's bar (Main.m_TopBarXpBar)
 	public bool m_bTopBar = false;
 
+	//Where the XP pickups fly to; their arrival starts the fill
+	public cPickupDestination m_PickupDestination;
+
 	//Share of a level's XP filled per second
 	public float m_fFillSpeed = 0.75f;
 
@@ -36,9 +39,20 @@ public class cXpBar : MonoBehaviour
 
 	void Start()
 	{
-		if (m_bTopBar && !m_bFilling)
+		if (m_bTopBar)
 		{
-			Refresh(Main.SaveDataPlayer.GetPlayerLevel(), Main.SaveDataPlayer.GetXP());
+			if (m_PickupDestination)
+			{
+				m_PickupDestination.m_OnPickupKilledEvent += Main.ChallengeManager.IncreaseChallengePrizeRewardBar;
+			}
+			if (!m_bFilling)
+			{
+				Refresh(Main.SaveDataPlayer.GetPlayerLevel(), Main.SaveDataPlayer.GetXP());
+			}
+		}
+		else if (m_PickupDestination && IsResultsBar())
+		{
+			m_PickupDestination.m_OnPickupKilledEvent += Main.ResultsScreen.IncreaseXPBar;
 		}
 	}
 
@@ -58,6 +72,10 @@ public class cXpBar : MonoBehaviour
 
 	public void StartFill(int nOldLevel, int nOldXP, int nXPEarned)
 	{
+		//No prize pending (cChallengeManager clears its values to -1)
+		if (nOldLevel < 0)
+			return;
+
 		m_nLevel = nOldLevel;
 		m_fXP = nOldXP;
 		m_fXPToAdd = nXPEarned;
