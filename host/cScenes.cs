@@ -59,7 +59,7 @@ public static class cScenes
 			typeof(ElneRex.ZendeNor.cFacebookManager), typeof(ElneRex.ZendeNor.IxraBex.cFBSharing),
 			typeof(ElneRex.ZendeNor.IxraBex.cFBLoginRewards), typeof(cDeepLinkManager), typeof(cI2GlobalParametersManager),
 			typeof(ElneRex.Store.cFatStoreManager), typeof(ElneRex.cRateMeManager), typeof(cThemeManager),
-			typeof(cAudioManager), typeof(cSaveDataComponent_Player), typeof(cSaveDataComponent_Stats),
+			typeof(cSaveDataComponent_Player), typeof(cSaveDataComponent_Stats),
 			typeof(ElneRex.SaveData.cSaveDataComponent_Achievements), typeof(ElneRex.SaveData.cSaveDataManager)
 		};
 		foreach (Type type in managerTypes)
@@ -67,20 +67,25 @@ public static class cScenes
 			Share(managers.AddComponent(type));
 		}
 
+		// The audio manager keeps its own root (it marks it DontDestroyOnLoad) rather than riding on a scene's listener
+		cAudioManager audioManager = Share(new GameObject("AudioManager").AddComponent<cAudioManager>());
+		audioManager.m_AutoAttachToAudioListener = false;
+		Wire(audioManager, 2);
+
 		Get<ElneRex.RalsaTro>().m_VersionXML = Resources.Load<TextAsset>("Version");
 		JsonUtility.FromJsonOverwrite(Load("Sounds"), Get<cAudioManager>());
 		Get<cThemeManager>().m_CatThemes = m_CatThemes;
 		Get<cSaveDataComponent_Player>().m_SaveKey = "player.dat";
 		Get<cSaveDataComponent_Stats>().m_SaveKey = "stats.dat";
 		Get<ElneRex.SaveData.cSaveDataComponent_Achievements>().m_SaveKey = "achievements.dat";
+		foreach (ElneRex.SaveData.cSaveDataComponent save in managers.GetComponents<ElneRex.SaveData.cSaveDataComponent>())
+		{
+			save.m_UseEncryption = true;
+		}
 		foreach (Component manager in managers.GetComponents<MonoBehaviour>())
 		{
 			Wire(manager, 2);
 		}
-
-		GameObject camera = new GameObject("LoadingCamera");
-		camera.AddComponent<Camera>().orthographic = true;
-		camera.AddComponent<AudioListener>();
 
 		GameObject canvas = Canvas("LoadingCanvas", null);
 		cLoadingScreen loadingScreen = canvas.AddComponent<cLoadingScreen>();
@@ -144,6 +149,11 @@ public static class cScenes
 		Transform background = Page(ui, cPage.ePage.U_I_BACKGROUND_SCREEN);
 		Transform title = Page(ui, cPage.ePage.TITLE_SCREEN, typeof(cTitleScreen));
 		Localized(title, "TitleText", "App_Name");
+		RectTransform noAds = Button(title, "NoAdsButton", "UI/TitleScreen/NoAdsTwoLines", cButton.eButton.NONE);
+		noAds.anchoredPosition = new Vector2(-400.0f, 700.0f);
+		noAds.GetComponent<Button>().onClick.AddListener(() => Main.PopupManager.TryShowPopup(cPopupManager.ePopup.NO_AD_POPUP, false, false));
+		title.GetComponent<cTitleScreen>().m_StoreCTA = Ui("StoreCTA", title);
+		typeof(cTitleScreen).GetField("m_NoAdsHolder", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(title.GetComponent<cTitleScreen>(), noAds.gameObject);
 		Transform tapToPlay = Page(ui, cPage.ePage.GENERIC_TITLE_SCREEN);
 		Localized(tapToPlay, "TapToPlayText", "UI/TitleScreen/TAP TO PLAY");
 		cTapToPlay tap = tapToPlay.gameObject.AddComponent<cTapToPlay>();
@@ -163,7 +173,7 @@ public static class cScenes
 		Transform privacy = Page(ui, cPage.ePage.PRIVACY_SCREEN, typeof(cPrivacyScreen));
 		Localized(privacy, "PrivacyTitle", "UI/Privacy/Title");
 		Localized(privacy, "PrivacyBody", "UI/Privacy/BodyText");
-		Button(privacy, "AcceptButton", "UI/Privacy/PolicyAgree", cButton.eButton.PRIVACY_ACCEPT);
+		Button(privacy, "AcceptButton", "UI/Privacy/PolicyAgree", cButton.eButton.PRIVACY_ACCEPT).anchoredPosition = new Vector2(0.0f, -600.0f);
 
 		foreach (cPage.ePage page in Enum.GetValues(typeof(cPage.ePage)))
 		{
@@ -275,7 +285,7 @@ public static class cScenes
 		return text;
 	}
 
-	private static void Button(Transform parent, string sName, string sLabel, cButton.eButton eButton)
+	private static RectTransform Button(Transform parent, string sName, string sLabel, cButton.eButton eButton)
 	{
 		GameObject go = Ui(sName, parent);
 		go.GetComponent<RectTransform>().sizeDelta = new Vector2(200.0f, 120.0f);
@@ -290,6 +300,7 @@ public static class cScenes
 		{
 			Label(go.transform, sName + "Text", sLabel);
 		}
+		return go.GetComponent<RectTransform>();
 	}
 
 	// As Unity's serialiser leaves a component's serialised fields: strings, arrays, lists, curves and

@@ -11,6 +11,9 @@ public class AppsFlyer : MonoBehaviour
 	public static bool TrackingStopped { get; private set; }
 	public static readonly List<KeyValuePair<string, Dictionary<string, string>>> SentEvents = new List<KeyValuePair<string, Dictionary<string, string>>>();
 
+	// A fresh start of the app (Engine.Reset) forgets the SDK's state
+	static AppsFlyer() { Engine.Resetting += () => { Initialized = false; TrackingStopped = false; SentEvents.Clear(); }; }
+
 	public static void setAppsFlyerKey(string key) { DevKey = key; }
 	public static void setAppID(string appId) { AppId = appId; }
 	public static void init(string key, string callbackObject) { DevKey = key; Initialized = true; }

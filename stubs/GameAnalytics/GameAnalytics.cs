@@ -30,6 +30,9 @@ namespace GameAnalyticsSDK
 
 		public static void Initialize() { Initialized = true; }
 
+		// A fresh start of the app (Engine.Reset) forgets the SDK's state
+		static GameAnalytics() { Engine.Resetting += () => { Initialized = false; SentEvents.Clear(); SettingsGA = new Settings(); }; }
+
 		static void Send(string category, string eventId, float value, IDictionary<string, object> fields)
 		{
 			if (Initialized) SentEvents.Add(new GAEvent { Category = category, EventId = eventId, Value = value, Fields = fields });

@@ -37,6 +37,8 @@ namespace Soomla.Store
 		/// <summary>For tests only: forgets the initialisation and the catalogue, as a fresh start of the app would.</summary>
 		public static void TestReset() { Initialized = false; StoreInfo.SetStoreAssets(null); }
 
+		static SoomlaStore() { Engine.Resetting += TestReset; }
+
 		// The market's details of each real-money item: its catalogue price in US dollars.
 		public static void RefreshMarketItemsDetails()
 		{

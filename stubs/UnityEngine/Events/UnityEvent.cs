@@ -125,31 +125,3 @@ namespace UnityEngine.Events
 		public void Invoke(T0 arg0, T1 arg1) { InvokeAll(new[] { typeof(T0), typeof(T1) }, new object[] { arg0, arg1 }, d => ((UnityAction<T0, T1>)d)(arg0, arg1)); }
 	}
 }
-
-namespace UnityEditor.Events
-{
-	using UnityEngine.Events;
-
-	// The editor's way of wiring a persistent call (what a scene or prefab file stores); the target must be a UnityEngine.Object.
-	public static class UnityEventTools
-	{
-		static PersistentCall Add(UnityEventBase e, Delegate call, PersistentListenerMode mode)
-		{
-			var pc = new PersistentCall { m_Target = (UnityEngine.Object)call.Target, m_MethodName = call.Method.Name, m_Mode = mode };
-			e.m_PersistentCalls.Add(pc);
-			return pc;
-		}
-
-		public static void AddPersistentListener(UnityEvent e, UnityAction call) { Add(e, call, PersistentListenerMode.Void); }
-		public static void AddPersistentListener<T0>(UnityEvent<T0> e, UnityAction<T0> call) { Add(e, call, PersistentListenerMode.EventDefined); }
-		public static void AddVoidPersistentListener(UnityEventBase e, UnityAction call) { Add(e, call, PersistentListenerMode.Void); }
-		public static void AddIntPersistentListener(UnityEventBase e, UnityAction<int> call, int argument) { Add(e, call, PersistentListenerMode.Int).m_Arguments.m_IntArgument = argument; }
-		public static void AddFloatPersistentListener(UnityEventBase e, UnityAction<float> call, float argument) { Add(e, call, PersistentListenerMode.Float).m_Arguments.m_FloatArgument = argument; }
-		public static void AddStringPersistentListener(UnityEventBase e, UnityAction<string> call, string argument) { Add(e, call, PersistentListenerMode.String).m_Arguments.m_StringArgument = argument; }
-		public static void AddBoolPersistentListener(UnityEventBase e, UnityAction<bool> call, bool argument) { Add(e, call, PersistentListenerMode.Bool).m_Arguments.m_BoolArgument = argument; }
-		public static void AddObjectPersistentListener<T>(UnityEventBase e, UnityAction<T> call, T argument) where T : UnityEngine.Object
-		{
-			Add(e, call, PersistentListenerMode.Object).m_Arguments.m_ObjectArgument = argument;
-		}
-	}
-}
