@@ -164,7 +164,7 @@ public static class cScenes
 		Transform hud = Page(ui, cPage.ePage.HUD_SCREEN, typeof(cHUDScreen));
 		Button(hud, "PauseButton", "II", cButton.eButton.PAUSE);
 		Transform ftue = Page(ui, cPage.ePage.F_T_U_E_SCREEN, typeof(cFTUEScreen));
-		Button(ftue, "FTUEPauseButton", "II", cButton.eButton.PAUSE);
+		Button(ftue, "PauseButton", "II", cButton.eButton.PAUSE);
 		Transform pause = Page(ui, cPage.ePage.PAUSE_SCREEN);
 		Label(pause, "PausedText", "PAUSED");
 		Button(pause, "ResumeButton", "RESUME", cButton.eButton.RESUME);
