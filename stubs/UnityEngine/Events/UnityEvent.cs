@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Events (Unity engine): UnityAction delegates and UnityEvent with runtime listeners and
 // persistent calls (the calls a scene or prefab file wires in the Inspector: target object + method name + argument),
-// invoked persistent-first as Unity does. UnityEditor.Events.UnityEventTools is the editor API that writes those calls.
+// invoked persistent-first as Unity does; Instantiate copies persistent calls (pointed at the clone), not runtime listeners.
 using System;
 using System.Collections.Generic;
 using System.Reflection;

@@ -37,6 +37,6 @@ public class cBaseTheme : ScriptableObject
 	public virtual void OnValidate()
     {
         m_sID = this.name;
-        m_iHash = m_sID.GetHashCode();
+        m_iHash = (int)new ElneRex.Crc32().ComputeChecksum(System.Text.Encoding.UTF8.GetBytes(m_sID));
 	}
 }

@@ -94,7 +94,7 @@ public class cSaveDataComponent_Player : cSaveDataComponent {
 		public cThemeSaveData( string ID ) {
 			m_bUnlocked = false;
 			m_iVideosWatched = 0;
-			m_iHash = ID.GetHashCode();
+			m_iHash = (int)new ElneRex.Crc32().ComputeChecksum(System.Text.Encoding.UTF8.GetBytes(ID));
 		}
 	}
 
