@@ -197,12 +197,6 @@ public static class cScenes
 		return component;
 	}
 
-	private static Component Share(Component component)
-	{
-		m_Shared[component.GetType()] = component;
-		return component;
-	}
-
 	private static T Get<T>() where T : Component
 	{
 		return (T)m_Shared[typeof(T)];
