@@ -12,7 +12,7 @@ using TMPro;
 // for the whole session, and the loading screen) and the "Main" scene (camera, input, run managers and the
 // UI pages with their screens). Inspector references that a scene leaves to its objects' own children are
 // made as children named after the field (cScenes.Wire); shared managers are referenced where they exist.
-public static class cScenes
+public static partial class cScenes
 {
 	private static readonly Dictionary<Type, Component> m_Shared = new Dictionary<Type, Component>();
 	private static cGameplayConfiguration m_Configuration;

@@ -6,42 +6,8 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each test boots the game as the host does (cHost.Boot) into its own data folder and drives it with the host's commands.
-public class GameFlowTests : IDisposable
+public class GameFlowTests : GameTestBase
 {
-	private readonly string m_sDataPath = Path.Combine(Path.GetTempPath(), "catstack-test-" + Guid.NewGuid().ToString("N"));
-	private readonly StringWriter m_Output = new StringWriter();
-
-	public GameFlowTests()
-	{
-		Environment.SetEnvironmentVariable("CATSTACK_DATA", m_sDataPath);
-	}
-
-	public void Dispose()
-	{
-		Engine.Reset();
-		Directory.Delete(m_sDataPath, true);
-	}
-
-	private void Boot()
-	{
-		cHost.Boot();
-		Assert.True(Engine.RunUntil(() => cHost.GetActivePages().Contains("GENERIC_TITLE_SCREEN"), 10.0f), "the title page never showed");
-		Run("wait 1");
-	}
-
-	private void Run(string sCommand)
-	{
-		cHost.Execute(sCommand, m_Output);
-	}
-
-	private void CompleteFTUEAndReboot()
-	{
-		Main.SaveDataPlayer.FTUEComplete = true;
-		Main.SaveDataManager.SaveGame();
-		Boot();
-	}
-
 	[Fact]
 	public void Start_ShowsPrivacyOverTheTitle_AndAcceptingReachesTheListeners()
 	{
