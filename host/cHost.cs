@@ -186,6 +186,15 @@ public static class cHost
 		{
 			output.WriteLine("  " + text.Replace("\n", " / "));
 		}
+		foreach (cStackable piece in UnityEngine.Object.FindObjectsOfType<cStackable>())
+		{
+			Vector3 position = piece.transform.position;
+			output.WriteLine(string.Format(CultureInfo.InvariantCulture, "  piece {0} at ({1:F1}, {2:F1}), angle {3:F0}", piece.m_StackableType, position.x, position.y, piece.GetAngle()));
+		}
+		foreach (cStackablePreview preview in UnityEngine.Object.FindObjectsOfType<cStackablePreview>())
+		{
+			output.WriteLine("  next " + preview.m_StackableType);
+		}
 	}
 
 	private static void OnLog(string sCondition, string sStackTrace, LogType type)

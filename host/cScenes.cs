@@ -116,14 +116,32 @@ public static partial class cScenes
 		catStackManager.m_Configuration = m_Configuration;
 		catStackManager.m_ResumeTransitionCurve = AnimationCurve.EaseInOut(0.0f, 0.0f, 1.0f, 1.0f);
 		Share(game.AddComponent<cGameManager>());
-		Share(game.AddComponent<cCatStacker>());
+		cCatStacker catStacker = Share(game.AddComponent<cCatStacker>());
+		catStacker.m_SpawnPoint = new GameObject("SpawnPoint").transform;
+		catStacker.m_SpawnPoint.SetParent(game.transform, false);
+		catStacker.m_SpawnPoint.position = new Vector3(0.0f, 8.0f, 0.0f);
 		Share(game.AddComponent<cDifficultyManager>());
 		Share(game.AddComponent<cChallengeManager>());
 		Share(game.AddComponent<cPopupManager>());
 		cBackgroundManager backgroundManager = Share(game.AddComponent<cBackgroundManager>());
-		backgroundManager.m_Backgrounds = new cBackgroundData[] { Background() };
-		Share(game.AddComponent<cPooling>());
-		Share(game.AddComponent<cEffectsPooling>());
+		backgroundManager.m_Backgrounds = Backgrounds();
+		RenderSettings.skybox = new Material((Shader)null);
+
+		// The platform the stack stands on, and the prefabs the pools fill from: one per shape (sized by its number) and the checkpoint bar
+		GameObject ground = new GameObject("Ground");
+		ground.transform.position = new Vector3(0.0f, -0.5f, 0.0f);
+		ground.AddComponent<BoxCollider2D>().size = new Vector2(4.0f, 1.0f);
+		cPooling pooling = Share(game.AddComponent<cPooling>());
+		pooling.m_PooledObjectReferences.Add(StackablePrefab(GameEnums.eStackableType.CHECKPOINT, new Vector2(4.0f, 0.25f)));
+		for (GameEnums.eStackableType eType = GameEnums.eStackableType.SHAPE_01; eType <= GameEnums.eStackableType.SHAPE_36; eType++)
+		{
+			int nShape = eType - GameEnums.eStackableType.SHAPE_01;
+			pooling.m_PooledObjectReferences.Add(StackablePrefab(eType, new Vector2(1.0f + 0.25f * (nShape % 3), 0.75f + 0.25f * (nShape % 2))));
+			pooling.m_PooledPreviewReferences.Add(PreviewPrefab(eType));
+		}
+		cEffectsPooling effectsPooling = Share(game.AddComponent<cEffectsPooling>());
+		effectsPooling.m_PooledObjectReferences.Add(EffectPrefab(GameEnums.eEffectType.SPAWN_01));
+		effectsPooling.m_PooledObjectReferences.Add(EffectPrefab(GameEnums.eEffectType.LAND_01));
 		foreach (Component manager in game.GetComponents<MonoBehaviour>())
 		{
 			Wire(manager, 2);
@@ -162,9 +180,24 @@ public static partial class cScenes
 		Page(ui, cPage.ePage.CHALLENGE_SCREEN, typeof(cChallengeScreen));
 
 		Transform hud = Page(ui, cPage.ePage.HUD_SCREEN, typeof(cHUDScreen));
-		Button(hud, "PauseButton", "II", cButton.eButton.PAUSE);
+		Button(hud, "PauseButton", "II", cButton.eButton.PAUSE).anchoredPosition = new Vector2(-420.0f, 840.0f);
 		Transform ftue = Page(ui, cPage.ePage.F_T_U_E_SCREEN, typeof(cFTUEScreen));
-		Button(ftue, "PauseButton", "II", cButton.eButton.PAUSE);
+		Button(ftue, "PauseButton", "II", cButton.eButton.PAUSE).anchoredPosition = new Vector2(-420.0f, 840.0f);
+		cFTUEScreen ftueScreen = ftue.GetComponent<cFTUEScreen>();
+		ftueScreen.m_FTUEStateObjects = new List<cFTUEScreen.sFTUEStateObjects>();
+		string[][] ftueTerms = { new[] { "UI/FTUE/SwipeToRotate" }, new[] { "UI/FTUE/DragAndHold", "UI/FTUE/ReleaseToDrop" }, new[] { "UI/FTUE/StackTheItems" } };
+		for (int i = 0; i < ftueTerms.Length; i++)
+		{
+			cFTUEScreen.sFTUEStateObjects step = new cFTUEScreen.sFTUEStateObjects { m_FTUEState = cCatStacker.eFTUEStates.SWIPE_TO_ROTATE + i, m_StateObjects = new List<GameObject>() };
+			foreach (string sTerm in ftueTerms[i])
+			{
+				TextMeshProUGUI text = Localized(ftue, sTerm.Substring(sTerm.LastIndexOf('/') + 1) + "Text", sTerm);
+				text.gameObject.SetActive(false);
+				step.m_StateObjects.Add(text.gameObject);
+			}
+			ftueScreen.m_FTUEStateObjects.Add(step);
+		}
+		Page(ui, cPage.ePage.STACK_SCORING_SCREEN, typeof(cStackScoringScreen));
 		Transform pause = Page(ui, cPage.ePage.PAUSE_SCREEN);
 		Label(pause, "PausedText", "PAUSED");
 		Button(pause, "ResumeButton", "RESUME", cButton.eButton.RESUME);
@@ -222,12 +255,60 @@ public static partial class cScenes
 		return themes;
 	}
 
-	private static cBackgroundData Background()
+	// The background palettes, in the order the rounds go through them
+	private static cBackgroundData[] Backgrounds()
 	{
-		cBackgroundData data = ScriptableObject.CreateInstance<cBackgroundData>();
-		data.name = "Background_01";
-		JsonUtility.FromJsonOverwrite(Load("Background"), data);
-		return data;
+		List<cBackgroundData> backgrounds = new List<cBackgroundData>();
+		foreach (Newtonsoft.Json.Linq.JToken entry in Newtonsoft.Json.Linq.JArray.Parse(Load("Background")))
+		{
+			cBackgroundData data = ScriptableObject.CreateInstance<cBackgroundData>();
+			data.name = "Background_0" + (backgrounds.Count + 1);
+			JsonUtility.FromJsonOverwrite(entry.ToString(), data);
+			backgrounds.Add(data);
+		}
+		return backgrounds.ToArray();
+	}
+
+	// A stackable prefab: the body (collider, sprite, shape theme) under a rigidbody, with the spawn and land effects
+	private static cStackable StackablePrefab(GameEnums.eStackableType eType, Vector2 size)
+	{
+		GameObject go = new GameObject(eType.ToString());
+		go.AddComponent<Rigidbody2D>();
+		GameObject body = new GameObject("Body");
+		body.transform.SetParent(go.transform, false);
+		BoxCollider2D collider = body.AddComponent<BoxCollider2D>();
+		collider.size = size;
+		collider.sharedMaterial = m_Configuration.m_ShapePhysicsMaterial;
+		body.AddComponent<SpriteRenderer>().size = size;
+		cStackable stackable = go.AddComponent<cStackable>();
+		stackable.m_StackableType = eType;
+		stackable.m_RenderingObjectHolder = body;
+		stackable.m_ShapeTheme = body.AddComponent<cShapeTheme>();
+		stackable.m_SpawnEffectType = GameEnums.eEffectType.SPAWN_01;
+		stackable.m_LandEffectType = GameEnums.eEffectType.LAND_01;
+		Engine.MakePrefab(go);
+		return stackable;
+	}
+
+	private static cStackablePreview PreviewPrefab(GameEnums.eStackableType eType)
+	{
+		GameObject go = new GameObject(eType + " Preview");
+		cStackablePreview preview = go.AddComponent<cStackablePreview>();
+		preview.m_StackableType = eType;
+		preview.m_ShapeTheme = go.AddComponent<cShapeTheme>();
+		go.AddComponent<SpriteRenderer>();
+		Engine.MakePrefab(go);
+		return preview;
+	}
+
+	private static cEffect EffectPrefab(GameEnums.eEffectType eType)
+	{
+		GameObject go = new GameObject(eType.ToString());
+		go.AddComponent<cEffect>().m_Type = eType;
+		new GameObject("Particles").transform.SetParent(go.transform, false);
+		go.transform.Find("Particles").gameObject.AddComponent<ParticleSystem>();
+		Engine.MakePrefab(go);
+		return go.GetComponent<cEffect>();
 	}
 
 	private static GameObject Ui(string sName, Transform parent)

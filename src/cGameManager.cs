@@ -75,6 +75,8 @@ public class cGameManager : MonoBehaviour
 					Main.UIManager.HidePage(m_TitlePages[i], bTransition);
 				}
 
+				//The camera slides back from the menus' offset onto the stack
+				Main.CameraManager.SetCameraOffsetMode(false);
 				m_State = eState.IN_GAME;
 				Main.CatStackManager.SetState(cCatStackManager.eState.INTRO);
 				break;

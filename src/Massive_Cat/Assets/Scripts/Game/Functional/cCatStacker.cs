@@ -3,8 +3,9 @@ using UnityEngine;
 
 //----------------------------------
 // cCatStacker
-// The stack of one run: pieces in play, summit, turn count, scoring line and the background parallax.
-// Receives the game touches while a run is on.
+// The stack of one run: the hanging piece and the pieces in play, summit, turn count, checkpoints,
+// the tutorial steps, scoring line and the background parallax.
+// Receives the game touches while a run is on: a tap drops the hanging piece where it ends, a swipe rotates it.
 //----------------------------------
 public class cCatStacker : MonoBehaviour, IReceiveInput
 {
@@ -38,10 +39,29 @@ public class cCatStacker : MonoBehaviour, IReceiveInput
 	private Vector3[] m_ParallaxInitialPositions;
 	private Vector3[] m_ParallaxEndGamePositions;
 
+	private Vector3 m_SpawnPointInitialPosition;
+
 	[Header("Input")]
 	public float m_fMinimumSwipeLength = 40.0f;
 
+	[Header("Wind: the largest push a piece may get, either way")]
+	public float m_fMaxWind = 0.0f;
+
 	private List<cStackable> m_ActiveStackables = new List<cStackable>();
+
+	//The piece waiting at the spawn point, and the cat theme that comes after it (the HUD preview)
+	private cStackable m_HangingStackable;
+	private cCatTheme m_NextCatTheme;
+	private float m_fWind;
+
+	private float m_fNextCheckpointHeight;
+	private bool m_bCheckpointDue;
+	private bool m_bPassedHighScore;
+
+	//Tutorial
+	private eFTUEStates m_eFTUEState;
+	private float m_fFTUEInputTimer;
+	private int m_nFTUERotates;
 
 	private bool m_bHasRotatedStackable;
 	private bool m_bFTUEActive;
@@ -58,6 +78,8 @@ public class cCatStacker : MonoBehaviour, IReceiveInput
 	{
 		Main.CatStacker = this;
 
+		m_SpawnPointInitialPosition = m_SpawnPoint.position;
+
 		int nLayers = m_ParallaxLayers.Length;
 		m_ParallaxInitialPositions = new Vector3[nLayers];
 		m_ParallaxEndGamePositions = new Vector3[nLayers];
@@ -69,6 +91,8 @@ public class cCatStacker : MonoBehaviour, IReceiveInput
 
 	private void Update()
 	{
+		m_fFTUEInputTimer -= Time.deltaTime;
+
 		if (m_bTotaling)
 		{
 			UpdateScoreTotaling();
@@ -81,6 +105,11 @@ public class cCatStacker : MonoBehaviour, IReceiveInput
 	{
 		Main.InputManager.RegisterInputReceiver(this, false);
 
+		if (m_HangingStackable)
+		{
+			Main.Pooling.Push(m_HangingStackable);
+			m_HangingStackable = null;
+		}
 		for (int i = m_ActiveStackables.Count - 1; i >= 0; i--)
 		{
 			Main.Pooling.Push(m_ActiveStackables[i]);
@@ -90,6 +119,11 @@ public class cCatStacker : MonoBehaviour, IReceiveInput
 		m_StackSummit = Vector3.zero;
 		m_nTurnCount = 0;
 		m_bHasRotatedStackable = false;
+		m_bCheckpointDue = false;
+		m_bPassedHighScore = false;
+		m_eFTUEState = eFTUEStates.OFF;
+		m_nFTUERotates = 0;
+		m_SpawnPoint.position = m_SpawnPointInitialPosition;
 
 		m_bTotaling = false;
 		m_bFinishedTotaling = false;
@@ -108,8 +142,92 @@ public class cCatStacker : MonoBehaviour, IReceiveInput
 
 		m_bFTUEActive = !Main.SaveDataPlayer.FTUEComplete;
 		SetBubbleAndLinesActive(true);
+		if (m_HighscoreLine)
+		{
+			float fHighScore = Main.SaveDataPlayer.GetHighScore();
+			m_HighscoreLine.SetActive(fHighScore >= Main.GameConfig.m_nMinHighscoreForMarker);
+			m_HighscoreLine.transform.position = new Vector3(0.0f, fHighScore / Main.GameConfig.m_fScoreMetresMultiplier, 0.0f);
+		}
+
+		m_fNextCheckpointHeight = Main.DifficultyManager.GetCurrentCheckpoint().x;
+		m_NextCatTheme = ChooseNextCatTheme();
+		SpawnNextStackable();
+
+		if (m_bFTUEActive)
+		{
+			SetFTUEState(eFTUEStates.SWIPE_TO_ROTATE);
+			Main.AnalyticsManager.LogFTUERotate();
+		}
 
 		Main.InputManager.RegisterInputReceiver(this, true);
+	}
+
+	//The next piece's type comes from the difficulty, its cat from the unlocked themes of that type (the type's own cat while none is unlocked)
+	private cCatTheme ChooseNextCatTheme()
+	{
+		Main.DifficultyManager.DetermineNextDifficulty();
+		int nType = Main.DifficultyManager.GetNextStackableType();
+		Main.DifficultyManager.AddStackableTypeToCooldown(nType);
+
+		List<int> themeIndexes = Main.ThemeManager.GetAvailableStackableIndexes((GameEnums.eStackableType)nType);
+		if (themeIndexes.Count > 0)
+		{
+			return Main.ThemeManager.GetCatThemeFromIndex(themeIndexes[Random.Range(0, themeIndexes.Count)]);
+		}
+		return Main.ThemeManager.m_CatThemes.Find(theme => (int)theme.m_StackableType == nType);
+	}
+
+	//Readies the piece at the spawn point: a checkpoint bar once the stack has passed the checkpoint height, else the next cat
+	private void SpawnNextStackable()
+	{
+		cStackable stackable;
+		if (m_bCheckpointDue)
+		{
+			m_bCheckpointDue = false;
+			stackable = Main.Pooling.Pop(GameEnums.eStackableType.CHECKPOINT);
+			stackable.transform.position = m_SpawnPoint.position;
+			stackable.transform.localEulerAngles = Vector3.zero;
+			stackable.SpawnCheckpoint(m_NextCatTheme, Main.DifficultyManager.GetCurrentCheckpoint().y);
+			Main.AudioManager.TryPlaySound(cAudioManager.eSound.CHECKPOINT_SPAWN);
+		}
+		else
+		{
+			stackable = Main.Pooling.Pop(m_NextCatTheme.m_StackableType);
+			stackable.transform.position = m_SpawnPoint.position;
+			stackable.transform.localEulerAngles = new Vector3(0.0f, 0.0f, Main.GameConfig.GetStackableStartingRotation(m_NextCatTheme.m_StackableType));
+			stackable.Spawn(m_NextCatTheme);
+
+			m_NextCatTheme = ChooseNextCatTheme();
+			Main.HUDScreen.RefreshNextStackablePreview((int)m_NextCatTheme.m_StackableType, m_NextCatTheme);
+		}
+		m_HangingStackable = stackable;
+
+		m_fWind = Mathf.Round(Random.Range(-m_fMaxWind, m_fMaxWind) * 10.0f) * 0.1f;
+		Main.HUDScreen.SetWindIndicator(m_fWind);
+	}
+
+	private void SetFTUEState(eFTUEStates eState)
+	{
+		m_eFTUEState = eState;
+		m_fFTUEInputTimer = Main.GameConfig.m_fFtueInputDelay;
+		Main.FTUEScreen.SetFTUEState(eState);
+	}
+
+	//While the tutorial runs, only its current step's gesture counts, once its input delay has passed
+	private bool IsInputAllowed(eFTUEStates eStep)
+	{
+		return Main.CatStackManager.IsPlaying() && m_HangingStackable && (!m_bFTUEActive || (m_eFTUEState == eStep && m_fFTUEInputTimer <= 0.0f));
+	}
+
+	//The tutorial's drop has landed: it is done, and the HUD takes over
+	private void CompleteFTUE()
+	{
+		m_bFTUEActive = false;
+		Main.SaveDataPlayer.FTUEComplete = true;
+		Main.SaveDataManager.SaveGame();
+
+		SetFTUEState(eFTUEStates.GAME_OVER_UNAVAILABLE);
+		SetFTUEState(eFTUEStates.OFF);
 	}
 
 	//After a death that did not end the run: the pieces that fell are taken away and play goes on
@@ -123,6 +241,10 @@ public class cCatStacker : MonoBehaviour, IReceiveInput
 				Main.Pooling.Push(m_ActiveStackables[i]);
 				m_ActiveStackables.RemoveAt(i);
 			}
+		}
+		if (!m_HangingStackable)
+		{
+			SpawnNextStackable();
 		}
 
 		Main.InputManager.RegisterInputReceiver(this, true);
@@ -159,12 +281,52 @@ public class cCatStacker : MonoBehaviour, IReceiveInput
 	//A piece came to rest on the stack
 	public void LastStackableAsleep(cStackable stackable)
 	{
+		m_nTurnCount++;
+
 		float fHeight = stackable.GetHighestPoint().y;
 		if (fHeight > m_StackSummit.y)
 		{
+			Main.ChallengeManager.UpdateChallengeProgress(GameEnums.eChallengeTypes.HEIGHT, (fHeight - m_StackSummit.y) * Main.GameConfig.m_fScoreMetresMultiplier);
 			m_StackSummit.y = fHeight;
 			Main.HUDScreen.ReachedNewSummit(m_StackSummit.y);
 			Main.CameraManager.SetNewTarget(new Vector3(0.0f, m_StackSummit.y, 0.0f));
+		}
+
+		float fScore = Main.CatStackManager.GetScore();
+		float fHighScore = Main.SaveDataPlayer.GetHighScore();
+		if (!m_bPassedHighScore && fHighScore > 0.0f && fScore > fHighScore)
+		{
+			m_bPassedHighScore = true;
+			Main.HUDScreen.SetHasPassedHighScore();
+			Main.AudioManager.TryPlaySound(cAudioManager.eSound.NEW_HIGHSCORE);
+		}
+
+		if (stackable.m_bIsCheckpoint)
+		{
+			Main.ChallengeManager.UpdateChallengeProgress(GameEnums.eChallengeTypes.CHECKPOINTS_REACHED, 1.0f);
+			Main.AnalyticsManager.LogCheckpoint();
+			m_fNextCheckpointHeight += Main.DifficultyManager.CheckpointReached().x;
+		}
+		else
+		{
+			Main.AnalyticsManager.AddSettledCat(stackable);
+			Main.ChallengeManager.UpdateChallengeProgress(GameEnums.eChallengeTypes.STACK_CATS, fScore);
+			Main.ChallengeManager.UpdateChallengeProgress(GameEnums.eChallengeTypes.STACK_DIFFERENT_CATS, (float)stackable.m_StackableType);
+			if (Main.GameConfig.GetStackableDifficulty(stackable.m_StackableType) == 2)
+			{
+				Main.ChallengeManager.UpdateChallengeProgress(GameEnums.eChallengeTypes.STACK_MISC_TOTAL, fScore);
+			}
+			m_bCheckpointDue = m_StackSummit.y >= m_fNextCheckpointHeight;
+		}
+
+		if (m_bFTUEActive && m_eFTUEState == eFTUEStates.TAP_TO_DROP)
+		{
+			CompleteFTUE();
+		}
+
+		if (Main.CatStackManager.IsPlaying() && !m_HangingStackable)
+		{
+			SpawnNextStackable();
 		}
 	}
 	#endregion
@@ -270,9 +432,10 @@ public class cCatStacker : MonoBehaviour, IReceiveInput
 	#region Camera & Parallax
 	public void CameraPositionUpdated(Vector3 delta)
 	{
-		if (m_SpawnPoint)
+		m_SpawnPoint.position += delta;
+		if (m_HangingStackable)
 		{
-			m_SpawnPoint.position += delta;
+			m_HangingStackable.transform.position += delta;
 		}
 	}
 
@@ -334,10 +497,40 @@ public class cCatStacker : MonoBehaviour, IReceiveInput
 
 	public void ProcessTapUp(Vector2 start, Vector2 end)
 	{
+		if (Main.InputManager.HasSwiped() || !IsInputAllowed(eFTUEStates.TAP_TO_DROP))
+		{
+			return;
+		}
+
+		Vector3 position = m_HangingStackable.transform.position;
+		position.x = Main.CameraManager.m_MainCamera.ScreenToWorldPoint(end).x;
+		m_HangingStackable.transform.position = position;
+		m_HangingStackable.ReleaseStackable(m_fWind);
+
+		m_ActiveStackables.Add(m_HangingStackable);
+		m_HangingStackable = null;
+		Main.AudioManager.TryPlaySound(cAudioManager.eSound.DROP);
 	}
 
 	public void ProcessSwipe(Vector2 start, Vector2 end)
 	{
+		if (!IsInputAllowed(eFTUEStates.SWIPE_TO_ROTATE))
+		{
+			return;
+		}
+
+		Vector3 angles = m_HangingStackable.transform.localEulerAngles;
+		angles.z += (end.x < start.x) ? 90.0f : -90.0f;
+		m_HangingStackable.transform.localEulerAngles = angles;
+
+		m_bHasRotatedStackable = true;
+		Main.HUDScreen.RotatedStackable();
+		Main.AudioManager.TryPlaySound(cAudioManager.eSound.ROTATE_SHAPE);
+
+		if (m_bFTUEActive && ++m_nFTUERotates >= Main.GameConfig.m_nFTUERotatesRequired)
+		{
+			SetFTUEState(eFTUEStates.TAP_TO_DROP);
+		}
 	}
 
 	public void ProcessPressureDown()
