@@ -18,7 +18,8 @@ public class cButton : MonoBehaviour
 		SOUND,
 		HAPTICS,
 		FORCE_TOUCH,
-		BATTERY_SAVER
+		BATTERY_SAVER,
+		RESULTS_CONTINUE
 	}
 
 	public eButton m_Button;
@@ -61,6 +62,11 @@ public class cButton : MonoBehaviour
 					}
 					break;
 				}
+			case eButton.RESULTS_CONTINUE:
+				Main.UIManager.HidePage(cPage.ePage.RESULTS_SCREEN);
+				Main.UIManager.HidePage(cPage.ePage.STACK_SCORING_SCREEN);
+				Main.CatStackManager.SetState(cCatStackManager.eState.NONE);
+				break;
 			case eButton.PRIVACY_ACCEPT:
 				cPrivacyHelper.SetConsent(true);
 				break;

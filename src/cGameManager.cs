@@ -44,6 +44,12 @@ public class cGameManager : MonoBehaviour
 		Main.GameManager = this;
 	}
 
+	//Play begins: the time manager saves on pause and quit from now on
+	private void Start()
+	{
+		Main.TimeManager.StartGame();
+	}
+
 	private void Update()
 	{
 		if (m_State == eState.ADS_SHOW_INTERSTITIAL_THEN_CARRY_ON &&
