@@ -89,6 +89,10 @@ public static class cHost
 				Click(sCommand.Substring(sCommand.IndexOf("click") + 5).Trim(), output);
 				Engine.Step();
 				break;
+			case "slide":
+				GameObject.Find(words[1]).GetComponent<Slider>().value = float.Parse(words[2], CultureInfo.InvariantCulture);
+				Engine.Step();
+				break;
 			case "wait":
 				Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
 				break;

@@ -175,6 +175,8 @@ public static partial class cScenes
 		Localized(privacy, "PrivacyBody", "UI/Privacy/BodyText");
 		Button(privacy, "AcceptButton", "UI/Privacy/PolicyAgree", cButton.eButton.PRIVACY_ACCEPT).anchoredPosition = new Vector2(0.0f, -600.0f);
 
+		BuildSettings(ui, title);
+
 		foreach (cPage.ePage page in Enum.GetValues(typeof(cPage.ePage)))
 		{
 			if (page != cPage.ePage.INVALID && ui.transform.Find(page.ToString()) == null)

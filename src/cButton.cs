@@ -77,7 +77,8 @@ public class cButton : MonoBehaviour
 				TogglePlayerSetting(cSaveDataComponent_Player.ePlayerSettings.PLAYER_HAS_FORCETOUCH_ENABLED);
 				break;
 			case eButton.BATTERY_SAVER:
-				TogglePlayerSetting(cSaveDataComponent_Player.ePlayerSettings.PLAYER_HAS_BATTERYSAVER_DISABLED);
+				PlayerPrefs.SetInt(cGlobalData.PREF_KEY_BATTERY_SAVER, TogglePlayerSetting(cSaveDataComponent_Player.ePlayerSettings.PLAYER_HAS_BATTERYSAVER_DISABLED) ? 0 : 1);
+				Main.QualityManager.UpdateTargetFrameRate();
 				break;
 		}
 	}

@@ -60,6 +60,7 @@ public class cGameManager : MonoBehaviour
 		switch (m_State)
 		{
 			case eState.TITLE_SCREEN:
+				Main.AudioManager.PlayMusic(cAudioManager.eMusic.MAIN_MENU);
 				for (int i = 0; i < m_GamePages.Length; i++)
 				{
 					Main.UIManager.HidePage(m_GamePages[i], bTransition);

@@ -30,6 +30,10 @@ namespace I2.Loc
 		public static List<ILocalizationParamsManager> ParamManagers = new List<ILocalizationParamsManager>();
 
 		static List<string> s_Names, s_Codes;
+
+		// A restart starts again from the terms file and the saved language
+		static LocalizationManager() { Engine.Resetting += () => { s_Terms = null; ParamManagers.Clear(); OnLocalizeEvent = null; }; }
+
 		static Dictionary<string, string[]> s_Terms;
 		static int s_Current = -1;
 

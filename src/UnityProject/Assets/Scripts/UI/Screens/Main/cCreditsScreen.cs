@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public class cCreditsScreen : MonoBehaviour, IAwake
+public partial class cCreditsScreen : MonoBehaviour, IAwake
 {
     [SerializeField]
     ScrollRect m_ScrollView;

@@ -1,0 +1,91 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class SettingsTests : GameTestBase
+{
+	private static bool Playing(string sPrefix)
+	{
+		return Main.AudioManager.GetComponentsInChildren<AudioSource>().Any(s => s.name.StartsWith(sPrefix) && s.isPlaying);
+	}
+
+	[Fact]
+	public void MusicAndSound_TurnOffAndOn_AndTheChoiceSurvivesARestart()
+	{
+		Boot();
+		Run("click SettingsButton");
+		Assert.True(Playing("Music_"));
+		Run("click MusicButton");
+		Run("click SoundButton");
+		Assert.False(Playing("Music_"));
+		Assert.False(Playing("Channel_"));
+
+		Boot();
+		Run("click SettingsButton");
+		Assert.False(Playing("Music_"));
+		Assert.Contains("MusicDisabledHolder: Off", cHost.GetVisibleTexts());
+		Assert.Contains("SoundDisabledHolder: Off", cHost.GetVisibleTexts());
+		Run("click MusicButton");
+		Run("click SoundButton");
+		Run("click CloseButton");
+		Assert.True(Playing("Music_"));
+		Assert.True(Playing("Channel_"));
+	}
+
+	[Fact]
+	public void HapticsBatterySaverAndForceTouch_Toggle()
+	{
+		Boot();
+		Run("click SettingsButton");
+		Run("slide QualitySlider 2");
+		Run("click ApplyButton");
+		Assert.Equal(30, Application.targetFrameRate);
+		Run("click BatteryButton");
+		Run("click HapticButton");
+		Run("click ForceTouchButton");
+		Assert.Equal(60, Application.targetFrameRate);
+		Assert.Contains("BatteryDisabledHolder: Off", cHost.GetVisibleTexts());
+		Assert.Contains("HapticDisabledHolder: Off", cHost.GetVisibleTexts());
+		Assert.DoesNotContain("ForceTouchDisabledHolder: Off", cHost.GetVisibleTexts());
+		Assert.True(Main.SaveDataPlayer.GetPlayerSetting(cSaveDataComponent_Player.ePlayerSettings.PLAYER_HAS_FORCETOUCH_ENABLED));
+	}
+
+	[Fact]
+	public void Quality_ChosenAndApplied()
+	{
+		Boot();
+		Run("click SettingsButton");
+		Run("slide QualitySlider 0");
+		Assert.Equal(cQualityManager.eQuality.MEDIUM, Main.QualityManager.GetQualityLevel());
+		Run("click ApplyButton");
+		Assert.Equal(cQualityManager.eQuality.LOW, Main.QualityManager.GetQualityLevel());
+		Assert.Equal(3, QualitySettings.GetQualityLevel());
+		Assert.Equal(540, Screen.width);
+	}
+
+	[Fact]
+	public void Language_ChangesTheTitle_AndIsKeptAfterARestart()
+	{
+		Boot();
+		Run("click SettingsButton");
+		Run("click FrenchButton");
+		Assert.Contains("TapToPlayText: TOUCHE POUR JOUER", cHost.GetVisibleTexts());
+		Assert.Contains("HighscoreText: 0 m", cHost.GetVisibleTexts());
+
+		Boot();
+		Assert.Contains("TapToPlayText: TOUCHE POUR JOUER", cHost.GetVisibleTexts());
+	}
+
+	[Fact]
+	public void Credits_ShowTheRolesAndNames()
+	{
+		Boot();
+		Run("click SettingsButton");
+		Run("click CreditsButton");
+		Run("wait 1");
+		Assert.Contains("CREDITS_SCREEN", cHost.GetActivePages());
+		Assert.Contains("RoleText: Made by", cHost.GetVisibleTexts());
+		Assert.Contains("StaffText: The Cat Stack team", cHost.GetVisibleTexts());
+		Assert.Contains("RoleText: Fonts", cHost.GetVisibleTexts());
+	}
+}
