@@ -24,7 +24,6 @@ public static partial class cScenes
 			}
 		};
 
-		Localized(title, "BestText", "UI/General/HighscoreValue");
 		XpBar(title, "TopBarXpBar", cPickupManager.ePickupDestination.XP_BAR_TITLE).m_bTopBar = true;
 
 		Transform results = Page(ui, cPage.ePage.RESULTS_SCREEN, typeof(cVideoAdController), typeof(cResultsScreen));

@@ -209,6 +209,7 @@ public static partial class cScenes
 		Button(privacy, "AcceptButton", "UI/Privacy/PolicyAgree", cButton.eButton.PRIVACY_ACCEPT).anchoredPosition = new Vector2(0.0f, -600.0f);
 
 		BuildResults(ui, title);
+		BuildSettings(ui, title);
 
 		foreach (cPage.ePage page in Enum.GetValues(typeof(cPage.ePage)))
 		{
