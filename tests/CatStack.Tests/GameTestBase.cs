@@ -38,4 +38,30 @@ public abstract class GameTestBase : IDisposable
 		Main.SaveDataManager.SaveGame();
 		Boot();
 	}
+
+	protected void StartRun(bool bFTUEComplete)
+	{
+		Boot();
+		Run("click AcceptButton");
+		Run("wait 1");
+		if (bFTUEComplete)
+		{
+			CompleteFTUEAndReboot();
+		}
+		Run("tap");
+		Run("wait 2");
+	}
+
+	// Stacks that many cats at the centre, then drops one off the platform and waits for the results page
+	protected void PlayRunToResults(int nCats)
+	{
+		for (int i = 0; i < nCats; i++)
+		{
+			Run("tap");
+			Run("wait 4");
+		}
+		Run("tap " + Screen.width / 10 + " " + Screen.height / 2);
+		Assert.True(Engine.RunUntil(() => Main.CatStackManager.GetState() == cCatStackManager.eState.SHOWING_RESULTS, 20.0f), "the results never showed");
+		Run("wait 3");
+	}
 }

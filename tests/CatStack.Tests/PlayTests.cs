@@ -5,19 +5,6 @@ using Xunit;
 // A run from the host: drop, rotate and stack cats, the tutorial, a fall that ends the run, back on the title.
 public class PlayTests : GameTestBase
 {
-	private void StartRun(bool bFTUEComplete)
-	{
-		Boot();
-		Run("click AcceptButton");
-		Run("wait 1");
-		if (bFTUEComplete)
-		{
-			CompleteFTUEAndReboot();
-		}
-		Run("tap");
-		Run("wait 2");
-	}
-
 	private static cStackable[] Pieces()
 	{
 		return Object.FindObjectsOfType<cStackable>();
