@@ -199,6 +199,10 @@ public static class cHost
 		{
 			output.WriteLine("  next " + preview.m_StackableType);
 		}
+		if (global::Main.AdFrameworkInterface && global::Main.AdFrameworkInterface.IsActive())
+		{
+			output.WriteLine("  advert playing");
+		}
 	}
 
 	private static void OnLog(string sCondition, string sStackTrace, LogType type)

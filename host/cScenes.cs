@@ -25,6 +25,7 @@ public static partial class cScenes
 		m_CatThemes = null;
 
 		// Project Settings > Script Execution Order
+		Engine.ExecutionOrder[typeof(ElneRex.RemoteData.cRemoteDataManager)] = -210;
 		Engine.ExecutionOrder[typeof(AdFrameworkManager)] = -200;
 		Engine.ExecutionOrder[typeof(cQualityManager)] = -200;
 		Engine.ExecutionOrder[typeof(cSaveDataComponent_Player)] = -100;
@@ -66,6 +67,13 @@ public static partial class cScenes
 		{
 			Share(managers.AddComponent(type));
 		}
+
+		// The ads data set, read from its embedded copy until the CDN brings a newer one
+		ElneRex.RemoteData.cRemoteData adsData = managers.AddComponent<ElneRex.RemoteData.cRemoteData>();
+		adsData.m_CRCName = "ads";
+		adsData.m_FileType = ElneRex.RemoteData.cRemoteData.eFileType.JSON;
+		adsData.m_SaveAsFileName = "ffads01.dat";
+		Get<AdFrameworkManager>().m_RemoteDataName = adsData.m_CRCName;
 
 		// The audio manager keeps its own root (it marks it DontDestroyOnLoad) rather than riding on a scene's listener
 		cAudioManager audioManager = Share(new GameObject("AudioManager").AddComponent<cAudioManager>());
@@ -209,6 +217,7 @@ public static partial class cScenes
 		Button(privacy, "AcceptButton", "UI/Privacy/PolicyAgree", cButton.eButton.PRIVACY_ACCEPT).anchoredPosition = new Vector2(0.0f, -600.0f);
 
 		BuildResults(ui, title);
+		BuildAds(ui);
 		BuildSettings(ui, title);
 
 		foreach (cPage.ePage page in Enum.GetValues(typeof(cPage.ePage)))

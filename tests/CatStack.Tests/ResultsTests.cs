@@ -26,13 +26,13 @@ public class ResultsTests : GameTestBase
 		Run("wait 3");
 		Assert.Equal(cCatStackManager.eState.NONE, Main.CatStackManager.GetState());
 		Assert.Equal(cGameManager.eState.TITLE_SCREEN, Main.GameManager.m_State);
-		Assert.Contains("HighscoreText: " + fBest + "m", cHost.GetVisibleTexts());
+		Assert.Contains("HighscoreText: " + fBest.ToString("G7") + "m", cHost.GetVisibleTexts());
 
 		Run("tap");
 		Run("wait 2");
 		PlayRunToResults(0);
 		Assert.DoesNotContain("NewHighscoreText: New Highscore!", cHost.GetVisibleTexts());
-		Assert.Contains("HighscoreText: " + fBest + "m", cHost.GetVisibleTexts());
+		Assert.Contains("HighscoreText: " + fBest.ToString("G7") + "m", cHost.GetVisibleTexts());
 		Assert.Equal(fBest, Main.SaveDataPlayer.GetHighScore());
 	}
 
@@ -103,7 +103,7 @@ public class ResultsTests : GameTestBase
 		Boot();
 		Assert.Equal(fBest, Main.SaveDataPlayer.GetHighScore());
 		Assert.Equal(nXP, Main.SaveDataPlayer.GetXP());
-		Assert.Contains("HighscoreText: " + fBest + "m", cHost.GetVisibleTexts());
+		Assert.Contains("HighscoreText: " + fBest.ToString("G7") + "m", cHost.GetVisibleTexts());
 		Assert.Equal((float)nXP / Main.GameConfig.GetLevelXP(1), XPFill(Main.m_TopBarXpBar), 2);
 		Assert.Equal(1, Main.SaveDataStats.GetStatAsInt(cSaveDataComponent_Stats.eStats.GAMES_COMPLETED, cSaveDataComponent_Stats.eStatType.SAVE_STAT));
 		Run("tap");

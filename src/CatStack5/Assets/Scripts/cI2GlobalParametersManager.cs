@@ -37,7 +37,7 @@ public class cI2GlobalParametersManager : MonoBehaviour, I2.Loc.ILocalizationPar
     public string GetParameterValue(string Param)
     {
         if (Param == "HIGHSCORE")
-            return Mathf.Max(Main.CatStackManager.GetScore(), Main.SaveDataPlayer.GetHighScore()).ToString();
+            return Mathf.Max(Main.CatStackManager.GetScore(), Main.SaveDataPlayer.GetHighScore()).ToString("G7");
 
         Debug.LogErrorFormat("I2 Global Parameter Value not found: {0}!", Param);
         return null;
