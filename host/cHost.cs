@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -18,6 +19,10 @@ public static class cHost
 	public static void Boot()
 	{
 		Engine.Reset();
+		// As a fresh start of the app (Unity starts with fresh static state): the native social registry forgets the last start's agent
+		Type registry = typeof(ElneRex.ZendeNor.cNativeSocial);
+		registry.GetField("g_Agent", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Activator.CreateInstance(registry.Assembly.GetType("ElneRex.ZendeNor.NoNativeSocialAgent")));
+		registry.GetField("g_WaitingList", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new List<Action>());
 		Application.logMessageReceived -= OnLog;
 		Application.logMessageReceived += OnLog;
 		m_Logs.Clear();

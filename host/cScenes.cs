@@ -57,7 +57,7 @@ public static partial class cScenes
 			typeof(ElneRex.FFMessageManager), typeof(cUserHistoryManager), typeof(ElneRex.cUserNotificationManager),
 			typeof(ElneRex.cLocalNotificationManagerRules), typeof(ElneRex.ZendeNor.cSocialPlayerManager),
 			typeof(ElneRex.ZendeNor.cFacebookManager), typeof(ElneRex.ZendeNor.IxraBex.cFBSharing),
-			typeof(ElneRex.ZendeNor.IxraBex.cFBLoginRewards), typeof(cDeepLinkManager), typeof(cI2GlobalParametersManager),
+			typeof(ElneRex.ZendeNor.IxraBex.cFBLoginRewards), typeof(ElneRex.ZendeNor.cGoogleServicesManager), typeof(cDeepLinkManager), typeof(cI2GlobalParametersManager),
 			typeof(ElneRex.Store.cFatStoreManager), typeof(ElneRex.cRateMeManager), typeof(cThemeManager),
 			typeof(cSaveDataComponent_Player), typeof(cSaveDataComponent_Stats),
 			typeof(ElneRex.SaveData.cSaveDataComponent_Achievements), typeof(ElneRex.SaveData.cSaveDataManager)
@@ -210,6 +210,7 @@ public static partial class cScenes
 
 		BuildResults(ui, title);
 		BuildSettings(ui, title);
+		BuildSocial(ui, title);
 
 		foreach (cPage.ePage page in Enum.GetValues(typeof(cPage.ePage)))
 		{

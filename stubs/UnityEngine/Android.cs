@@ -1,7 +1,9 @@
 // Stand-in for UnityEngine (Unity engine): the Android Java bridge (AndroidJavaObject, AndroidJavaClass, AndroidJavaProxy).
 // No Android device or JVM is here: calls do nothing and answer the type's default (null for strings), an inert
 // AndroidJavaObject for object results and an empty array for array results, so the calling code runs on.
+// The static calls with no result (the project's native plugin calls) are kept in StaticCalls, readable by tests.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -18,11 +20,15 @@ namespace UnityEngine
 		// The Java class named at construction (null for objects answered by a call); nothing is created.
 		public string className { get; }
 
+		// "class.Method(args)" for each static call with no result; a fresh start (Engine.Reset) forgets them
+		public static readonly List<string> StaticCalls = new List<string>();
+		static AndroidJavaObject() { Engine.Resetting += () => StaticCalls.Clear(); }
+
 		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
 
 		public void Call(string methodName, params object[] args) { }
 		public T Call<T>(string methodName, params object[] args) => Answer<T>();
-		public void CallStatic(string methodName, params object[] args) { }
+		public void CallStatic(string methodName, params object[] args) { StaticCalls.Add(className + "." + methodName + "(" + string.Join(", ", args) + ")"); }
 		public T CallStatic<T>(string methodName, params object[] args) => Answer<T>();
 		public T Get<T>(string fieldName) => Answer<T>();
 		public void Set<T>(string fieldName, T val) { }

@@ -1,0 +1,104 @@
+using System.Collections.Generic;
+using ElneRex.ZendeNor;
+using UnityEngine;
+using Xunit;
+
+// The social layer: the player "Me", the native agent's scores and achievements, Facebook's login, the leaderboards.
+public class SocialTests : GameTestBase
+{
+	private const string m_sNative = "com.elnerex.android.modules.c.";
+
+	private void OpenLeaderboards()
+	{
+		Run("click SettingsButton");
+		Run("click LeaderboardButton");
+		Run("wait 1");
+	}
+
+	private static cSocialPlayer AddFacebookFriend(string sId, int nBest)
+	{
+		Main.SocialPlayerManager.AddSocialPlayer(eSocialType.SOCIAL_FACEBOOK, new Dictionary<string, string> { { "id", sId }, { "first_name", "Friend" }, { "last_name", sId }, { "installed", "true" } }, false);
+		cSocialPlayer friend = Main.SocialPlayerManager.GetSocialPlayerWithID(sId, eSocialType.SOCIAL_FACEBOOK);
+		friend.SetScoreFromExternalSource(nBest, "Main");
+		return friend;
+	}
+
+	[Fact]
+	public void Me_GetsTheNewHighscore_AndTheAgentSubmitsItOnceMeIsSignedIn()
+	{
+		StartRun(true);
+		Assert.Equal("Me", Main.SocialPlayerManager.GetMe().GetFirstName(eSocialType.SOCIAL_SELF));
+		// the account the native plugin's sign-in reply adds to Me
+		Main.SocialPlayerManager.AddSocialPlayer(eSocialType.SOCIAL_NATIVE, new Dictionary<string, string> { { "id", "g1" }, { "username", "Tester" }, { "avatar", "" } }, true);
+		PlayRunToResults(2);
+
+		int nBest = Mathf.CeilToInt(Main.SaveDataPlayer.GetHighScore());
+		Assert.True(nBest > 0);
+		Assert.Equal(nBest, Main.SocialPlayerManager.GetMe().GetHighscore("Main"));
+		Assert.Contains(m_sNative + "SubmitScore(leaderboard_main_ID, " + nBest + ", 0)", AndroidJavaObject.StaticCalls);
+	}
+
+	[Fact]
+	public void Leaderboards_ShowMeWithMyBest_TheFacebookTeaser_AndMyNativeRank()
+	{
+		StartRun(true);
+		PlayRunToResults(1);
+		Run("click ContinueButton");
+		Run("wait 3");
+		OpenLeaderboards();
+
+		string sBest = Main.SocialPlayerManager.GetMe().GetHighscore("Main").ToString();
+		Assert.NotEqual("0", sBest);
+		List<string> texts = cHost.GetVisibleTexts();
+		Assert.Contains("FriendRankText: 1", texts);
+		Assert.Contains("FriendNameText: Me", texts);
+		Assert.Contains("FriendScoreText: " + sBest, texts);
+		Assert.Contains("FacebookLoginButtonText: LOG IN WITH FACEBOOK", texts);
+		Assert.Contains("GlobalRankText: " + Main.SocialPlayerManager.GetMyGlobalRank(), texts);
+		Assert.Contains("GlobalNameText: Me", texts);
+	}
+
+	[Fact]
+	public void FacebookLogin_AnswersCancelled_AndLoggingOutRemovesFacebookPlayers()
+	{
+		Boot();
+		Run("click AcceptButton");
+		AddFacebookFriend("f1", 5);
+		OpenLeaderboards();
+		Run("click FacebookLoginButton");
+		Run("wait 1");
+		Assert.False(Main.FacebookManager.IsLoggedIn());
+		Assert.Equal("Login cancelled by Player", Main.FacebookManager.GetLastResponse());
+		Assert.Contains("FacebookLoginButtonText: LOG IN WITH FACEBOOK", cHost.GetVisibleTexts());
+
+		Main.FacebookManager.CallFBLogout();
+		Assert.Equal(0, Main.SocialPlayerManager.GetNumberOfSocialPlayersForSocialService(eSocialType.SOCIAL_FACEBOOK));
+		Assert.Equal(1, Main.SocialPlayerManager.GetNumberOfSocialPlayers());
+	}
+
+	[Fact]
+	public void Achievements_ReachedBeforeTheEndOfARun_AreSubmittedThroughTheAgent()
+	{
+		StartRun(true);
+		Main.SaveDataComponentAchievements.SetAchievementProgress(ElneRex.SaveData.cSaveDataComponent_Achievements.cAchievements.eAchievements.ACHIEVEMENT_2);
+		PlayRunToResults(0);
+		Assert.Contains(m_sNative + "SubmitAchievementsBatch(achievement_2_ID, 100)", AndroidJavaObject.StaticCalls);
+	}
+
+	[Fact]
+	public void AFriendWithABetterScore_IsRankedAboveMe()
+	{
+		Boot();
+		Run("click AcceptButton");
+		cSocialPlayer friend = AddFacebookFriend("f1", 50);
+		Main.SocialPlayerManager.UpdateMyScore(20, "Main");
+		OpenLeaderboards();
+
+		Assert.Same(friend, Main.SocialPlayerManager.GetPlayerAtIndex(0));
+		Assert.Same(Main.SocialPlayerManager.GetMe(), Main.SocialPlayerManager.GetPlayerAtIndex(1));
+		List<string> texts = cHost.GetVisibleTexts();
+		Assert.Contains("FriendRankText: 2", texts);
+		Assert.Contains("FriendScoreText: 50", texts);
+		Assert.Contains("FriendScoreText: 20", texts);
+	}
+}
