@@ -14,10 +14,25 @@ public static class cHost
 	private static readonly List<string> m_Logs = new List<string>();
 	private static HashSet<string> m_ShownPages = new HashSet<string>();
 	private static Vector2 m_HoldPosition;
+	private static int m_nDeviceCalls;
 
-	public static void Boot()
+	// Options: --development starts a development build; --launch-extra KEY=VALUE launches the app from a notification with that extra
+	public static void Boot(params string[] options)
 	{
 		Engine.Reset();
+		for (int i = 0; i < options.Length; i++)
+		{
+			if (options[i] == "--development")
+			{
+				Debug.isDebugBuild = true;
+			}
+			else if (options[i] == "--launch-extra")
+			{
+				string[] extra = options[++i].Split('=', 2);
+				AndroidJavaObject.launchExtras = new Dictionary<string, object> { ["USERINFO_EXTRA"] = new Dictionary<string, object> { [extra[0]] = extra[1] } };
+			}
+		}
+		m_nDeviceCalls = 0;
 		Application.logMessageReceived -= OnLog;
 		Application.logMessageReceived += OnLog;
 		m_Logs.Clear();
@@ -30,7 +45,7 @@ public static class cHost
 	{
 		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-		Boot();
+		Boot(args);
 		Execute("wait 0", Console.Out);
 
 		string sLine;
@@ -91,6 +106,16 @@ public static class cHost
 				break;
 			case "slide":
 				GameObject.Find(words[1]).GetComponent<Slider>().value = float.Parse(words[2], CultureInfo.InvariantCulture);
+				Engine.Step();
+				break;
+			case "background":
+				Engine.Pause(true);
+				break;
+			case "foreground":
+				Engine.Pause(false);
+				break;
+			case "gui":
+				GUI.Press(sCommand.Substring(sCommand.IndexOf("gui") + 3).Trim());
 				Engine.Step();
 				break;
 			case "wait":
@@ -181,6 +206,44 @@ public static class cHost
 			output.WriteLine(log);
 		}
 		m_Logs.Clear();
+		ReportDevice(output);
+	}
+
+	// What the device was asked since the last command: alarms set (with their notification's extras), notifications
+	// cancelled, alerts shown, activities started (a share: the chooser's intent with its extras)
+	private static void ReportDevice(TextWriter output)
+	{
+		for (; m_nDeviceCalls < AndroidJavaObject.calls.Count; m_nDeviceCalls++)
+		{
+			AndroidJavaCall call = AndroidJavaObject.calls[m_nDeviceCalls];
+			if (call.method == "set" && call.args.Length == 3)
+			{
+				long nSeconds = ((long)call.args[1] - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + 500) / 1000;
+				output.WriteLine("device: alarm in " + nSeconds + " s, " + Extras(((AndroidJavaObject)call.args[2]).answeredBy.args[2]));
+			}
+			else if (call.method == "cancelAll" || call.method == "show")
+			{
+				output.WriteLine("device: " + call);
+			}
+			else if (call.method == "startActivity")
+			{
+				AndroidJavaObject chooser = (AndroidJavaObject)call.args[0];
+				output.WriteLine("device: startActivity " + Extras(chooser.answeredBy != null ? chooser.answeredBy.args[0] : chooser));
+			}
+		}
+	}
+
+	private static string Extras(object intent)
+	{
+		List<string> extras = new List<string>();
+		foreach (AndroidJavaCall call in AndroidJavaObject.calls.Where(c => c.target == intent && c.method == "putExtra"))
+		{
+			AndroidJavaObject value = call.args[1] as AndroidJavaObject;
+			// A shared file's content URI: the file's path
+			object file = value != null && value.answeredBy != null && value.answeredBy.method == "getUriForFile" ? value.answeredBy.args[2] : null;
+			extras.Add(call.args[0] + "=" + (file != null ? AndroidJavaObject.calls.First(c => c.target == file).args[0] : value != null ? value.className : call.args[1]));
+		}
+		return string.Join(", ", extras);
 	}
 
 	private static void PrintScreen(TextWriter output)
@@ -198,6 +261,10 @@ public static class cHost
 		foreach (cStackablePreview preview in UnityEngine.Object.FindObjectsOfType<cStackablePreview>())
 		{
 			output.WriteLine("  next " + preview.m_StackableType);
+		}
+		foreach (string text in GUI.texts)
+		{
+			output.WriteLine("  gui " + text);
 		}
 	}
 

@@ -38,6 +38,7 @@ public static partial class cScenes
 		resultsScreen.m_LevelUpPrizeButton.GetComponent<Button>().onClick.AddListener(resultsScreen.XPGiftButtonPressed);
 		resultsScreen.m_ContinueButton = Button(results, "ContinueButton", "CONTINUE", cButton.eButton.RESULTS_CONTINUE).gameObject;
 		resultsScreen.m_ContinueButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(0.0f, -700.0f);
+		Button(results, "ShareButton", "UI/General/Share", cButton.eButton.GAME_RESULT_SHARE).anchoredPosition = new Vector2(0.0f, -550.0f);
 
 		Transform unlock = Page(ui, cPage.ePage.UNLOCK_SCREEN, typeof(cUnlockScreen));
 		Button(unlock, "UnlockContinueButton", "CONTINUE", cButton.eButton.NONE).GetComponent<Button>().onClick.AddListener(unlock.GetComponent<cUnlockScreen>().ContinueButtonPressed);

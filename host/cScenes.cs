@@ -74,6 +74,7 @@ public static partial class cScenes
 
 		Get<ElneRex.RalsaTro>().m_VersionXML = Resources.Load<TextAsset>("Version");
 		JsonUtility.FromJsonOverwrite(Load("Sounds"), Get<cAudioManager>());
+		JsonUtility.FromJsonOverwrite(Load("Notifications"), Get<ElneRex.cUserNotificationManager>());
 		Get<cThemeManager>().m_CatThemes = m_CatThemes;
 		Get<cSaveDataComponent_Player>().m_SaveKey = "player.dat";
 		Get<cSaveDataComponent_Stats>().m_SaveKey = "stats.dat";
@@ -210,6 +211,7 @@ public static partial class cScenes
 
 		BuildResults(ui, title);
 		BuildSettings(ui, title);
+		BuildDevice();
 
 		foreach (cPage.ePage page in Enum.GetValues(typeof(cPage.ePage)))
 		{

@@ -84,6 +84,7 @@ public class cGameManager : MonoBehaviour
 
 				//The camera slides back from the menus' offset onto the stack
 				Main.CameraManager.SetCameraOffsetMode(false);
+				Main.AnalyticsManager.LogStartPlay();
 				m_State = eState.IN_GAME;
 				Main.CatStackManager.SetState(cCatStackManager.eState.INTRO);
 				break;

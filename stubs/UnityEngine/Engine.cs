@@ -36,7 +36,7 @@ namespace UnityEngine
 
 		// ---------------------------------------------------------------- the loop
 
-		/// <summary>One frame: fixed updates + physics, Update, coroutines and invokes, LateUpdate, canvases,
+		/// <summary>One frame: fixed updates + physics, Update, coroutines and invokes, LateUpdate, canvases, OnGUI,
 		/// end-of-frame coroutines, destroys, async operations (scene loads), PlayerPrefs written if changed.</summary>
 		public static void Step()
 		{
@@ -61,6 +61,7 @@ namespace UnityEngine
 				RunStarts();
 				Dispatch(m => m.LateUpdate);
 				Canvas.ForceUpdateCanvases();   // Unity lays canvases out before rendering
+				GUI.Repaint(() => Dispatch(m => m.OnGUI));   // OnGUI's repaint pass, once a frame (nothing is drawn)
 				Coroutines.Resume(Coroutines.Kind.EndOfFrame);
 				ProcessDestroys();
 				for (int i = 0; i < s_AsyncOps.Count; i++)
@@ -105,7 +106,7 @@ namespace UnityEngine
 		/// <summary>The app going to the background (true) or back (false): OnApplicationPause / OnApplicationFocus.</summary>
 		public static void Pause(bool paused)
 		{
-			if (paused) { Broadcast(m => m.OnApplicationFocus, false); Broadcast(m => m.OnApplicationPause, true); }
+			if (paused) { Broadcast(m => m.OnApplicationPause, true); Broadcast(m => m.OnApplicationFocus, false); }
 			else { Broadcast(m => m.OnApplicationPause, false); Broadcast(m => m.OnApplicationFocus, true); }
 		}
 
@@ -394,7 +395,7 @@ namespace UnityEngine
 	/// <summary>The Unity messages a type answers (found by reflection, most-derived declaration wins).</summary>
 	internal sealed class Messages
 	{
-		public MethodInfo Awake, OnEnable, Start, Update, FixedUpdate, LateUpdate, OnDisable, OnDestroy;
+		public MethodInfo Awake, OnEnable, Start, Update, FixedUpdate, LateUpdate, OnGUI, OnDisable, OnDestroy;
 		public MethodInfo OnApplicationPause, OnApplicationFocus, OnApplicationQuit, OnCollisionEnter2D;
 		public bool HasUpdates;
 		static readonly Dictionary<Type, Messages> s_Cache = new Dictionary<Type, Messages>();
@@ -405,14 +406,14 @@ namespace UnityEngine
 			m = new Messages
 			{
 				Awake = Find(t, "Awake"), OnEnable = Find(t, "OnEnable"), Start = Find(t, "Start"),
-				Update = Find(t, "Update"), FixedUpdate = Find(t, "FixedUpdate"), LateUpdate = Find(t, "LateUpdate"),
+				Update = Find(t, "Update"), FixedUpdate = Find(t, "FixedUpdate"), LateUpdate = Find(t, "LateUpdate"), OnGUI = Find(t, "OnGUI"),
 				OnDisable = Find(t, "OnDisable"), OnDestroy = Find(t, "OnDestroy"),
 				OnApplicationPause = Find(t, "OnApplicationPause", typeof(bool)),
 				OnApplicationFocus = Find(t, "OnApplicationFocus", typeof(bool)),
 				OnApplicationQuit = Find(t, "OnApplicationQuit"),
 				OnCollisionEnter2D = Find(t, "OnCollisionEnter2D", typeof(Collision2D)),
 			};
-			m.HasUpdates = m.Update != null || m.FixedUpdate != null || m.LateUpdate != null;
+			m.HasUpdates = m.Update != null || m.FixedUpdate != null || m.LateUpdate != null || m.OnGUI != null;
 			return s_Cache[t] = m;
 		}
 

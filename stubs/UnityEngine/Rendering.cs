@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine (Unity engine): rendering objects with no output — Renderer, SpriteRenderer, Material, Shader,
 // MaterialPropertyBlock, RenderSettings, Texture/Texture2D (sizes read from PNG/JPEG data, PNG written from the pixels),
-// Sprite, ShaderVariantCollection, GL and the immediate-mode GUI (GUI, GUILayout, Event: nothing is drawn, no button is
-// ever pressed). They keep their state so code can read it back. ParticleSystem, Animator and Animation run in simulated
+// Sprite, ShaderVariantCollection, GL and the immediate-mode GUI (GUI, GUILayout, Event: nothing is drawn; the texts laid
+// out are kept and a button is pressed by GUI.Press). They keep their state so code can read it back. ParticleSystem, Animator and Animation run in simulated
 // time (clip events are sent like Unity's animation events). Also two helpers shared by this area's stand-ins
 // (per-instance runtime state, CRC-32).
 using System;
@@ -793,7 +793,9 @@ namespace UnityEngine
 		}
 	}
 
-	// ---- Immediate-mode GUI: nothing is drawn and OnGUI is not sent; outside OnGUI the current event is a layout pass. ----
+	// ---- Immediate-mode GUI: nothing is drawn. OnGUI is sent once a frame as the repaint pass (outside it the current
+	// event is a layout pass); GUI and GUILayout keep what that pass laid out (GUI.texts) and answer a button pressed
+	// through GUI.Press once, in the next pass. ----
 
 	public enum EventType { MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6, Repaint = 7, Layout = 8 }
 
@@ -808,19 +810,52 @@ namespace UnityEngine
 	public class GUI
 	{
 		public delegate void WindowFunction(int id);
-		public static void Box(Rect position, string text) { }
+
+		/// <summary>Non-Unity: the boxes, windows, labels and [buttons] of the last OnGUI pass, in order.</summary>
+		public static readonly List<string> texts = new List<string>();
+		static string s_Pressed;
+
+		static GUI() { Engine.Resetting += () => { texts.Clear(); s_Pressed = null; }; }
+
+		/// <summary>Non-Unity: the player presses the IMGUI button with that text; it answers true in the next pass.</summary>
+		public static void Press(string text) { s_Pressed = text; }
+
+		internal static void Repaint(Action pass)
+		{
+			texts.Clear();
+			Event.current.type = EventType.Repaint;
+			try { pass(); }
+			finally { Event.current.type = EventType.Layout; }
+		}
+
+		internal static void Add(string text) { if (!string.IsNullOrEmpty(text)) texts.Add(text); }
+
+		internal static bool Pressed(string text)
+		{
+			Add("[" + text + "]");
+			if (s_Pressed != text) return false;
+			s_Pressed = null;
+			return true;
+		}
+
+		public static void Box(Rect position, string text) { Add(text); }
 		public static void DragWindow(Rect position) { }
 	}
 
 	public class GUILayout
 	{
-		public static void Label(string text, params GUILayoutOption[] options) { }
-		public static bool Button(string text, params GUILayoutOption[] options) => false;
+		public static void Label(string text, params GUILayoutOption[] options) { GUI.Add(text); }
+		public static bool Button(string text, params GUILayoutOption[] options) => GUI.Pressed(text);
 		public static void Space(float pixels) { }
 		public static void BeginHorizontal(params GUILayoutOption[] options) { }
 		public static void EndHorizontal() { }
 		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) => scrollPosition;
 		public static void EndScrollView() { }
-		public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options) => screenRect;
+		public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options)
+		{
+			GUI.Add(text);
+			func(id);
+			return screenRect;
+		}
 	}
 }

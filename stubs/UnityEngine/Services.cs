@@ -155,12 +155,13 @@ namespace UnityEngine
 			if (h != null) h(condition, stack, type);
 			else if (type != LogType.Log) Console.Error.WriteLine(type + ": " + condition);
 		}
-		internal static void Reset() { internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; targetFrameRate = -1; quitting = null; }
+		internal static void Reset() { internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; targetFrameRate = -1; quitting = null; Debug.isDebugBuild = false; }
 	}
 
 	public static class Debug
 	{
-		public static bool isDebugBuild => false;
+		/// <summary>A development build: false unless the host starts one (set after Engine.Reset).</summary>
+		public static bool isDebugBuild { get; set; }
 		public static void Log(object message) => Write(LogType.Log, message);
 		public static void Log(object message, Object context) => Write(LogType.Log, message);
 		public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));

@@ -20,9 +20,9 @@ public abstract class GameTestBase : IDisposable
 		Directory.Delete(m_sDataPath, true);
 	}
 
-	protected void Boot()
+	protected void Boot(params string[] options)
 	{
-		cHost.Boot();
+		cHost.Boot(options);
 		Assert.True(Engine.RunUntil(() => cHost.GetActivePages().Contains("GENERIC_TITLE_SCREEN"), 10.0f), "the title page never showed");
 		Run("wait 1");
 	}
