@@ -114,6 +114,10 @@ public static class cHost
 			case "foreground":
 				Engine.Pause(false);
 				break;
+			case "alert":
+				PressAlertButton(sCommand.Substring(sCommand.IndexOf("alert") + 5).Trim(), output);
+				Engine.Step();
+				break;
 			case "gui":
 				GUI.Press(sCommand.Substring(sCommand.IndexOf("gui") + 3).Trim());
 				Engine.Step();
@@ -221,16 +225,34 @@ public static class cHost
 				long nSeconds = ((long)call.args[1] - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + 500) / 1000;
 				output.WriteLine("device: alarm in " + nSeconds + " s, " + Extras(((AndroidJavaObject)call.args[2]).answeredBy.args[2]));
 			}
-			else if (call.method == "cancelAll" || call.method == "show")
+			else if (call.method == "cancelAll")
 			{
 				output.WriteLine("device: " + call);
 			}
+			else if (call.method == "show")
+			{
+				output.WriteLine("device: alert " + string.Join(" ", AndroidJavaObject.calls.Where(c => c.target == call.target && (c.method == "setButton" || c.method.StartsWith("set") && c.args[0] is string)).Select(c => c.method == "setButton" ? "[" + c.args[1] + "]" : c.args[0])));
+			}
 			else if (call.method == "startActivity")
 			{
-				AndroidJavaObject chooser = (AndroidJavaObject)call.args[0];
-				output.WriteLine("device: startActivity " + Extras(chooser.answeredBy != null ? chooser.answeredBy.args[0] : chooser));
+				// A share is a chooser over the intent with the extras; another intent names its action
+				AndroidJavaObject intent = (AndroidJavaObject)call.args[0];
+				output.WriteLine("device: startActivity " + (intent.answeredBy != null ? Extras(intent.answeredBy.args[0]) : string.Join(" ", AndroidJavaObject.calls.First(c => c.target == intent).args.OfType<string>())));
 			}
 		}
+	}
+
+	// The player presses the button with that text on the device's last alert shown (its listener tells the game)
+	private static void PressAlertButton(string sText, TextWriter output)
+	{
+		AndroidJavaCall show = AndroidJavaObject.calls.LastOrDefault(c => c.method == "show");
+		AndroidJavaCall button = show == null ? null : AndroidJavaObject.calls.LastOrDefault(c => c.target == show.target && c.method == "setButton" && (string)c.args[1] == sText);
+		if (button == null)
+		{
+			output.WriteLine("no alert button: " + sText);
+			return;
+		}
+		((AndroidJavaProxy)button.args[2]).Invoke("onClick", new object[] { show.target, button.args[0] });
 	}
 
 	private static string Extras(object intent)

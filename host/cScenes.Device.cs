@@ -1,10 +1,12 @@
 using UnityEngine;
 
-// A development build's debug tools in the "Main" scene: the IMGUI debug bar with its FPS window.
+// The device's side of the scenes: the native bridge's object takes the name the native callbacks are sent to
+// ("RalsaTro"), and a development build has the IMGUI debug bar with its FPS window in the "Main" scene.
 public static partial class cScenes
 {
 	private static void BuildDevice()
 	{
+		Get<ElneRex.RalsaTro>().gameObject.name = "RalsaTro";
 		if (!Debug.isDebugBuild)
 		{
 			return;

@@ -5,11 +5,12 @@
 // the cache folder (Application.temporaryCachePath), a static string constant (its own name), the package's declared
 // FileProvider (as the app's manifest declares one for sharing images), the launch intent's
 // extras (LauncherActivity.intentExtras, given by the host) read through get/getBundle/keySet/toArray/toString,
-// and runOnUiThread, which runs the runnable at once.
+// runOnUiThread, which runs the runnable at once, and UnitySendMessage, which sends the message to the GameObject of that name.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -82,6 +83,7 @@ namespace UnityEngine
 			switch (member)
 			{
 				case "runOnUiThread": ((AndroidJavaRunnable)key)(); return default(T);
+				case "UnitySendMessage": GameObject.Find((string)key)?.SendMessage((string)args[1], args[2]); return default(T);
 				case "getPackageName": return t == typeof(string) ? (T)(object)Application.identifier : (T)(object)new AndroidJavaObject(call, Application.identifier);
 				case "currentTimeMillis": return (T)(object)DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 				case "getPath": return (T)(object)Application.temporaryCachePath;
@@ -119,7 +121,12 @@ namespace UnityEngine
 
 		public AndroidJavaProxy(string javaInterface) { this.javaInterface = new AndroidJavaClass(javaInterface); }
 
-		// Java would call the interface's methods through here; with no JVM nothing calls it.
-		public virtual AndroidJavaObject Invoke(string methodName, object[] args) => null;
+		// Java calls the interface's methods through here (the device: a dialog's button pressed); as in Unity, the proxy's
+		// own method of that name is called by reflection.
+		public virtual AndroidJavaObject Invoke(string methodName, object[] args)
+		{
+			GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, args);
+			return null;
+		}
 	}
 }
