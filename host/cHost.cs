@@ -15,14 +15,29 @@ public static class cHost
 	private static readonly List<string> m_Logs = new List<string>();
 	private static HashSet<string> m_ShownPages = new HashSet<string>();
 	private static Vector2 m_HoldPosition;
+	private static int m_nDeviceCalls;
 
-	public static void Boot()
+	// Options: --development starts a development build; --launch-extra KEY=VALUE launches the app from a notification with that extra
+	public static void Boot(params string[] options)
 	{
 		Engine.Reset();
 		// As a fresh start of the app (Unity starts with fresh static state): the native social registry forgets the last start's agent
 		Type registry = typeof(ElneRex.ZendeNor.cNativeSocial);
 		registry.GetField("g_Agent", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Activator.CreateInstance(registry.Assembly.GetType("ElneRex.ZendeNor.NoNativeSocialAgent")));
 		registry.GetField("g_WaitingList", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new List<Action>());
+		for (int i = 0; i < options.Length; i++)
+		{
+			if (options[i] == "--development")
+			{
+				Debug.isDebugBuild = true;
+			}
+			else if (options[i] == "--launch-extra")
+			{
+				string[] extra = options[++i].Split('=', 2);
+				AndroidJavaObject.launchExtras = new Dictionary<string, object> { ["USERINFO_EXTRA"] = new Dictionary<string, object> { [extra[0]] = extra[1] } };
+			}
+		}
+		m_nDeviceCalls = 0;
 		Application.logMessageReceived -= OnLog;
 		Application.logMessageReceived += OnLog;
 		m_Logs.Clear();
@@ -35,7 +50,7 @@ public static class cHost
 	{
 		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-		Boot();
+		Boot(args);
 		Execute("wait 0", Console.Out);
 
 		string sLine;
@@ -96,6 +111,20 @@ public static class cHost
 				break;
 			case "slide":
 				GameObject.Find(words[1]).GetComponent<Slider>().value = float.Parse(words[2], CultureInfo.InvariantCulture);
+				Engine.Step();
+				break;
+			case "background":
+				Engine.Pause(true);
+				break;
+			case "foreground":
+				Engine.Pause(false);
+				break;
+			case "alert":
+				PressAlertButton(sCommand.Substring(sCommand.IndexOf("alert") + 5).Trim(), output);
+				Engine.Step();
+				break;
+			case "gui":
+				GUI.Press(sCommand.Substring(sCommand.IndexOf("gui") + 3).Trim());
 				Engine.Step();
 				break;
 			case "wait":
@@ -186,6 +215,62 @@ public static class cHost
 			output.WriteLine(log);
 		}
 		m_Logs.Clear();
+		ReportDevice(output);
+	}
+
+	// What the device was asked since the last command: alarms set (with their notification's extras), notifications
+	// cancelled, alerts shown, activities started (a share: the chooser's intent with its extras)
+	private static void ReportDevice(TextWriter output)
+	{
+		for (; m_nDeviceCalls < AndroidJavaObject.calls.Count; m_nDeviceCalls++)
+		{
+			AndroidJavaCall call = AndroidJavaObject.calls[m_nDeviceCalls];
+			if (call.method == "set" && call.args.Length == 3)
+			{
+				long nSeconds = ((long)call.args[1] - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + 500) / 1000;
+				output.WriteLine("device: alarm in " + nSeconds + " s, " + Extras(((AndroidJavaObject)call.args[2]).answeredBy.args[2]));
+			}
+			else if (call.method == "cancelAll")
+			{
+				output.WriteLine("device: " + call);
+			}
+			else if (call.method == "show")
+			{
+				output.WriteLine("device: alert " + string.Join(" ", AndroidJavaObject.calls.Where(c => c.target == call.target && (c.method == "setButton" || c.method.StartsWith("set") && c.args[0] is string)).Select(c => c.method == "setButton" ? "[" + c.args[1] + "]" : c.args[0])));
+			}
+			else if (call.method == "startActivity")
+			{
+				// A share is a chooser over the intent with the extras; another intent names its action
+				AndroidJavaObject intent = (AndroidJavaObject)call.args[0];
+				output.WriteLine("device: startActivity " + (intent.answeredBy != null ? Extras(intent.answeredBy.args[0]) : string.Join(" ", AndroidJavaObject.calls.First(c => c.target == intent).args.OfType<string>())));
+			}
+		}
+	}
+
+	// The player presses the button with that text on the device's last alert shown (its listener tells the game)
+	private static void PressAlertButton(string sText, TextWriter output)
+	{
+		AndroidJavaCall show = AndroidJavaObject.calls.LastOrDefault(c => c.method == "show");
+		AndroidJavaCall button = show == null ? null : AndroidJavaObject.calls.LastOrDefault(c => c.target == show.target && c.method == "setButton" && (string)c.args[1] == sText);
+		if (button == null)
+		{
+			output.WriteLine("no alert button: " + sText);
+			return;
+		}
+		((AndroidJavaProxy)button.args[2]).Invoke("onClick", new object[] { show.target, button.args[0] });
+	}
+
+	private static string Extras(object intent)
+	{
+		List<string> extras = new List<string>();
+		foreach (AndroidJavaCall call in AndroidJavaObject.calls.Where(c => c.target == intent && c.method == "putExtra"))
+		{
+			AndroidJavaObject value = call.args[1] as AndroidJavaObject;
+			// A shared file's content URI: the file's path
+			object file = value != null && value.answeredBy != null && value.answeredBy.method == "getUriForFile" ? value.answeredBy.args[2] : null;
+			extras.Add(call.args[0] + "=" + (file != null ? AndroidJavaObject.calls.First(c => c.target == file).args[0] : value != null ? value.className : call.args[1]));
+		}
+		return string.Join(", ", extras);
 	}
 
 	private static void PrintScreen(TextWriter output)
@@ -207,6 +292,10 @@ public static class cHost
 		if (global::Main.AdFrameworkInterface && global::Main.AdFrameworkInterface.IsActive())
 		{
 			output.WriteLine("  advert playing");
+		}
+		foreach (string text in GUI.texts)
+		{
+			output.WriteLine("  gui " + text);
 		}
 	}
 

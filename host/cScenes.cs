@@ -82,6 +82,7 @@ public static partial class cScenes
 
 		Get<ElneRex.RalsaTro>().m_VersionXML = Resources.Load<TextAsset>("Version");
 		JsonUtility.FromJsonOverwrite(Load("Sounds"), Get<cAudioManager>());
+		JsonUtility.FromJsonOverwrite(Load("Notifications"), Get<ElneRex.cUserNotificationManager>());
 		Get<cThemeManager>().m_CatThemes = m_CatThemes;
 		Get<cSaveDataComponent_Player>().m_SaveKey = "player.dat";
 		Get<cSaveDataComponent_Stats>().m_SaveKey = "stats.dat";
@@ -220,6 +221,7 @@ public static partial class cScenes
 		BuildAds(ui);
 		BuildSettings(ui, title);
 		BuildSocial(ui, title);
+		BuildDevice();
 
 		foreach (cPage.ePage page in Enum.GetValues(typeof(cPage.ePage)))
 		{

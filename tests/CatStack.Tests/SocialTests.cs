@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using ElneRex.ZendeNor;
 using UnityEngine;
 using Xunit;
@@ -35,7 +36,7 @@ public class SocialTests : GameTestBase
 		int nBest = Mathf.CeilToInt(Main.SaveDataPlayer.GetHighScore());
 		Assert.True(nBest > 0);
 		Assert.Equal(nBest, Main.SocialPlayerManager.GetMe().GetHighscore("Main"));
-		Assert.Contains(m_sNative + "SubmitScore(leaderboard_main_ID, " + nBest + ", 0)", AndroidJavaObject.StaticCalls);
+		Assert.Contains(m_sNative + "SubmitScore(leaderboard_main_ID, " + nBest + ", 0)", AndroidJavaObject.calls.Select(call => call.ToString()));
 	}
 
 	[Fact]
@@ -82,7 +83,7 @@ public class SocialTests : GameTestBase
 		StartRun(true);
 		Main.SaveDataComponentAchievements.SetAchievementProgress(ElneRex.SaveData.cSaveDataComponent_Achievements.cAchievements.eAchievements.ACHIEVEMENT_2);
 		PlayRunToResults(0);
-		Assert.Contains(m_sNative + "SubmitAchievementsBatch(achievement_2_ID, 100)", AndroidJavaObject.StaticCalls);
+		Assert.Contains(m_sNative + "SubmitAchievementsBatch(achievement_2_ID, 100)", AndroidJavaObject.calls.Select(call => call.ToString()));
 	}
 
 	[Fact]
