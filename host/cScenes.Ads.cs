@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 // The adverts' pages in the "Main" scene: the continue offer with its countdown and video, the video-loading
-// page, the no-video popup, and the results page's double-XP video.
+// page, the no-video popup, the results page's double-XP video, and a development build's ads test page.
 public static partial class cScenes
 {
 	private static void BuildAds(GameObject ui)
@@ -31,6 +31,14 @@ public static partial class cScenes
 		disableAds.m_eControllingPage = cPage.ePage.NO_ADVERTS_SCREEN;
 		disableAds.m_VideoButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(0.0f, -300.0f);
 		disableAds.m_VideoButton.GetComponent<Button>().onClick.AddListener(disableAds.AttemptToWatchVideo);
+
+		// A development build shows the ads test page over the game: the network's block times, caches and counts
+		if (Debug.isDebugBuild)
+		{
+			GameObject adsTest = Ui("AdsTestScreen", ui.transform);
+			adsTest.AddComponent<cAdsTestScreen>();
+			adsTest.AddComponent<cDebugAdLocationScreen>();
+		}
 
 		Transform results = ui.transform.Find(cPage.ePage.RESULTS_SCREEN.ToString());
 		cVideoAdController doubleXP = VideoController(results, cVideoAdsManager.eAdType.DOUBLE_REWARD, Button(results, "DoubleXPButton", "x2", cButton.eButton.NONE).gameObject);

@@ -109,4 +109,15 @@ public class AdvertTests : GameTestBase
 		Assert.InRange(Main.AdFrameworkInterface.GetInterstitialBlockTime(), 29 * 60, 30 * 60);
 		Assert.False(Main.AdFrameworkInterface.CanShowInterstitial("GameOver_Int"));
 	}
+
+	[Fact]
+	public void AdsTestPage_InADevelopmentBuild_ShowsTheNetworksBlockTimesCachesAndCounts()
+	{
+		Boot("--development");
+		Run("click AcceptButton");
+		Main.AdFrameworkInterface.SetInterstitialBlockTime(90);
+		Run("wait 1.5");
+		Assert.Contains("StatInfo_Interstitial: Payment blocked: false\nSkip count; 0\nBlock time: 89\nAvailable time: 89\nRemaining: -1 Cached: true", cHost.GetVisibleTexts());
+		Assert.Contains("StatInfo_Videos: Can show: true\nAvailable time: 0\nRemaining: -1 Cached: true", cHost.GetVisibleTexts());
+	}
 }
