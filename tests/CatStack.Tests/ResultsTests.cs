@@ -50,7 +50,7 @@ public class ResultsTests : GameTestBase
 
 		Assert.Equal(2, Main.SaveDataPlayer.GetPlayerLevel());
 		Assert.Equal(Main.CatStackManager.GetXPEarnedThisRun() - 5, Main.SaveDataPlayer.GetXP());
-		Assert.Contains("XPBarLevelText: 3", cHost.GetVisibleTexts());
+		Assert.Contains("XPBarLevelText: 2", cHost.GetVisibleTexts());
 		Assert.Equal((float)Main.SaveDataPlayer.GetXP() / Main.GameConfig.GetLevelXP(2), XPFill(Main.ResultsScreen.m_XPBar), 2);
 		Assert.Contains("GiftButtonText: Tap to open", cHost.GetVisibleTexts());
 

@@ -168,7 +168,7 @@ public class cXpBar : MonoBehaviour
 		}
 		if (m_LevelText)
 		{
-			m_LevelText.SetText((m_nLevel + 1).ToString());
+			m_LevelText.SetText(m_nLevel.ToString());
 		}
 	}
 }
