@@ -93,6 +93,10 @@ public static class cHost
 				GameObject.Find(words[1]).GetComponent<Slider>().value = float.Parse(words[2], CultureInfo.InvariantCulture);
 				Engine.Step();
 				break;
+			case "background":
+			case "foreground":
+				Engine.Pause(words[0] == "background");
+				break;
 			case "wait":
 				Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
 				break;

@@ -105,8 +105,8 @@ namespace UnityEngine
 		/// <summary>The app going to the background (true) or back (false): OnApplicationPause / OnApplicationFocus.</summary>
 		public static void Pause(bool paused)
 		{
-			if (paused) { Broadcast(m => m.OnApplicationFocus, false); Broadcast(m => m.OnApplicationPause, true); }
-			else { Broadcast(m => m.OnApplicationPause, false); Broadcast(m => m.OnApplicationFocus, true); }
+			if (paused) { Broadcast(m => m.OnApplicationPause, true); Broadcast(m => m.OnApplicationFocus, false); }
+			else { Broadcast(m => m.OnApplicationFocus, true); Broadcast(m => m.OnApplicationPause, false); }
 		}
 
 		/// <summary>Forgets every object, scene, time, input and setting, so a test can boot again.</summary>
