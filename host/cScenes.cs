@@ -218,6 +218,7 @@ public static partial class cScenes
 
 		BuildResults(ui, title);
 		BuildAds(ui);
+		BuildStore(ui, title);
 		BuildSettings(ui, title);
 
 		foreach (cPage.ePage page in Enum.GetValues(typeof(cPage.ePage)))

@@ -145,7 +145,7 @@ public class cVideoAdsManager : MonoBehaviour
 
     public void GiveVideoReward(eAdType adType, int nReward)
     {
-        if (m_CurrentAdType == eAdType.DISABLE_ADS)
+        if (adType == eAdType.DISABLE_ADS)
         {
             // These need to be set separately
             Main.AdFrameworkInterface.SetInterstitialBlockTime(nReward * 60); // minutes to seconds
@@ -153,33 +153,33 @@ public class cVideoAdsManager : MonoBehaviour
 
             Main.AnalyticsManager.LogAdvertRemovalScreen(cAnalyticsManager.eAdvertRemoval.Video);
         }
-        else if (m_CurrentAdType == eAdType.FREE_COINS)
+        else if (adType == eAdType.FREE_COINS)
         {
             Main.Coins.DepositReward(nReward, "Video Reward");
         }
-        else if (m_CurrentAdType == eAdType.DOUBLE_REWARD)
+        else if (adType == eAdType.DOUBLE_REWARD)
         {
             Main.ResultsScreen.OnRewardDoubled();
         }
-        else if (m_CurrentAdType == eAdType.SKIP_CHALLENGE)
+        else if (adType == eAdType.SKIP_CHALLENGE)
         {
             Main.ChallengeManager.RefreshChallenges();
             Main.ChallengeScreen.RefreshChallengeUI();
         }
-        else if (m_CurrentAdType == eAdType.REFRESH_CHALLENGES)
+        else if (adType == eAdType.REFRESH_CHALLENGES)
         {
             Main.ChallengeManager.RefreshChallenges();
             Main.ChallengeScreen.RefreshChallengeUI();
         }
-        else if (m_CurrentAdType == eAdType.ADDITIONAL_UNLOCK_PRIZE)
+        else if (adType == eAdType.ADDITIONAL_UNLOCK_PRIZE)
         {
             Main.UnlockScreen.UnlockAdditionalPrize();
         } 
-        else if (m_CurrentAdType == eAdType.RANDOM_SKIN)
+        else if (adType == eAdType.RANDOM_SKIN)
         {
             Main.StoreScreen.OnRewardVideoWatched(nReward);
         }
-        else if (m_CurrentAdType == eAdType.CONTINUE_GAME)
+        else if (adType == eAdType.CONTINUE_GAME)
         {
             if( nReward != 0 ) // Dont log test videos
             {
