@@ -285,7 +285,7 @@ public static class cHost
 			Vector3 position = piece.transform.position;
 			output.WriteLine(string.Format(CultureInfo.InvariantCulture, "  piece {0} at ({1:F1}, {2:F1}), angle {3:F0}", piece.m_StackableType, position.x, position.y, piece.GetAngle()));
 		}
-		foreach (cStackablePreview preview in UnityEngine.Object.FindObjectsOfType<cStackablePreview>())
+		foreach (cStackablePreview preview in global::Main.HUDScreen.m_NextStackablePreviewHolder.GetComponentsInChildren<cStackablePreview>())
 		{
 			output.WriteLine("  next " + preview.m_StackableType);
 		}

@@ -219,6 +219,7 @@ public static partial class cScenes
 
 		BuildResults(ui, title);
 		BuildAds(ui);
+		BuildStore(ui, title);
 		BuildSettings(ui, title);
 		BuildSocial(ui, title);
 		BuildDevice();

@@ -107,7 +107,7 @@ namespace UnityEngine
 		public static void Pause(bool paused)
 		{
 			if (paused) { Broadcast(m => m.OnApplicationPause, true); Broadcast(m => m.OnApplicationFocus, false); }
-			else { Broadcast(m => m.OnApplicationPause, false); Broadcast(m => m.OnApplicationFocus, true); }
+			else { Broadcast(m => m.OnApplicationFocus, true); Broadcast(m => m.OnApplicationPause, false); }
 		}
 
 		/// <summary>Forgets every object, scene, time, input and setting, so a test can boot again.</summary>
