@@ -190,6 +190,13 @@ public static class cHost
 		{
 			output.WriteLine("  " + text.Replace("\n", " / "));
 		}
+		foreach (Slider slider in UnityEngine.Object.FindObjectsOfType<Slider>())
+		{
+			if (slider.gameObject.activeInHierarchy)
+			{
+				output.WriteLine(string.Format(CultureInfo.InvariantCulture, "  {0}: {1:F2}", slider.name, slider.value));
+			}
+		}
 		foreach (cStackable piece in UnityEngine.Object.FindObjectsOfType<cStackable>())
 		{
 			Vector3 position = piece.transform.position;

@@ -32,6 +32,7 @@ public static partial class cScenes
 		Engine.ExecutionOrder[typeof(cSaveDataComponent_Stats)] = -100;
 		Engine.ExecutionOrder[typeof(ElneRex.SaveData.cSaveDataComponent_Achievements)] = -100;
 		Engine.ExecutionOrder[typeof(ElneRex.SaveData.cSaveDataManager)] = -90;
+		Engine.ExecutionOrder[typeof(cChallengeManager)] = -85;
 		Engine.ExecutionOrder[typeof(cCatStackManager)] = -80;
 		Engine.ExecutionOrder[typeof(cBackgroundManager)] = -70;
 		Engine.ExecutionOrder[typeof(cUIManager)] = -60;
@@ -218,6 +219,7 @@ public static partial class cScenes
 
 		BuildResults(ui, title);
 		BuildAds(ui);
+		BuildChallenges(ui);
 		BuildSettings(ui, title);
 
 		foreach (cPage.ePage page in Enum.GetValues(typeof(cPage.ePage)))
