@@ -197,6 +197,13 @@ public static class cHost
 				output.WriteLine(string.Format(CultureInfo.InvariantCulture, "  {0}: {1:F2}", slider.name, slider.value));
 			}
 		}
+		foreach (Image image in UnityEngine.Object.FindObjectsOfType<Image>())
+		{
+			if (image.type == Image.Type.Filled && image.isActiveAndEnabled)
+			{
+				output.WriteLine(string.Format(CultureInfo.InvariantCulture, "  {0}: {1:F2} full", image.name, image.fillAmount));
+			}
+		}
 		foreach (cStackable piece in UnityEngine.Object.FindObjectsOfType<cStackable>())
 		{
 			Vector3 position = piece.transform.position;

@@ -86,20 +86,26 @@ public class ChallengeTests : GameTestBase
 	public void CollectingThePrize_FillsTheXPBar_AndIsSaved()
 	{
 		BootWithChallenges(0, 0, 5, true);
-		Assert.Contains("CollectButtonText: Collect", cHost.GetVisibleTexts());
+		Run("tap");
+		Run("wait 2");
+		PlayRunToResults(1);
+		Run("click ContinueButton");
+		Run("wait 3");
+		int nXP = Main.SaveDataPlayer.GetXP();
 		int nLevelXP = Main.GameConfig.GetLevelXP(1);
 		int nPrize = (int)(nLevelXP * Main.GameConfig.m_fChallengeXpReward_LevelXPMultiplier);
-		Assert.Equal(0.0f, Main.m_TopBarXpBar.m_FillImage.fillAmount);
+		Assert.Equal((float)nXP / nLevelXP, Main.m_TopBarXpBar.m_FillImage.fillAmount, 3);
+		Assert.Contains("CollectButtonText: Collect", cHost.GetVisibleTexts());
 
 		Run("click CollectButton");
-		Assert.Equal(nPrize, Main.SaveDataPlayer.GetXP());
+		Assert.Equal(nXP + nPrize, Main.SaveDataPlayer.GetXP());
 		Assert.DoesNotContain("CollectButtonText: Collect", cHost.GetVisibleTexts());
 		Assert.Equal("ChallengeText: Stack 5 cats", ChallengeText());
 		Run("wait 3");
-		Assert.Equal((float)nPrize / nLevelXP, Main.m_TopBarXpBar.m_FillImage.fillAmount, 3);
+		Assert.Equal((float)(nXP + nPrize) / nLevelXP, Main.m_TopBarXpBar.m_FillImage.fillAmount, 3);
 
 		Boot();
-		Assert.Equal(nPrize, Main.SaveDataPlayer.GetXP());
+		Assert.Equal(nXP + nPrize, Main.SaveDataPlayer.GetXP());
 		Assert.Equal(1, Main.SaveDataPlayer.GetTotalChallengesComplete());
 		Assert.Equal("ChallengeText: Stack 5 cats", ChallengeText());
 	}

@@ -37,6 +37,15 @@ public class cXpBar : MonoBehaviour
 		}
 	}
 
+	//The title's bar shows the saved XP each time the title comes back
+	void OnEnable()
+	{
+		if (m_bTopBar && !m_bFilling)
+		{
+			Refresh(Main.SaveDataPlayer.GetPlayerLevel(), Main.SaveDataPlayer.GetXP());
+		}
+	}
+
 	void Start()
 	{
 		if (m_bTopBar)
@@ -44,10 +53,6 @@ public class cXpBar : MonoBehaviour
 			if (m_PickupDestination)
 			{
 				m_PickupDestination.m_OnPickupKilledEvent += Main.ChallengeManager.IncreaseChallengePrizeRewardBar;
-			}
-			if (!m_bFilling)
-			{
-				Refresh(Main.SaveDataPlayer.GetPlayerLevel(), Main.SaveDataPlayer.GetXP());
 			}
 		}
 		else if (m_PickupDestination && IsResultsBar())
