@@ -203,6 +203,17 @@ public static class cHost
 		{
 			output.WriteLine("  advert playing");
 		}
+		foreach (UnityEngine.Video.VideoPlayer video in UnityEngine.Object.FindObjectsOfType<UnityEngine.Video.VideoPlayer>())
+		{
+			if (video.isPlaying)
+			{
+				output.WriteLine("  video playing: " + Path.GetFileName(video.url));
+			}
+		}
+		if (global::Main.RalsaTro && global::Main.RalsaTro.IsShowingNativeMessage())
+		{
+			output.WriteLine("  alert: " + global::Main.RalsaTro.GetLastShownNativeMessage());
+		}
 	}
 
 	private static void OnLog(string sCondition, string sStackTrace, LogType type)

@@ -74,6 +74,7 @@ public static partial class cScenes
 		adsData.m_FileType = ElneRex.RemoteData.cRemoteData.eFileType.JSON;
 		adsData.m_SaveAsFileName = "ffads01.dat";
 		Get<AdFrameworkManager>().m_RemoteDataName = adsData.m_CRCName;
+		BuildRemoteData(managers);
 
 		// The audio manager keeps its own root (it marks it DontDestroyOnLoad) rather than riding on a scene's listener
 		cAudioManager audioManager = Share(new GameObject("AudioManager").AddComponent<cAudioManager>());
@@ -218,6 +219,7 @@ public static partial class cScenes
 
 		BuildResults(ui, title);
 		BuildAds(ui);
+		BuildRemoteUI(ui);
 		BuildSettings(ui, title);
 
 		foreach (cPage.ePage page in Enum.GetValues(typeof(cPage.ePage)))

@@ -101,6 +101,7 @@ public class cGameManager : MonoBehaviour
 		else
 		{
 			StartState(followOnState);
+			Main.FFMessageManager.ShowInterstitial();
 		}
 	}
 

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine (Unity engine): the Android Java bridge (AndroidJavaObject, AndroidJavaClass, AndroidJavaProxy).
 // No Android device or JVM is here: calls do nothing and answer the type's default (null for strings), an inert
 // AndroidJavaObject for object results and an empty array for array results, so the calling code runs on.
+// No app is installed on this absent device: PackageManager.getLaunchIntentForPackage answers null.
 using System;
 
 namespace UnityEngine
@@ -21,7 +22,7 @@ namespace UnityEngine
 		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
 
 		public void Call(string methodName, params object[] args) { }
-		public T Call<T>(string methodName, params object[] args) => Answer<T>();
+		public T Call<T>(string methodName, params object[] args) => methodName == "getLaunchIntentForPackage" ? default(T) : Answer<T>();
 		public void CallStatic(string methodName, params object[] args) { }
 		public T CallStatic<T>(string methodName, params object[] args) => Answer<T>();
 		public T Get<T>(string fieldName) => Answer<T>();

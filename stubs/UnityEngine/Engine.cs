@@ -113,6 +113,9 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			PlayerPrefs.Flush(true);
+			// The session ends as a player's does: every object is destroyed (OnDisable, OnDestroy), so what they subscribed to lets go
+			foreach (var go in s_GameObjects.ToArray())
+				if (!go.m_Destroyed && go.transform.m_Parent == null) DestroyGameObject(go);
 			foreach (var go in s_GameObjects.ToArray())
 			{
 				go.m_Destroyed = true;

@@ -1,14 +1,10 @@
-// Stand-in for UnityEngine (Unity engine): WWW and WWWForm. Real HTTP requests through HttpClient on a background task;
-// the coroutine that yields the WWW resumes once isDone (polled by the player loop, nothing blocks). Local files
-// (file:// URLs and plain paths) and the hosts listed in UnityEngine.Networking.LocalHosts (the project's CDN, served
-// from a folder on this machine) are read at once; a missing file answers "404 Not Found".
+// Stand-in for UnityEngine (Unity engine): WWW and WWWForm. No real address is called: local files (file:// URLs and
+// plain paths) and the hosts listed in UnityEngine.Networking.LocalHosts (the project's CDN, served from a folder on
+// this machine) are read at once, a missing file answering "404 Not Found"; any other host is unreachable.
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net.Http;
 using System.Text;
-using System.Threading;
-using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
@@ -24,11 +20,9 @@ namespace UnityEngine.Networking
 		}
 	}
 
-	// One request, shared by WWW: completed either at once (local) or by a background task.
+	// One request, shared by WWW: completed at once.
 	internal sealed class WebFetch
 	{
-		static readonly HttpClient s_Client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
-
 		volatile bool m_bDone;
 		public bool done => m_bDone;
 		public string error;
@@ -53,7 +47,7 @@ namespace UnityEngine.Networking
 				f.ReadFile(Path.Combine(folder, Uri.UnescapeDataString(uri.AbsolutePath).TrimStart('/')), 200);
 				return f;
 			}
-			Task.Run(() => f.Send(method, uri, body, headers, timeoutSeconds));
+			f.Finish(null, 0, "Cannot resolve destination host");
 			return f;
 		}
 
@@ -61,43 +55,6 @@ namespace UnityEngine.Networking
 		{
 			if (File.Exists(path)) Finish(File.ReadAllBytes(path), okCode, null);
 			else Finish(null, 404, okCode == 0 ? "Cannot open file " + path : "404 Not Found");
-		}
-
-		async Task Send(string method, Uri uri, byte[] body, IDictionary<string, string> reqHeaders, int timeoutSeconds)
-		{
-			try
-			{
-				using (var cts = new CancellationTokenSource())
-				using (var req = new HttpRequestMessage(new HttpMethod(method), uri))
-				{
-					if (timeoutSeconds > 0) cts.CancelAfter(TimeSpan.FromSeconds(timeoutSeconds));
-					if (body != null) req.Content = new ByteArrayContent(body);
-					if (reqHeaders != null)
-					{
-						foreach (var h in reqHeaders)
-						{
-							if (!req.Headers.TryAddWithoutValidation(h.Key, h.Value) && req.Content != null)
-							{
-								req.Content.Headers.Remove(h.Key);
-								req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
-							}
-						}
-					}
-					using (var resp = await s_Client.SendAsync(req, cts.Token).ConfigureAwait(false))
-					{
-						byte[] bytes = await resp.Content.ReadAsByteArrayAsync(cts.Token).ConfigureAwait(false);
-						lock (headers)
-						{
-							foreach (var h in resp.Headers) headers[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-							foreach (var h in resp.Content.Headers) headers[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-						}
-						int code = (int)resp.StatusCode;
-						Finish(bytes, code, code >= 400 ? code + " " + resp.ReasonPhrase : null);
-					}
-				}
-			}
-			catch (OperationCanceledException) { Finish(null, 0, "Request timeout"); }
-			catch (Exception e) { Finish(null, 0, e.InnerException != null ? e.InnerException.Message : e.Message); }
 		}
 
 		void Finish(byte[] bytes, long code, string err)
@@ -142,6 +99,7 @@ namespace UnityEngine
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		readonly WebFetch m_Fetch;
+		readonly int m_Frame = Time.frameCount;
 		Texture2D m_Texture;
 
 		public WWW(string url) : this(url, (byte[])null, null) { }
@@ -155,7 +113,8 @@ namespace UnityEngine
 
 		public string url { get; }
 		public bool isDone => m_Fetch.done;
-		public override bool keepWaiting => !m_Fetch.done;
+		// As a download in Unity, a coroutine that yields it resumes on a later frame, never at once
+		public override bool keepWaiting => !m_Fetch.done || Time.frameCount == m_Frame;
 		public float progress => m_Fetch.done ? 1f : 0f;
 		public float uploadProgress => m_Fetch.uploadProgress;
 		public string error => m_Fetch.done ? m_Fetch.error : null;

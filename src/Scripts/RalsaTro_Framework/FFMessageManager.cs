@@ -60,7 +60,7 @@ namespace ElneRex
 
         public bool IsBusy()
         {
-            return true;
+            return false;
         }
 
         public int GetSessionCount()
