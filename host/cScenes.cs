@@ -75,6 +75,7 @@ public static partial class cScenes
 		adsData.m_FileType = ElneRex.RemoteData.cRemoteData.eFileType.JSON;
 		adsData.m_SaveAsFileName = "ffads01.dat";
 		Get<AdFrameworkManager>().m_RemoteDataName = adsData.m_CRCName;
+		BuildRemoteData(managers);
 
 		// The audio manager keeps its own root (it marks it DontDestroyOnLoad) rather than riding on a scene's listener
 		cAudioManager audioManager = Share(new GameObject("AudioManager").AddComponent<cAudioManager>());
@@ -222,6 +223,7 @@ public static partial class cScenes
 		BuildAds(ui);
 		BuildStore(ui, title);
 		BuildChallenges(ui);
+		BuildRemoteUI(ui);
 		BuildSettings(ui, title);
 		BuildSocial(ui, title);
 		BuildDevice();

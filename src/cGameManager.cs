@@ -102,6 +102,7 @@ public class cGameManager : MonoBehaviour
 		else
 		{
 			StartState(followOnState);
+			Main.FFMessageManager.ShowInterstitial();
 		}
 	}
 

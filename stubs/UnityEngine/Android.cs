@@ -6,6 +6,7 @@
 // FileProvider (as the app's manifest declares one for sharing images), the launch intent's
 // extras (LauncherActivity.intentExtras, given by the host) read through get/getBundle/keySet/toArray/toString,
 // runOnUiThread, which runs the runnable at once, and UnitySendMessage, which sends the message to the GameObject of that name.
+// No app is installed on this absent device: PackageManager.getLaunchIntentForPackage answers null.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -95,6 +96,7 @@ namespace UnityEngine
 				case "toArray": return m_Value is object[] items ? (T)(object)items.Select(i => new AndroidJavaObject(call, i)).ToArray() : Inert<T>(call);
 				case "providers": return (T)(object)new[] { new AndroidJavaObject(call, new Dictionary<string, object> { ["name"] = "android.support.v4.content.FileProvider", ["authority"] = Application.identifier + ".fileprovider" }) };
 				case "toString": return (T)(object)m_Value?.ToString();
+				case "getLaunchIntentForPackage": return default(T);
 			}
 			if (t == typeof(string) && args.Length == 0 && member.ToUpperInvariant() == member) return (T)(object)member;
 			return Inert<T>(call);
