@@ -77,6 +77,8 @@ public static class cHost
 			return true;
 		}
 
+		// What follows the command's word (a name or text that may hold spaces)
+		string sRest = sCommand.Substring(sCommand.IndexOf(words[0]) + words[0].Length).Trim();
 		switch (words[0])
 		{
 			case "tap":
@@ -106,7 +108,7 @@ public static class cHost
 				RunTouches();
 				break;
 			case "click":
-				Click(sCommand.Substring(sCommand.IndexOf("click") + 5).Trim(), output);
+				Click(sRest, output);
 				Engine.Step();
 				break;
 			case "slide":
@@ -120,11 +122,11 @@ public static class cHost
 				Engine.Pause(false);
 				break;
 			case "alert":
-				PressAlertButton(sCommand.Substring(sCommand.IndexOf("alert") + 5).Trim(), output);
+				PressAlertButton(sRest, output);
 				Engine.Step();
 				break;
 			case "gui":
-				GUI.Press(sCommand.Substring(sCommand.IndexOf("gui") + 3).Trim());
+				GUI.Press(sRest);
 				Engine.Step();
 				break;
 			case "wait":

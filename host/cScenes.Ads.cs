@@ -16,7 +16,11 @@ public static partial class cScenes
 		RectTransform skip = Button(continuePage, "ContinueSkipButton", "UI/Continue/TapToSkip", cButton.eButton.NONE);
 		skip.anchoredPosition = new Vector2(0.0f, -600.0f);
 		skip.GetComponent<Button>().onClick.AddListener(() => continueScreen.Dismiss());
-		VideoController(continuePage, cVideoAdsManager.eAdType.CONTINUE_GAME, continueScreen.m_VideoButton).m_eControllingPage = cPage.ePage.CONTINUE_SCREEN;
+		// The continue video goes through the continue screen (its countdown waits for the video), not straight to the controller
+		cVideoAdController continueVideo = continuePage.GetComponent<cVideoAdController>();
+		continueVideo.m_eAdType = cVideoAdsManager.eAdType.CONTINUE_GAME;
+		continueVideo.m_VideoButton = continueScreen.m_VideoButton;
+		continueVideo.m_eControllingPage = cPage.ePage.CONTINUE_SCREEN;
 
 		Transform loading = Page(ui, cPage.ePage.VIDEO_LOADING_SCREEN);
 		Localized(loading, "LoadingVideoText", "UI/LoadingVideoScreen/LoadingVideo");
@@ -30,7 +34,6 @@ public static partial class cScenes
 		cVideoAdController disableAds = VideoController(noAds, cVideoAdsManager.eAdType.DISABLE_ADS, Button(noAds, "NoAdsVideoButton", "WATCH VIDEO", cButton.eButton.NONE).gameObject);
 		disableAds.m_eControllingPage = cPage.ePage.NO_ADVERTS_SCREEN;
 		disableAds.m_VideoButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(0.0f, -300.0f);
-		disableAds.m_VideoButton.GetComponent<Button>().onClick.AddListener(disableAds.AttemptToWatchVideo);
 
 		// A development build shows the ads test page over the game: the network's block times, caches and counts
 		if (Debug.isDebugBuild)
@@ -41,16 +44,16 @@ public static partial class cScenes
 		}
 
 		Transform results = ui.transform.Find(cPage.ePage.RESULTS_SCREEN.ToString());
-		cVideoAdController doubleXP = VideoController(results, cVideoAdsManager.eAdType.DOUBLE_REWARD, Button(results, "DoubleXPButton", "x2", cButton.eButton.NONE).gameObject);
-		doubleXP.m_VideoButton.GetComponent<Button>().onClick.AddListener(doubleXP.AttemptToWatchVideo);
+		VideoController(results, cVideoAdsManager.eAdType.DOUBLE_REWARD, Button(results, "DoubleXPButton", "x2", cButton.eButton.NONE).gameObject);
 	}
 
-	// A screen's watch-a-video controller (on the screen's own object) with the button it shows
+	// A screen's watch-a-video controller (on the screen's own object) with the button it shows, which asks it for the video
 	private static cVideoAdController VideoController(Transform screen, cVideoAdsManager.eAdType eAdType, GameObject button)
 	{
 		cVideoAdController controller = screen.GetComponent<cVideoAdController>();
 		controller.m_eAdType = eAdType;
 		controller.m_VideoButton = button;
+		button.GetComponent<Button>().onClick.AddListener(controller.AttemptToWatchVideo);
 		return controller;
 	}
 }

@@ -31,7 +31,6 @@ public static partial class cScenes
 		RectTransform skip = Button(inProgress, "SkipChallengeButton", "UI/Video/VideoSkip", cButton.eButton.NONE);
 		skip.anchoredPosition = new Vector2(0.0f, -450.0f);
 		screen.m_SkipVideoController = VideoController(skip.gameObject.AddComponent<cVideoAdController>().transform, cVideoAdsManager.eAdType.SKIP_CHALLENGE, skip.gameObject);
-		skip.GetComponent<Button>().onClick.AddListener(screen.m_SkipVideoController.AttemptToWatchVideo);
 
 		screen.m_ChallengesRefreshingHolder = Ui("ChallengesRefreshingHolder", holder.transform);
 		Transform refreshing = screen.m_ChallengesRefreshingHolder.transform;
@@ -39,6 +38,5 @@ public static partial class cScenes
 		RectTransform refresh = Button(refreshing, "RefreshChallengesButton", "NEW CHALLENGE", cButton.eButton.NONE);
 		refresh.anchoredPosition = new Vector2(0.0f, -450.0f);
 		screen.m_RefreshVideoController = VideoController(refresh.gameObject.AddComponent<cVideoAdController>().transform, cVideoAdsManager.eAdType.REFRESH_CHALLENGES, refresh.gameObject);
-		refresh.GetComponent<Button>().onClick.AddListener(screen.m_RefreshVideoController.AttemptToWatchVideo);
 	}
 }

@@ -57,7 +57,6 @@ public static partial class cScenes
 
 		cVideoAdController randomSkin = VideoController(store, cVideoAdsManager.eAdType.RANDOM_SKIN, Button(store, "StoreVideoButton", "UI/General/Watch", cButton.eButton.NONE).gameObject);
 		randomSkin.m_VideoButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(0.0f, -700.0f);
-		randomSkin.m_VideoButton.GetComponent<Button>().onClick.AddListener(randomSkin.AttemptToWatchVideo);
 		storeScreen.m_AdButtonCountText = Label(randomSkin.m_VideoButton.transform, "StoreVideoCountText", string.Empty);
 		storeScreen.m_GiftButton = Button(store, "StoreGiftButton", "UI/General/Open", cButton.eButton.NONE).gameObject;
 		storeScreen.m_GiftButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(0.0f, -700.0f);
