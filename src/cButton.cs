@@ -87,18 +87,18 @@ public class cButton : MonoBehaviour
 				Main.QualityManager.UpdateTargetFrameRate();
 				break;
 		}
+
+		if (m_Button >= eButton.MUSIC && m_Button <= eButton.BATTERY_SAVER && Main.SettingsScreen != null)
+		{
+			Main.SettingsScreen.Refresh();
+		}
 	}
 
-	// Flips and saves a player setting, shows it on the settings screen, returns the new value
+	// Flips and saves a player setting, returns the new value
 	private bool TogglePlayerSetting(cSaveDataComponent_Player.ePlayerSettings setting)
 	{
 		bool bValue = !Main.SaveDataPlayer.GetPlayerSetting(setting);
 		Main.SaveDataPlayer.SetPlayerSetting(setting, bValue);
-
-		if (Main.SettingsScreen != null)
-		{
-			Main.SettingsScreen.Refresh();
-		}
 		return bValue;
 	}
 }

@@ -16,7 +16,9 @@ public class SettingsTests : GameTestBase
 		Run("click SettingsButton");
 		Assert.True(Playing("Music_"));
 		Run("click MusicButton");
+		Assert.Contains("MusicDisabledHolder: Off", cHost.GetVisibleTexts());
 		Run("click SoundButton");
+		Assert.Contains("SoundDisabledHolder: Off", cHost.GetVisibleTexts());
 		Assert.False(Playing("Music_"));
 		Assert.False(Playing("Channel_"));
 
@@ -26,7 +28,9 @@ public class SettingsTests : GameTestBase
 		Assert.Contains("MusicDisabledHolder: Off", cHost.GetVisibleTexts());
 		Assert.Contains("SoundDisabledHolder: Off", cHost.GetVisibleTexts());
 		Run("click MusicButton");
+		Assert.DoesNotContain("MusicDisabledHolder: Off", cHost.GetVisibleTexts());
 		Run("click SoundButton");
+		Assert.DoesNotContain("SoundDisabledHolder: Off", cHost.GetVisibleTexts());
 		Run("click CloseButton");
 		Assert.True(Playing("Music_"));
 		Assert.True(Playing("Channel_"));
