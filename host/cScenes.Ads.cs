@@ -11,11 +11,9 @@ public static partial class cScenes
 		cContinueScreen continueScreen = continuePage.GetComponent<cContinueScreen>();
 		Localized(continuePage, "SecondChanceText", "UI/ContinueScreen/SecondChance");
 		continueScreen.m_TimerImage = Ui("TimerImage", continuePage).AddComponent<Image>();
-		continueScreen.m_VideoButton = Button(continuePage, "ContinueVideoButton", "WATCH VIDEO", cButton.eButton.NONE).gameObject;
-		continueScreen.m_VideoButton.GetComponent<Button>().onClick.AddListener(continueScreen.TimerButtonPressed);
-		RectTransform skip = Button(continuePage, "ContinueSkipButton", "UI/Continue/TapToSkip", cButton.eButton.NONE);
+		continueScreen.m_VideoButton = Button(continuePage, "ContinueVideoButton", "WATCH VIDEO", continueScreen.TimerButtonPressed).gameObject;
+		RectTransform skip = Button(continuePage, "ContinueSkipButton", "UI/Continue/TapToSkip", () => continueScreen.Dismiss());
 		skip.anchoredPosition = new Vector2(0.0f, -600.0f);
-		skip.GetComponent<Button>().onClick.AddListener(() => continueScreen.Dismiss());
 		// The continue video goes through the continue screen (its countdown waits for the video), not straight to the controller
 		cVideoAdController continueVideo = continuePage.GetComponent<cVideoAdController>();
 		continueVideo.m_eAdType = cVideoAdsManager.eAdType.CONTINUE_GAME;
@@ -30,7 +28,7 @@ public static partial class cScenes
 		Transform noAds = Page(ui, cPage.ePage.NO_ADVERTS_SCREEN, typeof(cVideoAdController), typeof(cNoAdScreen));
 		Localized(noAds, "NoAdsTitleText", "UI/Adverts/Title");
 		Localized(noAds, "NoAdsDescriptionText", "UI/Adverts/TopDescription");
-		Button(noAds, "NoAdsCloseButton", "UI/Adverts/NoThanks", cButton.eButton.NONE).GetComponent<Button>().onClick.AddListener(() => Main.PopupManager.ClosePopup());
+		Button(noAds, "NoAdsCloseButton", "UI/Adverts/NoThanks", () => Main.PopupManager.ClosePopup());
 		cVideoAdController disableAds = VideoController(noAds, cVideoAdsManager.eAdType.DISABLE_ADS, Button(noAds, "NoAdsVideoButton", "WATCH VIDEO", cButton.eButton.NONE).gameObject);
 		disableAds.m_eControllingPage = cPage.ePage.NO_ADVERTS_SCREEN;
 		disableAds.m_VideoButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(0.0f, -300.0f);

@@ -23,10 +23,9 @@ public static partial class cScenes
 		screen.m_ChallengeText = Label(inProgress, "ChallengeText", string.Empty);
 		screen.m_ProgressBarHolder = Ui("ProgressBarHolder", inProgress);
 		screen.m_ProgressBar = Ui("ChallengeProgressBar", screen.m_ProgressBarHolder.transform).AddComponent<Slider>();
-		RectTransform collect = Button(inProgress, "CollectButton", "UI/General/Collect", cButton.eButton.NONE);
+		RectTransform collect = Button(inProgress, "CollectButton", "UI/General/Collect", Get<cChallengeManager>().GiveChallengePrizeButton);
 		collect.anchoredPosition = new Vector2(0.0f, -450.0f);
 		collect.gameObject.AddComponent<cPickupSource>().m_PickupSource = cPickupManager.ePickupSource.COLLECT_BUTTON;
-		collect.GetComponent<Button>().onClick.AddListener(Get<cChallengeManager>().GiveChallengePrizeButton);
 		screen.m_CollectButton = collect.gameObject;
 		RectTransform skip = Button(inProgress, "SkipChallengeButton", "UI/Video/VideoSkip", cButton.eButton.NONE);
 		skip.anchoredPosition = new Vector2(0.0f, -450.0f);

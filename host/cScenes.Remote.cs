@@ -47,17 +47,15 @@ public static partial class cScenes
 		messageScreen.m_Body = Label(message, "FFMessageBody", string.Empty);
 		messageScreen.m_OneButtonLayout = Ui("OneButtonLayout", message);
 		messageScreen.m_TwoButtonLayout = Ui("TwoButtonLayout", message);
-		Button(messageScreen.m_OneButtonLayout.transform, "FFMessageOkButton", "OK", cButton.eButton.NONE).GetComponent<Button>().onClick.AddListener(CloseMessage);
-		Button(messageScreen.m_TwoButtonLayout.transform, "FFMessageLaterButton", "LATER", cButton.eButton.NONE).GetComponent<Button>().onClick.AddListener(CloseMessage);
-		RectTransform go = Button(messageScreen.m_TwoButtonLayout.transform, "FFMessageGoButton", "GO", cButton.eButton.NONE);
-		go.anchoredPosition = new Vector2(0.0f, -200.0f);
-		go.GetComponent<Button>().onClick.AddListener(() =>
+		Button(messageScreen.m_OneButtonLayout.transform, "FFMessageOkButton", "OK", CloseMessage);
+		Button(messageScreen.m_TwoButtonLayout.transform, "FFMessageLaterButton", "LATER", CloseMessage);
+		Button(messageScreen.m_TwoButtonLayout.transform, "FFMessageGoButton", "GO", () =>
 		{
 			string sTitle, sMessage, sURL;
 			Main.RemoteDataManager.GetFFMessageContents(out sTitle, out sMessage, out sURL);
 			Application.OpenURL(sURL);
 			CloseMessage();
-		});
+		}).anchoredPosition = new Vector2(0.0f, -200.0f);
 
 		// The title's cross-promo video of the catalog's other games, with the button to the one playing
 		GameObject video = Ui("CrossPromoVideo", ui.transform.Find(cPage.ePage.TITLE_SCREEN.ToString()));
@@ -67,8 +65,7 @@ public static partial class cScenes
 		cCrossPromoVideoPlayer player = video.AddComponent<cCrossPromoVideoPlayer>();
 		cCrossPromoVideoDisplay display = video.AddComponent<cCrossPromoVideoDisplay>();
 		display.m_Location = "TitleScreen";
-		display.m_Button = Button(video.transform, "CrossPromoVideoButton", "MORE GAMES", cButton.eButton.NONE).gameObject;
-		display.m_Button.GetComponent<Button>().onClick.AddListener(player.OnButtonPressed);
+		display.m_Button = Button(video.transform, "CrossPromoVideoButton", "MORE GAMES", player.OnButtonPressed).gameObject;
 
 		// The cross-promo debug page: a line per cross-promo log, cloned from its template (off unless a developer turns it on)
 		GameObject debug = Ui("CrossPromoDebug", ui.transform);

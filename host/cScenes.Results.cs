@@ -34,14 +34,13 @@ public static partial class cScenes
 		Ui("ScoreSource", results).AddComponent<cPickupSource>().m_PickupSource = cPickupManager.ePickupSource.GAME_SCORE;
 		resultsScreen.m_ScaleHolder = Ui("ScaleHolder", results).GetComponent<RectTransform>();
 		resultsScreen.m_ScaleHolder.sizeDelta = new Vector2(600.0f, 900.0f);
-		resultsScreen.m_LevelUpPrizeButton = Button(results, "GiftButton", "UI/FreeGiftScreen/Tap To Open", cButton.eButton.NONE).gameObject;
-		resultsScreen.m_LevelUpPrizeButton.GetComponent<Button>().onClick.AddListener(resultsScreen.XPGiftButtonPressed);
+		resultsScreen.m_LevelUpPrizeButton = Button(results, "GiftButton", "UI/FreeGiftScreen/Tap To Open", resultsScreen.XPGiftButtonPressed).gameObject;
 		resultsScreen.m_ContinueButton = Button(results, "ContinueButton", "CONTINUE", cButton.eButton.RESULTS_CONTINUE).gameObject;
 		resultsScreen.m_ContinueButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(0.0f, -700.0f);
 		Button(results, "ShareButton", "UI/General/Share", cButton.eButton.GAME_RESULT_SHARE).anchoredPosition = new Vector2(0.0f, -550.0f);
 
 		Transform unlock = Page(ui, cPage.ePage.UNLOCK_SCREEN, typeof(cUnlockScreen));
-		Button(unlock, "UnlockContinueButton", "CONTINUE", cButton.eButton.NONE).GetComponent<Button>().onClick.AddListener(unlock.GetComponent<cUnlockScreen>().ContinueButtonPressed);
+		Button(unlock, "UnlockContinueButton", "CONTINUE", unlock.GetComponent<cUnlockScreen>().ContinueButtonPressed);
 	}
 
 	// An XP bar with its level text and fill, where the XP pickups of its destination land

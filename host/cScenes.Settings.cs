@@ -11,10 +11,9 @@ public static partial class cScenes
 		GameObject panel = Ui("SettingsPanel", title);
 		panel.SetActive(false);
 		cSettingsScreen settings = panel.AddComponent<cSettingsScreen>();
-		RectTransform open = Button(title, "SettingsButton", "UI/SettingsScreen/Settings", cButton.eButton.NONE);
+		RectTransform open = Button(title, "SettingsButton", "UI/SettingsScreen/Settings", () => panel.SetActive(true));
 		open.anchoredPosition = new Vector2(400.0f, 700.0f);
-		open.GetComponent<Button>().onClick.AddListener(() => panel.SetActive(true));
-		Button(panel.transform, "CloseButton", "UI/General/OKButton", cButton.eButton.NONE).GetComponent<Button>().onClick.AddListener(() => panel.SetActive(false));
+		Button(panel.transform, "CloseButton", "UI/General/OKButton", () => panel.SetActive(false));
 		Localized(panel.transform, "SettingsTitle", "UI/SettingsScreen/Settings");
 
 		settings.m_MusicDisabledHolder = Toggle(panel.transform, "Music", "UI/SettingsScreen/Music", cButton.eButton.MUSIC);
@@ -31,15 +30,15 @@ public static partial class cScenes
 		slider.wholeNumbers = true;
 		slider.onValueChanged.AddListener(f => settings.OnQualitySliderChanged(slider));
 		settings.m_QualitySlider = slider;
-		Button(panel.transform, "ApplyButton", "UI/QualityScreen/QualityDone", cButton.eButton.NONE).GetComponent<Button>().onClick.AddListener(settings.TryApplyQualityChanges);
+		Button(panel.transform, "ApplyButton", "UI/QualityScreen/QualityDone", settings.TryApplyQualityChanges);
 
 		Localized(panel.transform, "LanguageText", "UI/SettingsScreen/LanguageSelect");
 		Button(panel.transform, "EnglishButton", "English", cButton.eButton.NONE).gameObject.AddComponent<cChangeLanguageButton>().m_LanguageCode = "en";
 		Button(panel.transform, "FrenchButton", "Français", cButton.eButton.NONE).gameObject.AddComponent<cChangeLanguageButton>().m_LanguageCode = "fr";
 
 		Transform credits = Page(ui, cPage.ePage.CREDITS_SCREEN, typeof(cCreditsScreen));
-		Button(panel.transform, "CreditsButton", "UI/SettingsScreen/Credits", cButton.eButton.NONE).GetComponent<Button>().onClick.AddListener(() => Main.UIManager.ShowPage(cPage.ePage.CREDITS_SCREEN));
-		Button(credits, "CreditsBackButton", "UI/General/OKButton", cButton.eButton.NONE).GetComponent<Button>().onClick.AddListener(() => Main.UIManager.HidePage(cPage.ePage.CREDITS_SCREEN));
+		Button(panel.transform, "CreditsButton", "UI/SettingsScreen/Credits", () => Main.UIManager.ShowPage(cPage.ePage.CREDITS_SCREEN));
+		Button(credits, "CreditsBackButton", "UI/General/OKButton", () => Main.UIManager.HidePage(cPage.ePage.CREDITS_SCREEN));
 		Localized(credits, "CreditsTitle", "UI/Credits/Title");
 		ScrollRect scroll = Ui("ScrollView", credits).AddComponent<ScrollRect>();
 		scroll.content = Ui("Content", scroll.transform).GetComponent<RectTransform>();

@@ -19,8 +19,8 @@ public static partial class cScenes
 
 		GameObject panel = Ui("LeaderboardPanel", title);
 		panel.SetActive(false);
-		Button(title.Find("SettingsPanel"), "LeaderboardButton", "UI/SettingsScreen/Leaderboard", cButton.eButton.NONE).GetComponent<Button>().onClick.AddListener(() => panel.SetActive(true));
-		Button(panel.transform, "LeaderboardCloseButton", "UI/General/OKButton", cButton.eButton.NONE).GetComponent<Button>().onClick.AddListener(() => panel.SetActive(false));
+		Button(title.Find("SettingsPanel"), "LeaderboardButton", "UI/SettingsScreen/Leaderboard", () => panel.SetActive(true));
+		Button(panel.transform, "LeaderboardCloseButton", "UI/General/OKButton", () => panel.SetActive(false));
 
 		// A leaderboard: its rows (a rank, name and score template) go in a scroll view's content, with the login teaser among them
 		void Board(Type type, string sName, string sLogin, string sLoginLabel, UnityAction login, params eSocialType[] socialTypes)
@@ -40,8 +40,7 @@ public static partial class cScenes
 			avatar.m_ScoreText = Label(row.transform, sName + "ScoreText", string.Empty);
 			board.m_ItemTemplate = Engine.MakePrefab(row);
 
-			RectTransform teaser = Button(scroll.content, sLogin + "LoginButton", sLoginLabel, cButton.eButton.NONE);
-			teaser.GetComponent<Button>().onClick.AddListener(login);
+			RectTransform teaser = Button(scroll.content, sLogin + "LoginButton", sLoginLabel, login);
 			teaser.gameObject.SetActive(false);
 			if (sLogin == "Facebook")
 			{

@@ -12,12 +12,10 @@ public static partial class cScenes
 	{
 		Transform store = Page(ui, cPage.ePage.STORE_SCREEN, typeof(cVideoAdController), typeof(cStoreScreen));
 		cStoreScreen storeScreen = store.GetComponent<cStoreScreen>();
-		RectTransform open = Button(title, "StoreButton", "UI/Store/Title", cButton.eButton.NONE);
+		RectTransform open = Button(title, "StoreButton", "UI/Store/Title", () => Main.UIManager.ShowPage(cPage.ePage.STORE_SCREEN));
 		open.anchoredPosition = new Vector2(-400.0f, 550.0f);
-		open.GetComponent<Button>().onClick.AddListener(() => Main.UIManager.ShowPage(cPage.ePage.STORE_SCREEN));
-		RectTransform close = Button(store, "StoreCloseButton", "UI/General/OKButton", cButton.eButton.NONE);
+		RectTransform close = Button(store, "StoreCloseButton", "UI/General/OKButton", () => Main.UIManager.HidePage(cPage.ePage.STORE_SCREEN));
 		close.anchoredPosition = new Vector2(400.0f, 800.0f);
-		close.GetComponent<Button>().onClick.AddListener(() => Main.UIManager.HidePage(cPage.ePage.STORE_SCREEN));
 
 		cStoreTab tab = Ui("CatsTab", store).AddComponent<cStoreTab>();
 		tab.m_SelectedHolder = Localized(tab.transform, "StoreTitleText", "UI/Store/Title").gameObject;
@@ -58,25 +56,22 @@ public static partial class cScenes
 		cVideoAdController randomSkin = VideoController(store, cVideoAdsManager.eAdType.RANDOM_SKIN, Button(store, "StoreVideoButton", "UI/General/Watch", cButton.eButton.NONE).gameObject);
 		randomSkin.m_VideoButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(0.0f, -700.0f);
 		storeScreen.m_AdButtonCountText = Label(randomSkin.m_VideoButton.transform, "StoreVideoCountText", string.Empty);
-		storeScreen.m_GiftButton = Button(store, "StoreGiftButton", "UI/General/Open", cButton.eButton.NONE).gameObject;
+		storeScreen.m_GiftButton = Button(store, "StoreGiftButton", "UI/General/Open", storeScreen.OnGiftButton).gameObject;
 		storeScreen.m_GiftButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(0.0f, -700.0f);
-		storeScreen.m_GiftButton.GetComponent<Button>().onClick.AddListener(storeScreen.OnGiftButton);
 
 		Transform details = Page(ui, cPage.ePage.CAT_DETAILS_SCREEN, typeof(cCatDetailsScreen));
 		cCatDetailsScreen detailsScreen = details.GetComponent<cCatDetailsScreen>();
 		detailsScreen.m_NameText = Label(details, "CatNameText", string.Empty);
 		detailsScreen.m_DescriptionText = Label(details, "CatDescriptionText", string.Empty);
-		Button(details, "CatDetailsCloseButton", "UI/General/OKButton", cButton.eButton.NONE).GetComponent<Button>().onClick.AddListener(() => Main.UIManager.HidePage(cPage.ePage.CAT_DETAILS_SCREEN));
+		Button(details, "CatDetailsCloseButton", "UI/General/OKButton", () => Main.UIManager.HidePage(cPage.ePage.CAT_DETAILS_SCREEN));
 
 		Localized(Page(ui, cPage.ePage.PURCHASE_IN_PROGRESS_SCREEN), "PurchasingText", "UI/Purchasing/Purchasing");
 
 		Transform noAds = ui.transform.Find(cPage.ePage.NO_ADVERTS_SCREEN.ToString());
 		Localized(noAds, "RemoveAdsDescriptionText", "UI/Adverts/DisableAdsDescription");
-		RectTransform removeAds = Button(noAds, "RemoveAdsButton", "UI/Adverts/RemoveAdsTitle", cButton.eButton.NONE);
+		RectTransform removeAds = Button(noAds, "RemoveAdsButton", "UI/Adverts/RemoveAdsTitle", () => Main.FatStoreManager.StartPurchaseAttempt(ElneRex.Store.FatStore.REMOVE_ADVERTS_01_ITEM_ID));
 		removeAds.anchoredPosition = new Vector2(0.0f, 300.0f);
-		removeAds.GetComponent<Button>().onClick.AddListener(() => Main.FatStoreManager.StartPurchaseAttempt(ElneRex.Store.FatStore.REMOVE_ADVERTS_01_ITEM_ID));
-		RectTransform restore = Button(noAds, "RestoreButton", "UI/SettingsScreen/Restore", cButton.eButton.NONE);
+		RectTransform restore = Button(noAds, "RestoreButton", "UI/SettingsScreen/Restore", () => Main.FatStoreManager.RestorePurchases());
 		restore.anchoredPosition = new Vector2(0.0f, -500.0f);
-		restore.GetComponent<Button>().onClick.AddListener(() => Main.FatStoreManager.RestorePurchases());
 	}
 }

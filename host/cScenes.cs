@@ -178,9 +178,8 @@ public static partial class cScenes
 		Transform background = Page(ui, cPage.ePage.U_I_BACKGROUND_SCREEN);
 		Transform title = Page(ui, cPage.ePage.TITLE_SCREEN, typeof(cTitleScreen));
 		Localized(title, "TitleText", "App_Name");
-		RectTransform noAds = Button(title, "NoAdsButton", "UI/TitleScreen/NoAdsTwoLines", cButton.eButton.NONE);
+		RectTransform noAds = Button(title, "NoAdsButton", "UI/TitleScreen/NoAdsTwoLines", () => Main.PopupManager.TryShowPopup(cPopupManager.ePopup.NO_AD_POPUP, false, false));
 		noAds.anchoredPosition = new Vector2(-400.0f, 700.0f);
-		noAds.GetComponent<Button>().onClick.AddListener(() => Main.PopupManager.TryShowPopup(cPopupManager.ePopup.NO_AD_POPUP, false, false));
 		title.GetComponent<cTitleScreen>().m_StoreCTA = Ui("StoreCTA", title);
 		typeof(cTitleScreen).GetField("m_NoAdsHolder", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(title.GetComponent<cTitleScreen>(), noAds.gameObject);
 		Transform tapToPlay = Page(ui, cPage.ePage.GENERIC_TITLE_SCREEN);
@@ -396,6 +395,14 @@ public static partial class cScenes
 			Label(go.transform, sName + "Text", sLabel);
 		}
 		return go.GetComponent<RectTransform>();
+	}
+
+	// A button of the scene's own, with no cButton job: a press calls the listener the scene joins to it
+	private static RectTransform Button(Transform parent, string sName, string sLabel, UnityEngine.Events.UnityAction onClick)
+	{
+		RectTransform button = Button(parent, sName, sLabel, cButton.eButton.NONE);
+		button.GetComponent<Button>().onClick.AddListener(onClick);
+		return button;
 	}
 
 	// As Unity's serialiser leaves a component's serialised fields: strings, arrays, lists, curves and
