@@ -292,9 +292,11 @@ public class cAnalyticsManager : MonoBehaviour,IPrivacyListener
 			LogEvent("In-App Purchase", amount, "Type", strCategory, strCategory, id, "Time", GetTimePlayedCategory() );
 
 			Soomla.Store.MarketItem marketItem = ((Soomla.Store.PurchaseWithMarket)pvi.PurchaseType).MarketItem;
-			string cleanPrice = System.Text.RegularExpressions.Regex.Replace(marketItem.MarketPriceAndCurrency, "[^.0-9]", string.Empty);
+			string cleanPrice = System.Text.RegularExpressions.Regex.Replace(marketItem.MarketPriceAndCurrency, "[^,.0-9]", string.Empty);
+			// The last separator before one or two digits is the decimal point (a dot or a comma); any other groups thousands
+			cleanPrice = System.Text.RegularExpressions.Regex.Replace(cleanPrice, "[,.](?![0-9]{1,2}$)", string.Empty).Replace(',', '.');
 			float value = 0f;
-			float.TryParse(cleanPrice, out value);
+			float.TryParse(cleanPrice, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value);
 
 			// Appsflyer
 			string eventName = "af_purchase";
@@ -305,7 +307,7 @@ public class cAnalyticsManager : MonoBehaviour,IPrivacyListener
 			eventValues.Add("af_currency", marketItem.MarketCurrencyCode);
 			AppsFlyer.trackRichEvent(eventName, eventValues);
 
-			NewBusinessEvent("IAP", 1, id, "IAP", strCategory);
+			NewBusinessEvent(marketItem.MarketCurrencyCode, Mathf.RoundToInt(value * 100), strCategory, id, "IAP");
 			NewDesignEvent("Business:" + strCategory + ":" + id);
 		}
 

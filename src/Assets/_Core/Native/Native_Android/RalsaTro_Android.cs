@@ -809,8 +809,11 @@ namespace ElneRex
 			string error = "An error occured with ReplayKit.";
 			string ok = "OK";
 			
-			LocalizationManager.TryGetTranslation( "System/SYS_RK_ERR_02", out error );
-			LocalizationManager.TryGetTranslation( "System/SYS_OK_01", out ok );
+			if( m_UseI2Transalation == true )
+			{
+				LocalizationManager.TryGetTranslation( "System/SYS_RK_ERR_02", out error );
+				LocalizationManager.TryGetTranslation( "System/SYS_OK_01", out ok );
+			}
 			
 			ShowNativeAlert( eNativeMessageType.NATIVE_MESSAGE_STANDARD, title, error, ok );
 		}
@@ -821,8 +824,11 @@ namespace ElneRex
 			string unavailable = "ReplayKit is currently unavailable.";
 			string ok = "OK";
 			
-			LocalizationManager.TryGetTranslation( "System/SYS_RK_ERR_01", out unavailable );
-			LocalizationManager.TryGetTranslation( "System/SYS_OK_01", out ok );
+			if( m_UseI2Transalation == true )
+			{
+				LocalizationManager.TryGetTranslation( "System/SYS_RK_ERR_01", out unavailable );
+				LocalizationManager.TryGetTranslation( "System/SYS_OK_01", out ok );
+			}
 			
 			ShowNativeAlert( eNativeMessageType.NATIVE_MESSAGE_STANDARD, title, unavailable, ok );
 		}

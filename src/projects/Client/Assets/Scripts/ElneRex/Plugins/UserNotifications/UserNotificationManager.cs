@@ -122,7 +122,7 @@ namespace ElneRex
 				System.DateTime maxScheduleDate = currentDate.AddSeconds(maxScheduleTime);
 				System.DateTime minScheduleDate = new System.DateTime(maxScheduleDate.Year, maxScheduleDate.Month, maxScheduleDate.Day);
 				System.DateTime maxNextDayScheduleDate = new System.DateTime(maxScheduleDate.Year, maxScheduleDate.Month, maxScheduleDate.Day);
-				maxNextDayScheduleDate.AddSeconds(86400);
+				maxNextDayScheduleDate = maxNextDayScheduleDate.AddSeconds(86400);
 
 				int notBeforeThisTimeTimeInSeconds = 0;
 
@@ -159,13 +159,13 @@ namespace ElneRex
 				// if we have set this to show at midnight, we actually want to show it after midnight tonight
 				if (minScheduleDate.Hour == 0 && minScheduleDate.Minute == 0)
 				{
-					minScheduleDate.AddSeconds(1);
+					minScheduleDate = minScheduleDate.AddSeconds(1);
 				}
 
 				// if we have set this to show at midnight, we actually want to show it before midnight tomorrow
 				if (maxNextDayScheduleDate.Hour == 0 && maxNextDayScheduleDate.Minute == 0)
 				{
-					maxNextDayScheduleDate.AddSeconds(-1);
+					maxNextDayScheduleDate = maxNextDayScheduleDate.AddSeconds(-1);
 				}
 
 				// we want it to show tomorrow, so our min time is now midnight
@@ -333,7 +333,7 @@ namespace ElneRex
 				string outText = string.Empty;
 				System.DateTime now = System.DateTime.Now;
 				System.DateTime time = System.DateTime.Now;
-				int scheduleTime = 0;
+				int scheduleTime = scheduledTimeInSeconds;
 				time = time.AddSeconds(scheduleTime);
 
 				System.TimeSpan timeRemaining = time - now;
@@ -799,6 +799,10 @@ namespace ElneRex
 											}
 										}
 									}
+									else
+									{
+										m_LocalNotifications[notificationCount].GetNotificationText(out title, out message, playerName, friendName, scheduleTime);
+									}
 									notification.alertAction = title;
 									notification.alertBody = message;
 
@@ -898,6 +902,7 @@ namespace ElneRex
 					if (string.IsNullOrEmpty(message))
 					{
 						Debug.LogError("ScheduleNotification - Could not find localisation key: " + localisationKey);
+						message = localisationKey;
 					}
 				}
 			}
