@@ -108,6 +108,16 @@ public class RemoteDataTests : GameTestBase
 	}
 
 	[Fact]
+	public void ADataSetThatFailsToParse_IsReportedAsFailed_AndTheSavedValuesStay()
+	{
+		BootWithDataSet("tweakables.xml", "<tweakables><RemovedAds>50</RemovedAds></tweakables>");
+		BootWithDataSet("tweakables.xml", "<tweakables><RemovedAds>60</RemovedAds>");
+		Assert.Contains("error: Error trying to process downloaded file", m_Output.ToString());
+		Assert.True(Main.RemoteDataManager.GetRemoteDataSetWithName("tweakables").m_HaveProcessedData);
+		Assert.Equal(50, Main.TweakablesManager.IsItemOnSale("remove_adverts_01"));
+	}
+
+	[Fact]
 	public void Tweakables_SetTheRateMeScore_AndTheAdsDataReachesTheAdBridge()
 	{
 		BootWithDataSet("ads.json", "{\"ads\":{\"locations\":[\"GameOver_Int\",\"GameOver_Alt_Int\"],\"rewards\":{\"Continue\":1,\"AdsPopup\":45},\"duration\":2}}");

@@ -34,7 +34,7 @@ public static class DebugExtensions
 
         if (Main.CrossPromoDebugScreen != null)
         {
-            Main.CrossPromoDebugScreen.AddText(message as string);
+            Main.CrossPromoDebugScreen.AddText(System.Convert.ToString(message));
         }
     }
 

@@ -416,9 +416,11 @@ namespace ElneRex.RemoteData
           m_AssetsToProcess.RemoveAll(sasset => { return (sasset.assetName == assetName); });
           m_AssetDownloadStatus = eDownloadStatus.IDLE;
           OnFinishedDownloadingAssets(false);
+          request.Dispose();
           yield break;
         }
 
+        bool bProcessed = false;
         try
         {
             Crc32 crc32 = new Crc32();
@@ -447,6 +449,7 @@ namespace ElneRex.RemoteData
             m_AssetsToProcess.RemoveAll(sasset => { return (sasset.assetName == assetName); });
             m_AssetDownloadStatus = eDownloadStatus.IDLE;
             OnFinishedDownloadingAssets(false);
+            request.Dispose();
             yield break;
           }
 
@@ -469,17 +472,19 @@ namespace ElneRex.RemoteData
             //Send off OnAssetDownloaded callback
             bool bUpdateCatalog = (m_AssetsToProcess.Count == 1);
             OnAssetDataDownloaded(assetName, request.text, bUpdateCatalog);
+            bProcessed = true;
         }
         catch
         {
             DebugExtensions.LogCrossPromo("Error in Downloaded File");
         }
+        request.Dispose();
 
         m_AssetsToProcess.RemoveAll(sasset => { return (sasset.assetName == assetName); });
         m_AssetDownloadStatus = eDownloadStatus.IDLE;
-        if (m_AssetsToProcess.Count <= 0)
+        if (!bProcessed || m_AssetsToProcess.Count <= 0)
         {
-          OnFinishedDownloadingAssets(true);
+          OnFinishedDownloadingAssets(bProcessed);
         }
 
         yield break;

@@ -453,10 +453,12 @@ namespace ElneRex.RemoteData
 					++m_FailureCount;
 				}
 				
+				request.Dispose();
 				yield break;
 			}
 			
 			Dictionary<string, object> data = Json.Deserialize(request.text) as Dictionary<string, object>;
+			request.Dispose();
 			if (data != null)
 			{
 				// We have downloaded the CRC and have it in a usable format

@@ -46,6 +46,7 @@ public class cCrossPromoVideoPlayer : MonoBehaviour
     private void OnDestroy()
     {
         m_VideoPlayer.loopPointReached -= OnLoopPointReached;
+        cRemoteCrossPromoData.OnFinishedDownloadingAssets -= OnFinishedDownloadingAssets;
     }
 
     public string GetActiveCatalogGameName()
@@ -248,6 +249,8 @@ public class cCrossPromoVideoPlayer : MonoBehaviour
                 m_AvailableVideos.RemoveAt(m_iCurrentVideoIndex);
                 OnAvailableItemRemoved.Invoke();
 
+                // the next video has moved into this slot
+                m_iCurrentVideoIndex--;
                 PlayNextVideo(loopCount);
                 return;
             }
@@ -260,6 +263,8 @@ public class cCrossPromoVideoPlayer : MonoBehaviour
                     m_AvailableVideos.RemoveAt(m_iCurrentVideoIndex);
                     OnAvailableItemRemoved.Invoke();
 
+                    // the next video has moved into this slot
+                    m_iCurrentVideoIndex--;
                     PlayNextVideo(loopCount);
                     return;
                 }

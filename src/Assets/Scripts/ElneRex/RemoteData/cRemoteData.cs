@@ -379,6 +379,7 @@ namespace ElneRex.RemoteData
 			if( !request.isDone || !string.IsNullOrEmpty(request.error) )
 			{
 				RemoteDataFailed();
+				request.Dispose();
 				yield break;
 			}
 
@@ -390,6 +391,7 @@ namespace ElneRex.RemoteData
 				if( string.Compare(crcvalue, m_ExpectedCRCValue) != 0 )
 				{
 					RemoteDataFailed();
+					request.Dispose();
 					yield break;
 				}
 
@@ -400,7 +402,11 @@ namespace ElneRex.RemoteData
 				DataHasChanged();
 				SetCRCValue(crcvalue);
 			} catch {
+				Debug.LogError("Error trying to process downloaded file");
+				LoadSavedFile();
+				RemoteDataFailed();
 			}
+			request.Dispose();
 			
 			m_DownloadStatus = eDownloadStatus.IDLE;
 		}

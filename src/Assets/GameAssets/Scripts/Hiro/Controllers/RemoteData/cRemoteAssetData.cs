@@ -396,6 +396,7 @@ namespace ElneRex.RemoteData
                 AssetDownloadFailed(assetName, request.error);
                 m_AssetsToProcess.RemoveAll(sasset => sasset.assetName == assetName);
                 m_AssetDownloadStatus = eDownloadStatus.IDLE;
+                request.Dispose();
                 yield break;
             }
 
@@ -410,6 +411,7 @@ namespace ElneRex.RemoteData
                     AssetDownloadFailed(assetName, "CRC Mismatch");
                     m_AssetsToProcess.RemoveAll(sasset => sasset.assetName == assetName);
                     m_AssetDownloadStatus = eDownloadStatus.IDLE;
+                    request.Dispose();
                     yield break;
                 }
 
@@ -428,6 +430,7 @@ namespace ElneRex.RemoteData
             {
 
             }
+            request.Dispose();
 
             m_AssetsToProcess.RemoveAll(sasset => sasset.assetName == assetName);
             m_AssetDownloadStatus = eDownloadStatus.IDLE;
