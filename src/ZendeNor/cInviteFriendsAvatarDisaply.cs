@@ -40,6 +40,12 @@ namespace ElneRex.ZendeNor
             {
                 m_PlayerName.ForceMeshUpdate ();
                 m_AlternateFontText.text = string.Empty;
+                // A name the main font has no glyphs for is shown in the system font instead
+                if (m_PlayerName.font.HasCharacters (m_PlayerName.text) == false)
+                {
+                    m_AlternateFontText.text = m_PlayerName.text;
+                    m_PlayerName.text = string.Empty;
+                }
             }
         }
 

@@ -266,7 +266,7 @@ namespace ElneRex.ZendeNor
     			}
     			else if (m_ScrollType == eLeaderboardScrollType.SCROLL_VERTICAL)
     			{
-    				m_ScrollRect.verticalNormalizedPosition = Mathf.Lerp(0f, m_NormalisedScrollPos, (m_ScrollTimer / m_ScrollTime));
+    				m_ScrollRect.verticalNormalizedPosition = 1f - Mathf.Lerp(0f, m_NormalisedScrollPos, (m_ScrollTimer / m_ScrollTime));
     			}
 
                 // Reached the end?

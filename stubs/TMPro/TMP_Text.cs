@@ -1,7 +1,8 @@
 // Stand-in for TextMesh Pro (TMPro, Unity's text package): TMP_Text / TextMeshProUGUI keep their text and settings;
 // SetText formats numbers as TMP does ("{0}" = no decimals, "{0:2}" = two decimals, rounded half up); preferred sizes
 // and the line count are plain layout estimates from the visible characters, font size, margins and the rect width
-// (average glyph advance 0.5 em, line height 1.2 em, greedy word wrap). Nothing is drawn.
+// (average glyph advance 0.5 em, line height 1.2 em, greedy word wrap); a font asset has glyphs for the characters it
+// is given (all, when given none). Nothing is drawn.
 using System;
 using System.Text;
 using UnityEngine;
@@ -22,6 +23,15 @@ namespace TMPro
 	public class TMP_FontAsset : ScriptableObject
 	{
 		public Material material;
+		// Not TMP API: the characters the font has glyphs for (TMP keeps its character table); null when it has them all.
+		public string characters;
+
+		public bool HasCharacters(string text)
+		{
+			if (characters == null || text == null) return true;
+			foreach (char ch in text) if (characters.IndexOf(ch) < 0) return false;
+			return true;
+		}
 	}
 
 	public class TMP_TextInfo

@@ -1,7 +1,11 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using ElneRex.ZendeNor;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // The social layer: the player "Me", the native agent's scores and achievements, Facebook's login, the leaderboards.
@@ -101,5 +105,87 @@ public class SocialTests : GameTestBase
 		Assert.Contains("FriendRankText: 2", texts);
 		Assert.Contains("FriendScoreText: 50", texts);
 		Assert.Contains("FriendScoreText: 20", texts);
+	}
+
+	[Fact]
+	public void FriendsSortedByHighscore_PutTheBestFirst()
+	{
+		Boot();
+		cSocialPlayer friend = AddFacebookFriend("f1", 50);
+		Main.SocialPlayerManager.UpdateMyScore(20, "Main");
+		Main.SocialPlayerManager.SortListByScore_Highscore("Main");
+		Assert.Same(friend, Main.SocialPlayerManager.GetPlayerAtIndex(0));
+	}
+
+	[Fact]
+	public void ClearingTheGlobalNativePlayers_LeavesOnlyMe()
+	{
+		Boot();
+		Main.SocialPlayerManager.AddSocialPlayer(eSocialType.SOCIAL_NATIVE, new Dictionary<string, string> { { "id", "g1" }, { "username", "Tester" }, { "avatar", "" } }, true);
+		Main.SocialPlayerManager.AddNativeGlobalPlayer("g2", "Rival");
+		Main.SocialPlayerManager.ClearGlobalNativePlayers();
+		Assert.Same(Main.SocialPlayerManager.GetMe(), Main.SocialPlayerManager.GetPlayerAtIndexForGlobalNativeService(0));
+	}
+
+	[Fact]
+	public void TheFriendsLeaderboard_ScrollsToMeAtTheTop()
+	{
+		Boot();
+		Run("click AcceptButton");
+		for (int i = 1; i <= 3; i++)
+		{
+			AddFacebookFriend("f" + i, 10 - i);
+		}
+		Main.SocialPlayerManager.UpdateMyScore(20, "Main");
+		OpenLeaderboards();
+		Run("wait 1");
+		Assert.Equal(1f, GameObject.Find("FriendScrollView").GetComponent<ScrollRect>().verticalNormalizedPosition, 2);
+	}
+
+	// Game Center's reply for the global leaderboard comes after a friends request took its place
+	[Fact]
+	public void GameCenter_AScoreReplyForALeaderboardNoLongerRequested_IsDropped()
+	{
+		Boot();
+		cGameCenterManager gameCenter = new GameObject("GameCenter").AddComponent<cGameCenterManager>();
+		gameCenter.AddLeaderboard("gc_global", "Main", cNativeSocialManager.eLeaderboardPlayerScope.COLLECTION_GLOBAL, cNativeSocialManager.eLeaderboardTimeScope.SCORE_ALL_TIME);
+		gameCenter.AddLeaderboard("gc_friends", "Main", cNativeSocialManager.eLeaderboardPlayerScope.COLLECTION_FRIENDS_ONLY, cNativeSocialManager.eLeaderboardTimeScope.SCORE_ALL_TIME);
+		gameCenter.GetGCLeaderboardScores(gameCenter.GetGCLeaderboardWithName("gc_global"));
+		gameCenter.GetGCLeaderboardScores(gameCenter.GetGCLeaderboardWithName("gc_friends"));
+
+		gameCenter.onGetScoresSuccess("gc_global,0,0,7");
+		Assert.True(gameCenter.IsBusy());
+		gameCenter.onGetScoresSuccess("gc_friends,0,0,3");
+		Assert.False(gameCenter.IsBusy());
+	}
+
+	[Fact]
+	public void AnInvitableFriendsAvatar_LoadsFromItsImageAddress()
+	{
+		Boot();
+		string sImage = Path.Combine(m_sDataPath, "invitee.png");
+		File.WriteAllBytes(sImage, new Texture2D(16, 16).EncodeToPNG());
+		cFacebookManager.cFBInvitableFriends invitee = new cFacebookManager.cFBInvitableFriends("i1", "Invitee", new Uri(sImage).AbsoluteUri);
+		Main.FacebookManager.GetAvatar(invitee);
+		Run("wait 1");
+		Assert.Equal(16, invitee.m_Avatar.width);
+		Assert.True(invitee.m_AvatarDirty);
+	}
+
+	// A row whose name font has only Latin letters
+	[Fact]
+	public void ANameTheFontCannotShow_GoesToTheSystemFontText()
+	{
+		Boot();
+		cAvatarDisplay row = new GameObject("Row").AddComponent<cAvatarDisplay>();
+		row.m_PlayerName = new GameObject("Name").AddComponent<TextMeshProUGUI>();
+		row.m_PlayerName.font = ScriptableObject.CreateInstance<TMP_FontAsset>();
+		row.m_PlayerName.font.characters = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz ";
+		row.m_AlternateFontText = new GameObject("AlternateName").AddComponent<Text>();
+		Main.SocialPlayerManager.AddSocialPlayer(eSocialType.SOCIAL_FACEBOOK, new Dictionary<string, string> { { "id", "f1" }, { "first_name", "Мария" }, { "last_name", "Иванова" }, { "installed", "true" } }, false);
+
+		row.ChangeSocialPlayer(Main.SocialPlayerManager.GetSocialPlayerWithID("f1", eSocialType.SOCIAL_FACEBOOK), eSocialType.SOCIAL_FACEBOOK, 2, cLeaderboardDisplay.eLeaderboardDisplayType.ALL_TIME_HIGHSCORES, "Main");
+		Assert.Equal("Мария", row.m_AlternateFontText.text);
+		Assert.Equal(string.Empty, row.m_PlayerName.text);
 	}
 }

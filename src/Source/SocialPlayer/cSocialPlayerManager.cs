@@ -399,7 +399,7 @@ namespace ElneRex
 			/// <param name="leaderboardName">Leaderboard name.</param>
 			public void SortListByScore_Highscore(string leaderboardName, eEqualResult equalResolver = eEqualResult.ME_FIRST)
 			{
-				SortGlobalListByAllTimeHighScore(leaderboardName, equalResolver);
+				SortListByAllTimeHighScore(leaderboardName, equalResolver);
 			}
 
 			/// <summary>
@@ -902,6 +902,7 @@ namespace ElneRex
 				if (m_GlobalSocialPlayers.Count > 0)
 				{
 					cNativeSocial.Agent.ClearGlobalLoadedLeaderboards();
+					m_GlobalSocialPlayers.Clear();
 				}
 			}
 

@@ -760,7 +760,7 @@ namespace ElneRex.ZendeNor
 		/// <param name="invitableFriend">The invitable friend</param>
 		public void GetAvatar(cFBInvitableFriends invitableFriend)
 		{
-			LoadPictureAPI(invitableFriend.m_ImageUrl, invitableFriend, GetInvitableFriendAvatarCallback);
+			LoadPictureURL(invitableFriend.m_ImageUrl, invitableFriend, GetInvitableFriendAvatarCallback);
 		}
 
 		/// <summary>Gets the social players.</summary>
@@ -849,7 +849,7 @@ namespace ElneRex.ZendeNor
 			// The avatar hasn't loaded yet so request it again
 			if(texture == null)
 			{
-				this.LoadPictureAPI(invitableFriend.m_ImageUrl, invitableFriend, GetInvitableFriendAvatarCallback);
+				this.LoadPictureURL(invitableFriend.m_ImageUrl, invitableFriend, GetInvitableFriendAvatarCallback);
 				return;
 			}
 			
@@ -903,6 +903,7 @@ namespace ElneRex.ZendeNor
 				if(result.Error != null)
 				{
 					cFacebookUtil.LogError(result.Error);
+					callback(null, invitableFriend);
 				}
 				else
 				{
@@ -913,6 +914,10 @@ namespace ElneRex.ZendeNor
 		private void LoadPictureURL(string url, cSocialPlayerData playerData, LoadPictureCallback callback)
 		{
 			StartCoroutine(this.LoadPictureEnumerator(url, playerData, callback));
+		}
+		private void LoadPictureURL(string url, cFBInvitableFriends invitableFriend, LoadInvitableFriendPictureCallback callback)
+		{
+			StartCoroutine(this.LoadPictureEnumerator(url, invitableFriend, callback));
 		}
 		#endregion
 		

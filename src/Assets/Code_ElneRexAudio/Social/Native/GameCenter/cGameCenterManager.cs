@@ -460,11 +460,17 @@ namespace ElneRex.ZendeNor {
 			string social_leaderboardName = string.Empty;
 			if (m_LeaderboardStatus == cNativeSocialManager.eLeaderboardStatus.STATE_REQUESTING_GLOBAL)
 			{
-				social_leaderboardName = GetGCLeaderboardWithName(gc_leaderboardName, true, cNativeSocialManager.eLeaderboardPlayerScope.COLLECTION_GLOBAL).m_LinkToLeaderboardName;
+				social_leaderboardName = GetGCLeaderboardWithName(gc_leaderboardName, true, cNativeSocialManager.eLeaderboardPlayerScope.COLLECTION_GLOBAL)?.m_LinkToLeaderboardName;
 			}
 			else
 			{
-				social_leaderboardName = GetGCLeaderboardWithName(gc_leaderboardName, true, cNativeSocialManager.eLeaderboardPlayerScope.COLLECTION_FRIENDS_ONLY).m_LinkToLeaderboardName;
+				social_leaderboardName = GetGCLeaderboardWithName(gc_leaderboardName, true, cNativeSocialManager.eLeaderboardPlayerScope.COLLECTION_FRIENDS_ONLY)?.m_LinkToLeaderboardName;
+			}
+			
+			//no leaderboard of the scope being requested has that name (the request was reset or replaced), so the reply is stale
+			if (social_leaderboardName == null)
+			{
+				return;
 			}
 				
 			//leaderboard player info
