@@ -577,6 +577,7 @@ namespace ElneRex
 							if (avatar.width == 8
 							 && avatar.height == 8)
 							{
+								Destroy(avatar);
 								avatar = GetDefaultTexture();
 							}
 						}

@@ -51,6 +51,8 @@ namespace ElneRex.ZendeNor
 		public static System.Action OnFBInviteListDownloaded = delegate () { };
 		/// <summary>Delegate for trying to obtain a list of priv.InvitableFriends but failed</summary>
 		public static System.Action OnFBInviteListDownloadFailed = delegate () { };
+		/// <summary>Delegate for inviting friends through the native interface but failed</summary>
+		public static System.Action OnFBInviteFailed = delegate () { };
 		/// <summary>Delegate for calling the Graph to like and end point and receiving a successful response.</summary>
 		public static System.Action OnFBGraphLikeSuccessful = delegate () { };
 		/// <summary>Delegate for calling the Graph to like and end point and receiving a cancelled response.</summary>
@@ -164,6 +166,9 @@ namespace ElneRex.ZendeNor
 		private List<cFBInvitableFriends>	m_InvitableFriends			= new List<cFBInvitableFriends>();
 		private eInvitableFriendsStatus		m_InvitableFriendStatus		= eInvitableFriendsStatus.IDLE;
 		private eInvitableFriendAvatarStatus m_InvitableFriendsAvatarStatus = eInvitableFriendAvatarStatus.IDLE;
+		
+		// Likes
+		private FacebookDelegate<IGraphResult>	m_LikeCallback;
 
 		#region Inner Classes
 		/// <summary>Helper Classo for the similarly named priv.InvitableFriends and the DeleteInvitableFriendWithID()</summary>
@@ -446,7 +451,7 @@ namespace ElneRex.ZendeNor
 			}
 			else
 			{
-				if(m_State >= eFacebookState.STATE_LOGGING_IN)
+				if(m_State > eFacebookState.STATE_LOGGING_IN)
 				{
 					m_State = eFacebookState.STATE_NOT_LOGGED_IN;
 				}
@@ -529,6 +534,10 @@ namespace ElneRex.ZendeNor
 			}
 			
 			Dictionary<string, object> dict = Json.Deserialize(response) as Dictionary<string, object>;
+			if(dict == null || !dict.ContainsKey("data"))
+			{
+				return;
+			}
 			
 			IDictionary idict = (IDictionary)dict;
 			List<object> dataList =  (List<object>)( idict["data"] );
@@ -871,15 +880,19 @@ namespace ElneRex.ZendeNor
 		
 		private IEnumerator LoadPictureEnumerator(string url, cSocialPlayerData playerData, LoadPictureCallback callback)
 		{
-			WWW www = new WWW(url);
-			yield return www;
-			callback(www.texture, playerData);
+			using(WWW www = new WWW(url))
+			{
+				yield return www;
+				callback(www.texture, playerData);
+			}
 		}
 		private IEnumerator LoadPictureEnumerator(string url, cFBInvitableFriends invitableFriend, LoadInvitableFriendPictureCallback callback)
 		{
-			WWW www = new WWW(url);
-			yield return www;
-			callback(www.texture, invitableFriend);
+			using(WWW www = new WWW(url))
+			{
+				yield return www;
+				callback(www.texture, invitableFriend);
+			}
 		}
 		private void LoadPictureAPI(string url, cSocialPlayerData playerData, LoadPictureCallback callback)
 		{
@@ -952,6 +965,7 @@ namespace ElneRex.ZendeNor
 			if(!m_GivenPermissions.Contains("publish_actions"))
 			{
 				PlayerPrefs.SetString("tmp_objectIDToLike", objectToLike);
+				m_LikeCallback = callback;
 				List<string> readPermissions = new List<string>(1);
 				readPermissions.Add("publish_actions");
 				FB.LogInWithPublishPermissions(readPermissions,LoginWithWritePermissionsForObjectLikeCallback);
@@ -991,7 +1005,7 @@ namespace ElneRex.ZendeNor
 							this.BuildGivenPermissionList(response.RawResult, true);
 							
 							string objectToLike = PlayerPrefs.GetString("tmp_objectIDToLike", string.Empty);
-							this.CallLikeRequest(objectToLike);
+							this.CallLikeRequest(objectToLike, m_LikeCallback);
 						});
 				}
 				else
@@ -1171,6 +1185,7 @@ namespace ElneRex.ZendeNor
 		{
 			if(result.Error != null)
 			{
+				OnFBInviteFailed();
 			}
 		}
 		

@@ -643,7 +643,7 @@ namespace ElneRex.ZendeNor {
 					m_LeaderboardsLoaded.Remove(leaderboard);
 				}
 				
-				if (reload)
+				if (reload && m_LeaderboardQueue.Contains(leaderboard) == false)
 				{
 					m_LeaderboardQueue.Add(leaderboard);
 				}
