@@ -399,7 +399,7 @@ namespace ElneRex
 			/// <param name="leaderboardName">Leaderboard name.</param>
 			public void SortListByScore_Highscore(string leaderboardName, eEqualResult equalResolver = eEqualResult.ME_FIRST)
 			{
-				SortGlobalListByAllTimeHighScore(leaderboardName, equalResolver);
+				SortListByAllTimeHighScore(leaderboardName, equalResolver);
 			}
 
 			/// <summary>
@@ -577,6 +577,7 @@ namespace ElneRex
 							if (avatar.width == 8
 							 && avatar.height == 8)
 							{
+								Destroy(avatar);
 								avatar = GetDefaultTexture();
 							}
 						}
@@ -902,6 +903,7 @@ namespace ElneRex
 				if (m_GlobalSocialPlayers.Count > 0)
 				{
 					cNativeSocial.Agent.ClearGlobalLoadedLeaderboards();
+					m_GlobalSocialPlayers.Clear();
 				}
 			}
 
