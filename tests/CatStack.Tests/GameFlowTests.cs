@@ -101,6 +101,38 @@ public class GameFlowTests : GameTestBase
 		Assert.Equal(42.0f, Main.SaveDataPlayer.GetHighScore());
 	}
 
+	// A save data component that keeps the object its save file was read into
+	private class cKeptSaveData : ElneRex.SaveData.cSaveDataComponent
+	{
+		public object m_Loaded;
+
+		public override void ObjectToSaveData(object obj)
+		{
+			m_Loaded = obj;
+		}
+	}
+
+	[Fact]
+	public void SaveFile_ReadsBackItsOwnSaveData_ButNoOtherSerializableType()
+	{
+		Boot();
+		cKeptSaveData saves = new GameObject("Saves").AddComponent<cKeptSaveData>();
+		cSaveDataComponent_Stats.cSaveDataStats stats = new cSaveDataComponent_Stats.cSaveDataStats();
+		stats.IncreaseStat(cSaveDataComponent_Stats.eStats.BEST_SCORE, 7);
+		saves.SaveData = stats;
+		saves.SaveFile("kept.dat");
+		saves.LoadFile("kept.dat");
+		Assert.Equal(7, ((cSaveDataComponent_Stats.cSaveDataStats)saves.m_Loaded).GetStatAsInt(cSaveDataComponent_Stats.eStats.BEST_SCORE));
+
+		saves.m_Loaded = null;
+		using (FileStream file = File.Create(Path.Combine(Application.persistentDataPath, "kept.dat")))
+		{
+			new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(file, new System.Collections.Generic.List<string> { "cat" });
+		}
+		saves.LoadFile("kept.dat");
+		Assert.Null(saves.m_Loaded);
+	}
+
 	[Fact]
 	public void DifficultyManager_DrawsEveryEasyShapeOnceARound()
 	{

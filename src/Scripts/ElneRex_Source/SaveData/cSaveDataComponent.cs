@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.Cryptography;
 using UnityEngine;
@@ -106,6 +109,7 @@ namespace ElneRex.SaveData {
 						byte[] iv = Convert.FromBase64String(RalsaTro.GetUniqueGameID());
 						using (CryptoStream csDecryption = StreamEncryption.CreateDecryptionStream(iv, fileStream)) {
 							var formatter = new BinaryFormatter();
+							formatter.Binder = new cSaveDataBinder(SaveData.GetType());
 							object obj = formatter.Deserialize(csDecryption);
 							ObjectToSaveData(obj);
 							fileStream.Close();
@@ -113,6 +117,7 @@ namespace ElneRex.SaveData {
 					}
 				} else {
 					BinaryFormatter formatter = new BinaryFormatter();
+					formatter.Binder = new cSaveDataBinder(SaveData.GetType());
 					using (FileStream fileStream = File.Open(Application.persistentDataPath + "/" + fileName, FileMode.Open)) {
 						object obj = formatter.Deserialize(fileStream);
 						ObjectToSaveData(obj);
@@ -130,6 +135,39 @@ namespace ElneRex.SaveData {
 		#endregion
 
 		#region serialisation
+		// Admits only the types the save data is made of (and the system types they hold), so a save file can build no other object
+		private class cSaveDataBinder : SerializationBinder {
+			private HashSet<Type> m_Types = new HashSet<Type>();
+
+			public cSaveDataBinder(Type saveDataType) {
+				AddType(saveDataType);
+			}
+
+			private void AddType(Type type) {
+				if (type.IsArray) {
+					AddType(type.GetElementType());
+				}
+				if (!m_Types.Add(type)) {
+					return;
+				}
+				for (Type t = type; t != null; t = t.BaseType) {
+					foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+						if (!field.IsNotSerialized) {
+							AddType(field.FieldType);
+						}
+					}
+				}
+			}
+
+			public override Type BindToType(string assemblyName, string typeName) {
+				Type type = Type.GetType(typeName + ", " + assemblyName);
+				if (type == null || !m_Types.Contains(type)) {
+					throw new SerializationException("Not a save data type: " + typeName);
+				}
+				return type;
+			}
+		}
+
 		protected string SerializeObjectToString(System.Object o) {
 			if (o.GetType ().IsSerializable)
 			{
