@@ -37,6 +37,38 @@ public class SettingsTests : GameTestBase
 	}
 
 	[Fact]
+	public void Music_StartedWithoutAFade_PlaysOnTheSourceThatIsStopped()
+	{
+		Boot();
+		Main.AudioManager.m_MusicShouldFadeInOut = false;
+		Run("click SettingsButton");
+		Run("click MusicButton");
+		Run("click MusicButton");
+		Main.AudioManager.PlayMusic(cAudioManager.eMusic.MAIN_MENU);
+		Assert.Single(Main.AudioManager.GetComponentsInChildren<AudioSource>(), s => s.name.StartsWith("Music_") && s.isPlaying);
+
+		Main.AudioManager.StopMusic(0.0f);
+		Main.AudioManager.PlayMusic(cAudioManager.eMusic.MAIN_MENU, 0.0f);
+		Main.AudioManager.StopMusic(0.0f);
+		Assert.False(Playing("Music_"));
+	}
+
+	[Fact]
+	public void Music_TurnedOnBeforeAnyMusicWasPlayed_StaysQuiet()
+	{
+		Boot();
+		GameObject go = new GameObject("AudioManager");
+		go.SetActive(false);
+		cAudioManager audioManager = go.AddComponent<cAudioManager>();
+		audioManager.m_MusicList = Main.AudioManager.m_MusicList;
+		go.SetActive(true);
+		audioManager.ToggleMusicGlobal(false);
+		audioManager.ToggleMusicGlobal(true);
+		Assert.True(audioManager.IsMusicEnabled());
+		Assert.False(Playing("Music_"));
+	}
+
+	[Fact]
 	public void HapticsBatterySaverAndForceTouch_Toggle()
 	{
 		Boot();

@@ -690,6 +690,7 @@ public class cAudioManager : MonoBehaviour
 				}
 			}
 			m_CurrentMusicSource = 1 - m_CurrentMusicSource;
+			curSource = m_MusicSource[m_CurrentMusicSource];
 			m_CurrentMusic = music;
 
 			curSource.clip = m_Musiclips[(int)music];
@@ -716,6 +717,7 @@ public class cAudioManager : MonoBehaviour
 				m_MusicSwitchState = eMusicSwitchState.FADE_IN;
 				m_fMusicFadeStartVolume = 0;
 				m_fMusicFadeEndVolume = m_MusicClipInfo[music].volume;
+				m_fMusicFadeTimer = 0;
 			}
 			else if (m_MusicShouldFadeInOut)
 			{
@@ -751,6 +753,7 @@ public class cAudioManager : MonoBehaviour
 				}
 			}
 			m_CurrentMusicSource = 1 - m_CurrentMusicSource;
+			curSource = m_MusicSource[m_CurrentMusicSource];
 			m_CurrentMusic = music;
 
 			curSource.clip = m_Musiclips[(int)music];
@@ -847,7 +850,10 @@ public class cAudioManager : MonoBehaviour
 
 			if(bEnabled)
 			{
-				PlayMusic(m_CurrentMusic);
+				if (m_CurrentMusic != eMusic.NOT_SET)
+				{
+					PlayMusic(m_CurrentMusic);
+				}
 			}
 			else
 			{
@@ -872,7 +878,7 @@ public class cAudioManager : MonoBehaviour
 			m_AmbientSwitchState = eAmbientSwitchState.FADE_OUT;
 			m_fAmbientFadeTimer = 0f;
 			m_fCurrentAmbientFadeTime = fFadeTime;
-			m_fAmbientStartVolume = 0f;
+			m_fAmbientStartVolume = (m_Ambient[m_nActiveAmbient].clip != null) ? m_Ambient[m_nActiveAmbient].volume : m_Ambient[1 - m_nActiveAmbient].volume;
 		}
 		else
 		{
@@ -1039,6 +1045,7 @@ public class cAudioManager : MonoBehaviour
 		{
 			source.Stop ();
 		}
+		m_SoundsToFadeOut.Remove(m_NextFreeChannel);
 		m_SoundsPlayedOnChannel[m_NextFreeChannel] = sound;
 		source.clip = soundToPlay;
 		if (m_bSoundEnabled)
