@@ -101,6 +101,11 @@ public class cStoreItemCard : MonoBehaviour
         cThemeManager.OnCatThemeUnlocked += OnCatThemeUnlockedChanged;
     }
 
+    private void OnDestroy()
+    {
+        cThemeManager.OnCatThemeUnlocked -= OnCatThemeUnlockedChanged;
+    }
+
     private ParticleSystem[] m_Particles;
 
     public void TriggerPfx()

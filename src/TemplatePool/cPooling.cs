@@ -87,6 +87,9 @@ public class cPooling : MonoBehaviour {
         for (int i = 0; i < referenceCount; i++) {
             cStackablePreviewPool previewPool;
             objectType = m_PooledPreviewReferences[i].m_StackableType;
+			if(objectType == GameEnums.eStackableType.CHECKPOINT) {
+				continue;
+			}
 
             previewPool = m_PreviewPoolDictionary[(int)objectType];
             previewPool.DestroyPoolContents();

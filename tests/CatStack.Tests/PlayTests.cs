@@ -44,6 +44,35 @@ public class PlayTests : GameTestBase
 	}
 
 	[Fact]
+	public void Pooling_SkipsACheckpointPreview_AndFillsThePreviewsAfterIt()
+	{
+		Boot();
+		GameObject checkpoint = new GameObject("CHECKPOINT Preview");
+		checkpoint.AddComponent<cStackablePreview>().m_StackableType = GameEnums.eStackableType.CHECKPOINT;
+		GameObject go = new GameObject("Pooling");
+		go.SetActive(false);
+		cPooling pooling = go.AddComponent<cPooling>();
+		pooling.m_PooledPreviewReferences.Add(checkpoint.GetComponent<cStackablePreview>());
+		pooling.m_PooledPreviewReferences.Add(Main.Pooling.m_PooledPreviewReferences[0]);
+		go.SetActive(true);
+		Assert.Equal(GameEnums.eStackableType.SHAPE_01, pooling.PopPreview(GameEnums.eStackableType.SHAPE_01).m_StackableType);
+	}
+
+	[Fact]
+	public void Pickups_TrimmedOnLowMemory_StillSpawn()
+	{
+		Boot();
+		cPickupManager pickups = Main.PickupManager;
+		pickups.SpawnUIPickup(cPickupManager.ePickupType.XP, cPickupManager.ePickupDestination.XP_BAR_TITLE, Vector3.zero, 5);
+		pickups.SpawnUIPickup(cPickupManager.ePickupType.XP, cPickupManager.ePickupDestination.XP_BAR_TITLE, Vector3.zero, 5);
+		pickups.KillAll();
+		pickups.SpawnUIPickup(cPickupManager.ePickupType.XP, cPickupManager.ePickupDestination.XP_BAR_TITLE, Vector3.zero, 5);
+		pickups.OnLowMemory();
+		pickups.SpawnUIPickup(cPickupManager.ePickupType.XP, cPickupManager.ePickupDestination.XP_BAR_TITLE, Vector3.zero, 1);
+		Assert.Equal(6, pickups.m_AllPickups[0].m_Instances.Count);
+	}
+
+	[Fact]
 	public void Checkpoint_ComesOnceTheStackPassesItsHeight_AndLandsAsTheNextStep()
 	{
 		StartRun(true);

@@ -36,6 +36,19 @@ public class StoreTests : GameTestBase
 	}
 
 	[Fact]
+	public void DestroyedCard_IsLeftAlone_WhenItsCatUnlocksLater()
+	{
+		Boot();
+		OpenStore();
+		cCatTheme theme = Main.ThemeManager.m_CatThemes.First(t => t.m_eUnlockMethod == eUnlockMethod.VideoLottery);
+		cStoreItemCard card = Card(theme);
+		Object.Destroy(card.gameObject);
+		Run("wait 0.1");
+		Main.ThemeManager.UnlockCatTheme(theme);
+		Assert.False(card.m_bUnlocked);
+	}
+
+	[Fact]
 	public void StoreVideos_UpToTheGift_UnlockARandomLockedCat_ShownUnlockedInTheStore()
 	{
 		Boot();

@@ -440,6 +440,7 @@ public class cPickupManager : MonoBehaviour, IAwake {
                 	break;
                 }
             }
+            allPickups.m_nInstanceIndex = Mathf.Min(allPickups.m_nInstanceIndex, allPickups.m_Instances.Count);
         }
     }
 }

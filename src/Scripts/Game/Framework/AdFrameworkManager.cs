@@ -308,6 +308,11 @@ public class AdFrameworkManager : MonoBehaviour
 
         }
 
+        if (!String.IsNullOrEmpty(m_AdNetworkInterface.GetRewardFallbackForLocation(location)))
+        {
+            return eVideoAvailability.FALLBACK;
+        }
+
         return eVideoAvailability.NONE;
     }
 
