@@ -19,10 +19,10 @@ public static partial class cScenes
 		settings.m_MusicDisabledHolder = Toggle(panel.transform, "Music", "UI/SettingsScreen/Music", cButton.eButton.MUSIC);
 		settings.m_SoundDisabledHolder = Toggle(panel.transform, "Sound", "UI/SettingsScreen/SFX", cButton.eButton.SOUND);
 		settings.m_HapticHolder = Ui("HapticHolder", panel.transform);
-		settings.m_HapticDisabledHolder = Toggle(panel.transform, "Haptic", "UI/SettingsScreen/HapticFeedback", cButton.eButton.HAPTICS);
+		settings.m_HapticDisabledHolder = Toggle(settings.m_HapticHolder.transform, "Haptic", "UI/SettingsScreen/HapticFeedback", cButton.eButton.HAPTICS);
 		settings.m_BatteryDisabledHolder = Toggle(panel.transform, "Battery", "UI/SettingsScreen/BatterySaver", cButton.eButton.BATTERY_SAVER);
 		settings.m_ForceTouchHolder = Ui("ForceTouchHolder", panel.transform);
-		settings.m_ForceTouchDisabledHolder = Toggle(panel.transform, "ForceTouch", "UI/SettingsScreen/3DTouch", cButton.eButton.FORCE_TOUCH);
+		settings.m_ForceTouchDisabledHolder = Toggle(settings.m_ForceTouchHolder.transform, "ForceTouch", "UI/SettingsScreen/3DTouch", cButton.eButton.FORCE_TOUCH);
 
 		Localized(panel.transform, "QualityText", "UI/QualityScreen/QualitySettings");
 		Slider slider = Ui("QualitySlider", panel.transform).AddComponent<Slider>();

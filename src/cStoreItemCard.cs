@@ -113,10 +113,10 @@ public class cStoreItemCard : MonoBehaviour
         if (m_Particles == null)
         {
             m_Particles = m_Content.GetComponentsInChildren<ParticleSystem>();
-            foreach (ParticleSystem ps in m_Particles)
-            {
-                ps.Play();
-            }
+        }
+        foreach (ParticleSystem ps in m_Particles)
+        {
+            ps.Play();
         }
     }
 

@@ -69,7 +69,7 @@ public class SettingsTests : GameTestBase
 	}
 
 	[Fact]
-	public void HapticsBatterySaverAndForceTouch_Toggle()
+	public void BatterySaver_Toggles_AndHapticsAndForceTouchAreHiddenOnADeviceWithout()
 	{
 		Boot();
 		Run("click SettingsButton");
@@ -77,13 +77,9 @@ public class SettingsTests : GameTestBase
 		Run("click ApplyButton");
 		Assert.Equal(30, Application.targetFrameRate);
 		Run("click BatteryButton");
-		Run("click HapticButton");
-		Run("click ForceTouchButton");
 		Assert.Equal(60, Application.targetFrameRate);
 		Assert.Contains("BatteryDisabledHolder: Off", cHost.GetVisibleTexts());
-		Assert.Contains("HapticDisabledHolder: Off", cHost.GetVisibleTexts());
-		Assert.DoesNotContain("ForceTouchDisabledHolder: Off", cHost.GetVisibleTexts());
-		Assert.True(Main.SaveDataPlayer.GetPlayerSetting(cSaveDataComponent_Player.ePlayerSettings.PLAYER_HAS_FORCETOUCH_ENABLED));
+		Assert.DoesNotContain(cHost.GetVisibleTexts(), s => s.StartsWith("Haptic") || s.StartsWith("ForceTouch"));
 	}
 
 	[Fact]

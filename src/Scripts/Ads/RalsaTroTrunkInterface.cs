@@ -36,7 +36,7 @@ public class RalsaTroTrunkInterface {
 
 			if(gResumed) {
 				gResumed = false;
-				trunk.CallStatic("q", false);
+				trunk.CallStatic("q", true);
 			}
 
 			trunk.CallStatic("r");

@@ -37,7 +37,7 @@ public static class cGlobalData {
 		
 		int decimalPointIndex = speedString.string_builder.Length;
 		
-		for (int i = decimalPointIndex - 3; i > 0; i -= 3)
+		for (int i = decimalPointIndex - 3; i > (number < 0 ? 1 : 0); i -= 3)
 		{
 			speedString.string_builder.Insert(i, ",");	
 		}

@@ -28,7 +28,7 @@ public class cDifficultyManager : MonoBehaviour {
     }
 
     public void ResetDifficulty() {
-        m_nCooldownLength = m_CooldownStackableTypes.Length;
+        m_nCooldownLength = Mathf.Min(m_nCooldownLength, m_CooldownStackableTypes.Length);
         for (int i = 0; i < m_nCooldownLength; i++) {
             m_CooldownStackableTypes[i] = -1;
         }

@@ -229,7 +229,7 @@ public class cCameraManager : MonoBehaviour
 
         if (bInstant)
         {
-            m_fCameraOffset = bCameraOffset ? 0 : 1;
+            m_fCameraOffset = bCameraOffset ? 1 : 0;
         }
 
         if (bZoomBackIn)

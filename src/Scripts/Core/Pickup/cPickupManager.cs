@@ -283,7 +283,8 @@ public class cPickupManager : MonoBehaviour, IAwake {
         // count pickups so we can distrubute any extra value to the first N pickups
         // if it doesnt go down exactly it will just mean a few pickups will have +1 extra
         int maxSpawn = Mathf.Min(pickupData.m_MaxSpawn, nAmount);
-        int nPickupAmount = Mathf.CeilToInt((float)nAmount / (float)maxSpawn);
+        int nPickupAmount = nAmount / maxSpawn;
+        int nExtraPickups = nAmount % maxSpawn;
         Sprite overwriteSprite = pickupData.m_OverwriteSprite;
 
         float fDelay = fExtraDelay;
@@ -295,7 +296,7 @@ public class cPickupManager : MonoBehaviour, IAwake {
         for (idx = 0; idx < maxSpawn; ++idx)
         {
             cPickup pickup = GetAvailablePickup(pickupData);
-            pickup.Spawn(sourcePosition, destPosition, fDelay, pickupData.m_ExplodeTime, pickupData.m_WaitTime, nPickupAmount, bWorld, bFirst);
+            pickup.Spawn(sourcePosition, destPosition, fDelay, pickupData.m_ExplodeTime, pickupData.m_WaitTime, (idx < nExtraPickups) ? nPickupAmount + 1 : nPickupAmount, bWorld, bFirst);
             pickup.OverwriteImage(overwriteSprite);
             pickup.m_PickupDestination = pickupDestination;
 

@@ -72,18 +72,21 @@ public partial class cChallengeManager : MonoBehaviour
         }
 
 
-        int ii = challengeIndex;
-        for (int i = 0; i < Main.GameConfig.m_nChallengeCooldownLength; i++)
+        for (int c = 0; c < m_nCurrentChallengeCount; c++)
         {
-            if (cooldownIndexes[i] == -1)
+            int ii = m_CurrentChallenges[c].m_nChallengeIndex;
+            for (int i = 0; i < Main.GameConfig.m_nChallengeCooldownLength; i++)
             {
-                cooldownIndexes[i] = ii;
-                break;
-            }
+                if (cooldownIndexes[i] == -1)
+                {
+                    cooldownIndexes[i] = ii;
+                    break;
+                }
 
-            int poppedChallenge = cooldownIndexes[i];
-            cooldownIndexes[i] = ii;
-            ii = poppedChallenge;
+                int poppedChallenge = cooldownIndexes[i];
+                cooldownIndexes[i] = ii;
+                ii = poppedChallenge;
+            }
         }
 
 

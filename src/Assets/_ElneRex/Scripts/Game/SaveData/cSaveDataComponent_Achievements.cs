@@ -102,7 +102,7 @@ namespace ElneRex.SaveData {
 			cSaveDataAchievements saveData = GetSaveData();
 
 			for( int i = 0, count = cAchievements.achievementIDs.Length; i < count; ++i ) {
-				if( saveData.m_AchievementProgressData[i] >= 1 ) {
+				if( saveData.m_AchievementProgressData[i] >= 100 ) {
 					extractedData.Add( cAchievements.achievementIDs[i], ( double )saveData.m_AchievementProgressData[i] );
 				}
 			}

@@ -41,6 +41,9 @@ public class cSaveDataComponent_Stats : cSaveDataComponent {
 	public cSaveDataStats GetSaveData() { return ( cSaveDataStats )m_SaveData; }
 	#endregion
 	#region Unity_Functions
+	void OnApplicationPause( bool pauseStatus ) {
+		GetSaveData().OnApplicationPause( pauseStatus );
+	}
 	protected override void BeforeSave() {
 
 	}
@@ -79,7 +82,7 @@ public class cSaveDataComponent_Stats : cSaveDataComponent {
 		public void FixSaveData() {
 
 		}
-		private void OnApplicationPause( bool pauseStatus ) {
+		public void OnApplicationPause( bool pauseStatus ) {
 			if( !pauseStatus ) {
 				ResetThisSessionStats();
 			}

@@ -251,6 +251,7 @@ public class cCatStackManager : MonoBehaviour {
 					m_bResuming = false;
 					m_fTimeScale = 1.0f;
 					Time.timeScale = m_fTimeScale;
+					Time.fixedDeltaTime = 0.02F * m_fTimeScale;
 				}
 
 				m_nDeathsThisRun++;
@@ -340,6 +341,7 @@ public class cCatStackManager : MonoBehaviour {
 					m_bResuming = false;
 					m_fTimeScale = 1.0f;
 					Time.timeScale = m_fTimeScale;
+					Time.fixedDeltaTime = 0.02F * m_fTimeScale;
 				}
 
 				Main.UIManager.HidePage( cPage.ePage.PAUSE_SCREEN );
