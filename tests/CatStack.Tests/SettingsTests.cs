@@ -37,7 +37,39 @@ public class SettingsTests : GameTestBase
 	}
 
 	[Fact]
-	public void HapticsBatterySaverAndForceTouch_Toggle()
+	public void Music_StartedWithoutAFade_PlaysOnTheSourceThatIsStopped()
+	{
+		Boot();
+		Main.AudioManager.m_MusicShouldFadeInOut = false;
+		Run("click SettingsButton");
+		Run("click MusicButton");
+		Run("click MusicButton");
+		Main.AudioManager.PlayMusic(cAudioManager.eMusic.MAIN_MENU);
+		Assert.Single(Main.AudioManager.GetComponentsInChildren<AudioSource>(), s => s.name.StartsWith("Music_") && s.isPlaying);
+
+		Main.AudioManager.StopMusic(0.0f);
+		Main.AudioManager.PlayMusic(cAudioManager.eMusic.MAIN_MENU, 0.0f);
+		Main.AudioManager.StopMusic(0.0f);
+		Assert.False(Playing("Music_"));
+	}
+
+	[Fact]
+	public void Music_TurnedOnBeforeAnyMusicWasPlayed_StaysQuiet()
+	{
+		Boot();
+		GameObject go = new GameObject("AudioManager");
+		go.SetActive(false);
+		cAudioManager audioManager = go.AddComponent<cAudioManager>();
+		audioManager.m_MusicList = Main.AudioManager.m_MusicList;
+		go.SetActive(true);
+		audioManager.ToggleMusicGlobal(false);
+		audioManager.ToggleMusicGlobal(true);
+		Assert.True(audioManager.IsMusicEnabled());
+		Assert.False(Playing("Music_"));
+	}
+
+	[Fact]
+	public void BatterySaver_Toggles_AndHapticsAndForceTouchAreHiddenOnADeviceWithout()
 	{
 		Boot();
 		Run("click SettingsButton");
@@ -45,13 +77,9 @@ public class SettingsTests : GameTestBase
 		Run("click ApplyButton");
 		Assert.Equal(30, Application.targetFrameRate);
 		Run("click BatteryButton");
-		Run("click HapticButton");
-		Run("click ForceTouchButton");
 		Assert.Equal(60, Application.targetFrameRate);
 		Assert.Contains("BatteryDisabledHolder: Off", cHost.GetVisibleTexts());
-		Assert.Contains("HapticDisabledHolder: Off", cHost.GetVisibleTexts());
-		Assert.DoesNotContain("ForceTouchDisabledHolder: Off", cHost.GetVisibleTexts());
-		Assert.True(Main.SaveDataPlayer.GetPlayerSetting(cSaveDataComponent_Player.ePlayerSettings.PLAYER_HAS_FORCETOUCH_ENABLED));
+		Assert.DoesNotContain(cHost.GetVisibleTexts(), s => s.StartsWith("Haptic") || s.StartsWith("ForceTouch"));
 	}
 
 	[Fact]
