@@ -70,15 +70,16 @@ public class ChallengeTests : GameTestBase
 		Assert.InRange(Main.ChallengeManager.GetCurrentChallengeProgress(0), 0.5, 2.5);
 		Assert.DoesNotContain("CHALLENGE_SCREEN", cHost.GetActivePages());
 
+		// the challenge page shows for about two seconds, so each drop is watched as it lands
 		for (int i = 0; i < 12 && !cHost.GetActivePages().Contains("CHALLENGE_SCREEN"); i++)
 		{
 			Run("tap");
-			Run("wait 4");
+			Engine.RunUntil(() => cHost.GetActivePages().Contains("CHALLENGE_SCREEN"), 4.0f);
 		}
 		Assert.Equal(new[] { "CHALLENGE_SCREEN", "HUD_SCREEN" }, cHost.GetActivePages());
 		Assert.Equal("ChallengeText: Stack 5m high", ChallengeText());
 		Assert.Equal(1.0f, Progress());
-		Run("wait 2");
+		Run("wait 3");
 		Assert.Equal(new[] { "HUD_SCREEN" }, cHost.GetActivePages());
 	}
 
