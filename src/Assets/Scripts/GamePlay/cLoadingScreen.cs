@@ -145,6 +145,12 @@ public class cLoadingScreen : MonoBehaviour
 
 				}
 
+				//--- A cross-promo shows first: the main scene is activated once it has finished.
+				if (m_bShowCrossPromo)
+				{
+					m_State = eState.CROSS_PROMO_WAIT;
+					break;
+				}
 
 				SceneManager.SetActiveScene(SceneManager.GetSceneByName("Main"));
 				SceneManager.UnloadSceneAsync("Loading");
