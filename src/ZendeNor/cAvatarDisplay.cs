@@ -25,6 +25,7 @@ namespace ElneRex.ZendeNor
 		protected cSocialPlayer		m_SocialPlayer;
 		protected eSocialType		m_SocialType		= eSocialType.SOCIAL_SELF;
 		protected Texture2D			m_Texture;
+		protected Sprite			m_AvatarSprite;
 
 		void Update ()
 		{
@@ -137,7 +138,9 @@ namespace ElneRex.ZendeNor
 				m_Texture = (data != null && data.Avatar != null) ? data.Avatar : Main.SocialPlayerManager.GetDefaultTexture ();
 				if (m_Texture != null)
 				{
-					m_Avatar.sprite = Sprite.Create (m_Texture, new Rect (0.0f, 0.0f, m_Texture.width, m_Texture.height), new Vector2 (0.5f, 0.5f));
+					// The sprite made for the last avatar is no longer shown
+					Destroy (m_AvatarSprite);
+					m_Avatar.sprite = m_AvatarSprite = Sprite.Create (m_Texture, new Rect (0.0f, 0.0f, m_Texture.width, m_Texture.height), new Vector2 (0.5f, 0.5f));
 				}
 			}
 		}

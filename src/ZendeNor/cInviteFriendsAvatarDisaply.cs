@@ -55,7 +55,9 @@ namespace ElneRex.ZendeNor
             {
                 if (m_InvitableFriend.GetAvatar (socialType, ref m_Texture))
                 {
-                    m_Avatar.sprite = Sprite.Create (m_Texture, new Rect (0.0f, 0.0f, m_Texture.width, m_Texture.height), new Vector2 (0.5f, 0.5f));
+                    // The sprite made for the last avatar is no longer shown
+                    Destroy (m_AvatarSprite);
+                    m_Avatar.sprite = m_AvatarSprite = Sprite.Create (m_Texture, new Rect (0.0f, 0.0f, m_Texture.width, m_Texture.height), new Vector2 (0.5f, 0.5f));
                 }
             }
         }

@@ -460,10 +460,10 @@ namespace ElneRex.ZendeNor
                 ResetLeaderboardItems();
                 PopulateLeaderboard(numDisplayItemsNeeded);
 
-                PositionLeaderboardItems();
-
                 ShowFacebookLoginIncentive (true);
                 ShowGameCenterLoginIncentive (true);
+
+                PositionLeaderboardItems();
 
                 // We must do this last, aftet all other is done
                 AfterRefresh ();

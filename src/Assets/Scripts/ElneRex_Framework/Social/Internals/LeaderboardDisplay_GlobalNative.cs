@@ -60,11 +60,11 @@ namespace ElneRex.ZendeNor
 					// Populee the leaderboard display
 				PopulateLeaderboard (NumAvatarDispIteneeded);
 
-					// Move em
-				PositionLeaderboardItems ();
-
 					// Show the gamecenter login incentive?
 				ShowGameCenterLoginIncentive (true);
+
+					// Move em
+				PositionLeaderboardItems ();
 
 					// Do any specific game work before displaying
 				AfterRefresh ();
