@@ -19,8 +19,7 @@ namespace ElneRex {
 		/// <returns>The app in store URL.</returns>
 		/// <param name="identifier">App identifier.</param>
 		public static string GetAppInStoreURL(string identifier) {
-			string app_format = app_format_android;
-			return string.Format(app_format, identifier);
+			return string.Format(app_format_android, identifier);
 		}
 		
 		/// <summary>

@@ -78,8 +78,8 @@ public class cCatStackManager : MonoBehaviour {
 
 						float fScore = Main.CatStackManager.GetScore();
 						float fHighScore = Main.SaveDataPlayer.GetHighScore();
-					    float fScorePercentage = (Main.SaveDataPlayer.GetHighScore() != 0)
-					        ? fScore / Main.SaveDataPlayer.GetHighScore() * 100.0f
+					    float fScorePercentage = (fHighScore != 0)
+					        ? fScore / fHighScore * 100.0f
 					        : 0.0f;
 
 						if ( m_nDeathsThisRun <= m_Configuration.m_iRetriesPerRun		&&
@@ -300,8 +300,6 @@ public class cCatStackManager : MonoBehaviour {
 			case eState.TAKE_SCREENSHOT:
 				{
 					Main.UIManager.m_UICamera.GetComponent< cScreenShotHelper >().TakeScreenshot( cButton.eButton.GAME_RESULT_SHARE );
-
-					float fScore = GetScore();
 
 					m_fStateTransitionTimer = 0.5f;
 					break;

@@ -160,7 +160,7 @@ public class cObjectPool {
 	{
 		float	fRand = Random.Range(0.0f,360.0f);
 		
-		fRand = (int)((float)fRand / (float)fIncrement);
+		fRand = (int)(fRand / fIncrement);
 		fRand *= fIncrement;
 		
 		Vector3 EulerAngles = new Vector3(gameObject.transform.localEulerAngles.x, gameObject.transform.localEulerAngles.y, gameObject.transform.localEulerAngles.z);

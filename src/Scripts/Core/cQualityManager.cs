@@ -154,13 +154,13 @@ public class cQualityManager : MonoBehaviour {
         //the current window size to a much smaller size - most devices seem to have a 20 pixel ratio orientation in regards to height and width;
         if(CurrentResolution.width > 1080){
             
-            int Width20pixelRatio = CurrentResolution.width / (int)((float) 1080); 
+            int Width20pixelRatio = CurrentResolution.width / 1080; 
 
             //First check if we are in one of those awkard ratios:
             if(Width20pixelRatio == 1) //Probably a resoultion/device ratio of 20:21
             {
-                CurrentResolution.width = (int)((float) CurrentResolution.width * 0.75f);
-                CurrentResolution.height = (int)((float) CurrentResolution.height * 0.75f);
+                CurrentResolution.width = (int)(CurrentResolution.width * 0.75f);
+                CurrentResolution.height = (int)(CurrentResolution.height * 0.75f);
             }else{
                 CurrentResolution.width = CurrentResolution.width / 2;
                 CurrentResolution.height = CurrentResolution.height / 2;
@@ -169,8 +169,8 @@ public class cQualityManager : MonoBehaviour {
 
         if (m_CurrentQuality == eQuality.MEDIUM)
         {
-            CurrentResolution.width = (int)((float)CurrentResolution.width * 0.75f);
-            CurrentResolution.height = (int)((float)CurrentResolution.height * 0.75f);
+            CurrentResolution.width = (int)(CurrentResolution.width * 0.75f);
+            CurrentResolution.height = (int)(CurrentResolution.height * 0.75f);
         }
         else if (m_CurrentQuality == eQuality.LOW)
         {

@@ -155,9 +155,7 @@ public class cThemeManager : MonoBehaviour
 		{
 			Main.SaveDataPlayer.SkinUnlocksSinceRare = 0;
 
-			cCatTheme CatTheme = m_CatThemes[m_RareLockedThemeIndexes[UnityEngine.Random.Range(0, m_RareLockedThemeIndexes.Count)]];
-
-			return CatTheme;
+			return m_CatThemes[m_RareLockedThemeIndexes[UnityEngine.Random.Range(0, m_RareLockedThemeIndexes.Count)]];
 		}
 		else if(m_CommonLockedThemeIndexes.Count > 0)
 		{
@@ -167,9 +165,7 @@ public class cThemeManager : MonoBehaviour
 				Main.SaveDataPlayer.SkinUnlocksSinceRare++;
 			}
 
-			cCatTheme CatTheme = m_CatThemes[m_CommonLockedThemeIndexes[UnityEngine.Random.Range(0, m_CommonLockedThemeIndexes.Count)]];
-
-			return CatTheme;
+			return m_CatThemes[m_CommonLockedThemeIndexes[UnityEngine.Random.Range(0, m_CommonLockedThemeIndexes.Count)]];
 		}
 
 		return null;
