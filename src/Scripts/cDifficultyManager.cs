@@ -38,7 +38,7 @@ public class cDifficultyManager : MonoBehaviour {
 
     private void InitStackableDifficulties() {
         int difficulty = -1;
-        for (int i = 2; i < 38; i++) {
+        for (int i = (int)GameEnums.eStackableType.SHAPE_01; i <= (int)GameEnums.eStackableType.SHAPE_36; i++) {
             difficulty = m_GameplayConfig.GetStackableDifficulty((GameEnums.eStackableType)i);
             if(difficulty != -1) {
                 if(m_DifficultyStackables.ContainsKey(difficulty) == false) {

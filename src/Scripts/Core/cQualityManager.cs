@@ -61,12 +61,12 @@ public class cQualityManager : MonoBehaviour {
 #endif
 
         //Setting our default graphics quality based on the device
-        if (!PlayerPrefs.HasKey("prefs_key_quality_level"))
+        if (!PlayerPrefs.HasKey(cGlobalData.PREF_KEY_QUALITY_LEVEL))
         {
             SetupDefaultQuality();
             bDefaultRating = true;
         }else{
-        	SetQualityLevel((eQuality)Mathf.Clamp(PlayerPrefs.GetInt("prefs_key_quality_level"), 0, 2));
+        	SetQualityLevel((eQuality)Mathf.Clamp(PlayerPrefs.GetInt(cGlobalData.PREF_KEY_QUALITY_LEVEL), 0, 2));
         }
 
         // set current default timer based on quality (for battery saver)
@@ -124,7 +124,7 @@ public class cQualityManager : MonoBehaviour {
         ChangeResolutionBasedOnQuality();
         UpdateTargetFrameRate();
 
-        PlayerPrefs.SetInt("prefs_key_quality_level", (int)newQuality);
+        PlayerPrefs.SetInt(cGlobalData.PREF_KEY_QUALITY_LEVEL, (int)newQuality);
         PlayerPrefs.Save();
         
         if (Main.UIManager != null)
@@ -135,12 +135,12 @@ public class cQualityManager : MonoBehaviour {
 
     public void UpdateTargetFrameRate()
     {
-        if (PlayerPrefs.HasKey("prefs_key_battery_saver") == false)
+        if (PlayerPrefs.HasKey(cGlobalData.PREF_KEY_BATTERY_SAVER) == false)
         {
-            PlayerPrefs.SetInt("prefs_key_battery_saver", (m_CurrentQuality == eQuality.HIGH) ? 0 : 1);
+            PlayerPrefs.SetInt(cGlobalData.PREF_KEY_BATTERY_SAVER, (m_CurrentQuality == eQuality.HIGH) ? 0 : 1);
         }
 
-        bool bFrameLock = PlayerPrefs.GetInt("prefs_key_battery_saver") == 0 ? false : true;
+        bool bFrameLock = PlayerPrefs.GetInt(cGlobalData.PREF_KEY_BATTERY_SAVER) == 0 ? false : true;
 
         Application.targetFrameRate = (m_CurrentQuality == eQuality.HIGH && !bFrameLock) ? 60 : 30;
     }

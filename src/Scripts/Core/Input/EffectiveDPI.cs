@@ -6,7 +6,7 @@ namespace ElneRex
 	public static class EffectiveDPI
 	{
 		//cInputManager's swipe lengths are tuned for this density
-		private const float msc_fDefaultDPI = 212.0f;
+		public const float msc_fDefaultDPI = 212.0f;
 
 		public static float Value
 		{

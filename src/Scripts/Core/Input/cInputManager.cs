@@ -375,7 +375,7 @@ public class cInputManager : MonoBehaviour {
         {
             m_InputReceiver = receiver;
             m_fSwipeMinimumLength = m_InputReceiver.GetMinimumSwipeLength();
-            m_fSwipeMinimumLength *= ElneRex.EffectiveDPI.Value / 212.0f;
+            m_fSwipeMinimumLength *= ElneRex.EffectiveDPI.Value / ElneRex.EffectiveDPI.msc_fDefaultDPI;
         }
         else if(m_InputReceiver == receiver) //Got to make sure we haven't registered another receiver previously
         {
