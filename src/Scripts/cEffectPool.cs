@@ -97,8 +97,8 @@ public class cEffectPool {
     private Vector3                     m_Position = new Vector3(0f, 0f, 0f);
 
 
-    public void Init(GameEnums.eEffectType sectorType, Transform parent) {
-        m_PoolType = sectorType;
+    public void Init(GameEnums.eEffectType poolType, Transform parent) {
+        m_PoolType = poolType;
         m_Parent = new GameObject(m_PoolType.ToString() + " Holder").transform;
         m_Parent.SetParent(parent);
         m_Pool = new Stack<cEffect>(m_nPoolCount);

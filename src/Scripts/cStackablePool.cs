@@ -17,8 +17,8 @@ public class cStackablePool {
 	private Vector3         			m_Position = new Vector3(0f, 0f, 0f);
 
 
-	public void Init(GameEnums.eStackableType sectorType, Transform parent) {
-		m_PoolType = sectorType;
+	public void Init(GameEnums.eStackableType poolType, Transform parent) {
+		m_PoolType = poolType;
 		m_Parent = 	new GameObject(m_PoolType.ToString() + " Holder").transform;
 		m_Parent.SetParent(parent);
 		m_Pool = new Stack<cStackable>(m_nPoolCount);

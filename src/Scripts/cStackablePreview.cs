@@ -18,9 +18,9 @@ public class cStackablePreviewPool
 
     private Vector3 m_Position = new Vector3();
 
-    public void Init(GameEnums.eStackableType sectorType, Transform parent)
+    public void Init(GameEnums.eStackableType poolType, Transform parent)
     {
-        m_PoolType = sectorType;
+        m_PoolType = poolType;
         m_Parent = new GameObject(m_PoolType + " Preview Holder").transform;
         m_Parent.SetParent(parent);
         m_Pool = new Stack<cStackablePreview>(m_nPoolCount);

@@ -6,8 +6,8 @@ public class EnumFlagAttribute : PropertyAttribute
 
     public int columnCount;
 
-    public EnumFlagAttribute(int rowCount)
+    public EnumFlagAttribute(int columns)
     {
-        columnCount = rowCount;
+        columnCount = columns;
     }
 }

@@ -317,14 +317,14 @@ public class cPickupManager : MonoBehaviour, IAwake {
 
         for (int idx = 0; idx < nAmount; ++idx)
         {
-            cPickupData allPickups = m_AllPickups[idx];
+            cPickupData pickupData = m_AllPickups[idx];
 
-            int nPickups = allPickups.m_Instances.Count;
+            int nPickups = pickupData.m_Instances.Count;
             for (int idx2 = 0; idx2 < nPickups; ++idx2)
             {
-                if (allPickups.m_Instances[idx2].m_State != cPickup.eState.DEAD)
+                if (pickupData.m_Instances[idx2].m_State != cPickup.eState.DEAD)
                 {
-                    allPickups.m_Instances[idx2].Kill(false);
+                    pickupData.m_Instances[idx2].Kill(false);
                 }
             }
         }
@@ -422,18 +422,18 @@ public class cPickupManager : MonoBehaviour, IAwake {
 
         for (int idx = 0; idx < nAmount; ++idx)
         {
-            cPickupData allPickups = m_AllPickups[idx];
+            cPickupData pickupData = m_AllPickups[idx];
 
-            int nPickups = allPickups.m_Instances.Count;
+            int nPickups = pickupData.m_Instances.Count;
             for (int idx2 = 0; idx2 < nPickups; ++idx2)
             {
-                if(nPickups > allPickups.m_StartingCapacity)
+                if(nPickups > pickupData.m_StartingCapacity)
                 {
-                    if (allPickups.m_Instances[idx2].m_State == cPickup.eState.DEAD)
+                    if (pickupData.m_Instances[idx2].m_State == cPickup.eState.DEAD)
                     {
-                        allPickups.m_Instances[idx2].WillBeDestroyed(); //Deregister events first
-                        Destroy(allPickups.m_Instances[idx2].gameObject);
-                        allPickups.m_Instances.RemoveAt(idx2);
+                        pickupData.m_Instances[idx2].WillBeDestroyed(); //Deregister events first
+                        Destroy(pickupData.m_Instances[idx2].gameObject);
+                        pickupData.m_Instances.RemoveAt(idx2);
                         --nPickups;
                         --idx2;
                     }
@@ -441,7 +441,7 @@ public class cPickupManager : MonoBehaviour, IAwake {
                 	break;
                 }
             }
-            allPickups.m_nInstanceIndex = Mathf.Min(allPickups.m_nInstanceIndex, allPickups.m_Instances.Count);
+            pickupData.m_nInstanceIndex = Mathf.Min(pickupData.m_nInstanceIndex, pickupData.m_Instances.Count);
         }
     }
 }
