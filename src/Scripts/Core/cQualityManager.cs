@@ -61,12 +61,12 @@ public class cQualityManager : MonoBehaviour {
 #endif
 
         //Setting our default graphics quality based on the device
-        if (!PlayerPrefs.HasKey("prefs_key_quality_level"))
+        if (!PlayerPrefs.HasKey(cGlobalData.PREF_KEY_QUALITY_LEVEL))
         {
             SetupDefaultQuality();
             bDefaultRating = true;
         }else{
-        	SetQualityLevel((eQuality)Mathf.Clamp(PlayerPrefs.GetInt("prefs_key_quality_level"), 0, 2));
+        	SetQualityLevel((eQuality)Mathf.Clamp(PlayerPrefs.GetInt(cGlobalData.PREF_KEY_QUALITY_LEVEL), 0, 2));
         }
 
         // set current default timer based on quality (for battery saver)
@@ -124,7 +124,7 @@ public class cQualityManager : MonoBehaviour {
         ChangeResolutionBasedOnQuality();
         UpdateTargetFrameRate();
 
-        PlayerPrefs.SetInt("prefs_key_quality_level", (int)newQuality);
+        PlayerPrefs.SetInt(cGlobalData.PREF_KEY_QUALITY_LEVEL, (int)newQuality);
         PlayerPrefs.Save();
         
         if (Main.UIManager != null)
@@ -135,12 +135,12 @@ public class cQualityManager : MonoBehaviour {
 
     public void UpdateTargetFrameRate()
     {
-        if (PlayerPrefs.HasKey("prefs_key_battery_saver") == false)
+        if (PlayerPrefs.HasKey(cGlobalData.PREF_KEY_BATTERY_SAVER) == false)
         {
-            PlayerPrefs.SetInt("prefs_key_battery_saver", (m_CurrentQuality == eQuality.HIGH) ? 0 : 1);
+            PlayerPrefs.SetInt(cGlobalData.PREF_KEY_BATTERY_SAVER, (m_CurrentQuality == eQuality.HIGH) ? 0 : 1);
         }
 
-        bool bFrameLock = PlayerPrefs.GetInt("prefs_key_battery_saver") == 0 ? false : true;
+        bool bFrameLock = PlayerPrefs.GetInt(cGlobalData.PREF_KEY_BATTERY_SAVER) == 0 ? false : true;
 
         Application.targetFrameRate = (m_CurrentQuality == eQuality.HIGH && !bFrameLock) ? 60 : 30;
     }
@@ -154,13 +154,13 @@ public class cQualityManager : MonoBehaviour {
         //the current window size to a much smaller size - most devices seem to have a 20 pixel ratio orientation in regards to height and width;
         if(CurrentResolution.width > 1080){
             
-            int Width20pixelRatio = CurrentResolution.width / (int)((float) 1080); 
+            int Width20pixelRatio = CurrentResolution.width / 1080; 
 
             //First check if we are in one of those awkard ratios:
             if(Width20pixelRatio == 1) //Probably a resoultion/device ratio of 20:21
             {
-                CurrentResolution.width = (int)((float) CurrentResolution.width * 0.75f);
-                CurrentResolution.height = (int)((float) CurrentResolution.height * 0.75f);
+                CurrentResolution.width = (int)(CurrentResolution.width * 0.75f);
+                CurrentResolution.height = (int)(CurrentResolution.height * 0.75f);
             }else{
                 CurrentResolution.width = CurrentResolution.width / 2;
                 CurrentResolution.height = CurrentResolution.height / 2;
@@ -169,8 +169,8 @@ public class cQualityManager : MonoBehaviour {
 
         if (m_CurrentQuality == eQuality.MEDIUM)
         {
-            CurrentResolution.width = (int)((float)CurrentResolution.width * 0.75f);
-            CurrentResolution.height = (int)((float)CurrentResolution.height * 0.75f);
+            CurrentResolution.width = (int)(CurrentResolution.width * 0.75f);
+            CurrentResolution.height = (int)(CurrentResolution.height * 0.75f);
         }
         else if (m_CurrentQuality == eQuality.LOW)
         {
