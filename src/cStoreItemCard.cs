@@ -151,11 +151,11 @@ public class cStoreItemCard : MonoBehaviour
 
         m_StackablePreview.m_ShapeTheme.Spawn(m_CatThemeData);
 
-        Vector3 something = m_StackablePreview.transform.localScale;
+        Vector3 previewScale = m_StackablePreview.transform.localScale;
         m_Content = m_StackablePreview.transform;
         m_Content.SetParent(m_ContentHolder);
 
-        m_Content.transform.localScale = something;
+        m_Content.transform.localScale = previewScale;
         m_Content.localPosition = new Vector3();
 
         Animator anim = m_StackablePreview.transform.GetComponentInChildren<Animator>();

@@ -28,7 +28,7 @@ public class cStoreScreen : MonoBehaviour,
 
     public System.Collections.Generic.List<cCatTheme> m_CatThemeList => Main.ThemeManager.m_CatThemes;
 
-    public int m_iBallThemeCount
+    public int m_iCatThemeCount
     {
         get { return this.m_CatThemeList.Count; }
     }
@@ -90,19 +90,19 @@ public class cStoreScreen : MonoBehaviour,
 
     private void InstantiateStoreCards()
     {
-        int catCount = m_iBallThemeCount;
+        int catCount = m_iCatThemeCount;
         int storeCatCount = Main.ThemeManager.GetStoreCatCount();
 
         for (int i = 0; i < catCount; i++)
         {
             if (m_CatThemeList[i].IsStoreItem())
             {
-                cStoreItemCard cardGO = Instantiate(
+                cStoreItemCard card = Instantiate(
                     m_StoreItemCardTemplate, m_StoreItemCardTemplate.transform.parent);
-                cardGO.gameObject.layer = m_StoreItemCardTemplate.transform.parent.gameObject.layer;
+                card.gameObject.layer = m_StoreItemCardTemplate.transform.parent.gameObject.layer;
 
-                m_StoreItemCards.Add(cardGO);
-                cardGO.Setup(m_CatThemeList[i]);
+                m_StoreItemCards.Add(card);
+                card.Setup(m_CatThemeList[i]);
             }
         }
 

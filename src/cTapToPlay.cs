@@ -54,7 +54,7 @@ public class cTapToPlay : MonoBehaviour
         {
             m_Buttons = new List<RectTransform>();
 
-            bool butFound = true;
+            bool bNoButtonsFound = true;
             for (int i = 0; i < m_nPageCount; ++i)
             {
                 cPage activePage = Main.UIManager.TryGetPage(m_Pages[i]);
@@ -64,7 +64,7 @@ public class cTapToPlay : MonoBehaviour
 
                     if (m_Buttons.Count > 0)
                     {
-                        butFound = false;
+                        bNoButtonsFound = false;
                     }
                 }
                 else
@@ -73,7 +73,7 @@ public class cTapToPlay : MonoBehaviour
                 }
             }
 
-            if (butFound)
+            if (bNoButtonsFound)
             {
                 return true;
             }

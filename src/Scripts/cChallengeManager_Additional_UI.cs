@@ -11,8 +11,8 @@ public partial class cChallengeManager : MonoBehaviour
         //Work out XP To Earn
         m_nChallengeComplete_OldLevel = Main.SaveDataPlayer.GetPlayerLevel();
         m_nChallengeComplete_OldXP = Main.SaveDataPlayer.GetXP();
-        int fCurrentLevelTotalXP = Main.CatStackManager.m_Configuration.GetLevelXP(m_nChallengeComplete_OldLevel);
-        m_nChallengeComplete_XPEarned = (int) ((float) fCurrentLevelTotalXP * Main.GameConfig.m_fChallengeXpReward_LevelXPMultiplier);
+        int nCurrentLevelTotalXP = Main.CatStackManager.m_Configuration.GetLevelXP(m_nChallengeComplete_OldLevel);
+        m_nChallengeComplete_XPEarned = (int) ((float) nCurrentLevelTotalXP * Main.GameConfig.m_fChallengeXpReward_LevelXPMultiplier);
 
         Main.SaveDataPlayer.AddXP(m_nChallengeComplete_XPEarned);
         Main.SaveDataPlayer.AddChallengesComplete();

@@ -29,10 +29,10 @@ public partial class cChallengeManager : MonoBehaviour
         int[] cooldownIndexes = Main.SaveDataPlayer.CooldownChallengeIndexes;
 
         m_AvailableChallengeIndexes.Clear();
-        bool isIndexConflict = true;
+        bool isOffCooldown = true;
         for (int i = 0; i < m_nTotalChallengeCount; i++)
         {
-            isIndexConflict = true;
+            isOffCooldown = true;
             for (int j = 0; j < cooldownIndexes.Length; j++)
             {
                 if (cooldownIndexes[j] == -1)
@@ -40,12 +40,12 @@ public partial class cChallengeManager : MonoBehaviour
 
                 if (i == cooldownIndexes[j])
                 {
-                    isIndexConflict = false;
+                    isOffCooldown = false;
                     break;
                 }
             }
 
-            if (isIndexConflict == true)
+            if (isOffCooldown == true)
                 m_AvailableChallengeIndexes.Add(i);
         }
 
@@ -74,18 +74,18 @@ public partial class cChallengeManager : MonoBehaviour
 
         for (int c = 0; c < m_nCurrentChallengeCount; c++)
         {
-            int ii = m_CurrentChallenges[c].m_nChallengeIndex;
+            int pushedChallenge = m_CurrentChallenges[c].m_nChallengeIndex;
             for (int i = 0; i < Main.GameConfig.m_nChallengeCooldownLength; i++)
             {
                 if (cooldownIndexes[i] == -1)
                 {
-                    cooldownIndexes[i] = ii;
+                    cooldownIndexes[i] = pushedChallenge;
                     break;
                 }
 
                 int poppedChallenge = cooldownIndexes[i];
-                cooldownIndexes[i] = ii;
-                ii = poppedChallenge;
+                cooldownIndexes[i] = pushedChallenge;
+                pushedChallenge = poppedChallenge;
             }
         }
 

@@ -57,10 +57,10 @@ public class cLoadingScreen : MonoBehaviour
 		string json = Main.AdFrameworkInterface.m_Google_InitialiserJSON;
 		try
 		{
-			var pjStash = Facebook.MiniJSON.Json.Deserialize (json) as System.Collections.Generic.Dictionary<string, object>;
+			var root = Facebook.MiniJSON.Json.Deserialize (json) as System.Collections.Generic.Dictionary<string, object>;
 			if (
-				pjStash == null || 
-				!pjStash.ContainsKey ("crosspromo"))
+				root == null || 
+				!root.ContainsKey ("crosspromo"))
 			{
 				m_bShowCrossPromo = false;
 			}
