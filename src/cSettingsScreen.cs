@@ -106,8 +106,7 @@ public class cSettingsScreen : MonoBehaviour,
         {
             m_iSliderValueOriginal = m_iSliderValueAltered;
 
-            cQualityManager.eQuality quality = (cQualityManager.eQuality)m_iSliderValueAltered;
-            Main.QualityManager.SetQualityLevel(quality);
+            Main.QualityManager.SetQualityLevel((cQualityManager.eQuality)m_iSliderValueAltered);
         }
     }
 }

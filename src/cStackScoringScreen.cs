@@ -49,8 +49,7 @@ public class cStackScoringScreen : MonoBehaviour,
         {
             case eState.CountingHeight:
             {
-                float scoreTemp = Main.CatStacker.GetScoringLineProgress();
-                SetHeight(scoreTemp);
+                SetHeight(Main.CatStacker.GetScoringLineProgress());
 
                 if (Main.CatStacker.GetHasFinishedTotaling())
                 {

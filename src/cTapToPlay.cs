@@ -30,8 +30,7 @@ public class cTapToPlay : MonoBehaviour
         {
             for (int i = 0; i < m_nPageCount; ++i)
             {
-                cPage.ePage activePage = m_Pages[i];
-                if (activePage == cPage.ePage.GENERIC_TITLE_SCREEN)
+                if (m_Pages[i] == cPage.ePage.GENERIC_TITLE_SCREEN)
                 {
                     Main.GameManager.StartState(cGameManager.eState.LEVEL_STARTING);
                 }
@@ -122,8 +121,7 @@ public class cTapToPlay : MonoBehaviour
             }
         }
 
-        Vector2 tapPoint;
-        tapPoint = new Vector2();
+        Vector2 tapPoint = new Vector2();
         Main.InputManager.IsPressed(ref this.m_InputStart, true);
 
         return Main.InputManager.IsPressed(ref tapPoint, false) && TappedToPlay(tapPoint);

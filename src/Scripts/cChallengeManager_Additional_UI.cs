@@ -12,7 +12,7 @@ public partial class cChallengeManager : MonoBehaviour
         m_nChallengeComplete_OldLevel = Main.SaveDataPlayer.GetPlayerLevel();
         m_nChallengeComplete_OldXP = Main.SaveDataPlayer.GetXP();
         int nCurrentLevelTotalXP = Main.CatStackManager.m_Configuration.GetLevelXP(m_nChallengeComplete_OldLevel);
-        m_nChallengeComplete_XPEarned = (int) ((float) nCurrentLevelTotalXP * Main.GameConfig.m_fChallengeXpReward_LevelXPMultiplier);
+        m_nChallengeComplete_XPEarned = (int) (nCurrentLevelTotalXP * Main.GameConfig.m_fChallengeXpReward_LevelXPMultiplier);
 
         Main.SaveDataPlayer.AddXP(m_nChallengeComplete_XPEarned);
         Main.SaveDataPlayer.AddChallengesComplete();

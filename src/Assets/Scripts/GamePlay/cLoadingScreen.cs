@@ -180,9 +180,7 @@ public class cLoadingScreen : MonoBehaviour
 			break;
 		}
 		
-		float fTimeoutTimer = Mathf.Clamp(m_fTimeoutTimer / m_fTimeoutTimeEnd, 0.05f, 1);
-		
-		m_ProgressSlider.value = fTimeoutTimer;
+		m_ProgressSlider.value = Mathf.Clamp(m_fTimeoutTimer / m_fTimeoutTimeEnd, 0.05f, 1);
 	}
 
 	//--- Tidy-up.

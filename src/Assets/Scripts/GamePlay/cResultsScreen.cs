@@ -94,7 +94,7 @@ public class cResultsScreen : MonoBehaviour, IAwake
 		{
 			// Calulcalte max pending XP we can go up to
 			int nextLevelXP = Main.CatStackManager.m_Configuration.GetLevelXP(m_nOldLevel + 1);
-			float resultsPercentToPreventSecondLevelUp = 1.0f / (float)Main.CatStackManager.m_Configuration.m_iSecondLevelUpPercentage;
+			float resultsPercentToPreventSecondLevelUp = 1.0f / Main.CatStackManager.m_Configuration.m_iSecondLevelUpPercentage;
 			int amountOfXPNeededFromWaitingPickupToPreventSecondLevelUp = Mathf.FloorToInt(nextLevelXP * resultsPercentToPreventSecondLevelUp);
 
 			m_nXPEarned = Mathf.Min(m_nXPEarned, xpToLevelUp + amountOfXPNeededFromWaitingPickupToPreventSecondLevelUp);
