@@ -141,7 +141,7 @@ public class cStoreItemCard : MonoBehaviour
 
         if (m_StackablePreview == null)
         {
-            int templateIndex = (int)m_CatThemeData.m_StackableType - 2;
+            int templateIndex = (int)m_CatThemeData.m_StackableType - (int)GameEnums.eStackableType.SHAPE_01;
             cStackablePreview template = Main.Pooling.m_PooledPreviewReferences[templateIndex];
             GameObject newGO = Instantiate(template.gameObject, m_ContentHolder.transform.position, template.transform.rotation,
                 m_ContentHolder);

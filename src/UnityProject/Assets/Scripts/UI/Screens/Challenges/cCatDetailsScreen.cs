@@ -56,7 +56,7 @@ public class cCatDetailsScreen : MonoBehaviour, IAwake
             return;
 
         int t_StackableType = (int)m_UnlockTheme.m_StackableType;
-        int t_RealIndex = t_StackableType - 2;
+        int t_RealIndex = t_StackableType - (int)GameEnums.eStackableType.SHAPE_01;
 
         //Spawn new stackable
         cStackablePreview t_RunningStackablePreview = Main.Pooling.m_PooledPreviewReferences[t_RealIndex];

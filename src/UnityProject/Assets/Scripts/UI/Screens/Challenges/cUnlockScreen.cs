@@ -111,7 +111,7 @@ public class cUnlockScreen : MonoBehaviour, IAwake
             m_RareHolder.SetActive(m_UnlockTheme.m_bRareSkin);
 
         //Spawn new stackable, sized as the pool's reference
-        cStackablePreview t_RunningStackablePreview = Main.Pooling.m_PooledPreviewReferences[(int)m_UnlockTheme.m_StackableType - 2];
+        cStackablePreview t_RunningStackablePreview = Main.Pooling.m_PooledPreviewReferences[(int)m_UnlockTheme.m_StackableType - (int)GameEnums.eStackableType.SHAPE_01];
 
         m_CurrentStackablePreview = Main.Pooling.PopPreview(m_UnlockTheme.m_StackableType);
         m_CurrentStackablePreview.transform.SetParent(m_StackablePreviewHolder);
