@@ -141,7 +141,7 @@ public class cStoreItemCard : MonoBehaviour
 
         if (m_StackablePreview == null)
         {
-            int templateIndex = (int)m_CatThemeData.m_StackableType - 2;
+            int templateIndex = (int)m_CatThemeData.m_StackableType - (int)GameEnums.eStackableType.SHAPE_01;
             cStackablePreview template = Main.Pooling.m_PooledPreviewReferences[templateIndex];
             GameObject newGO = Instantiate(template.gameObject, m_ContentHolder.transform.position, template.transform.rotation,
                 m_ContentHolder);
@@ -151,11 +151,11 @@ public class cStoreItemCard : MonoBehaviour
 
         m_StackablePreview.m_ShapeTheme.Spawn(m_CatThemeData);
 
-        Vector3 something = m_StackablePreview.transform.localScale;
+        Vector3 previewScale = m_StackablePreview.transform.localScale;
         m_Content = m_StackablePreview.transform;
         m_Content.SetParent(m_ContentHolder);
 
-        m_Content.transform.localScale = something;
+        m_Content.transform.localScale = previewScale;
         m_Content.localPosition = new Vector3();
 
         Animator anim = m_StackablePreview.transform.GetComponentInChildren<Animator>();
