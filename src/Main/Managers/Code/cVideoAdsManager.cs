@@ -83,10 +83,10 @@ public class cVideoAdsManager : MonoBehaviour
         {
             Main.UIManager.HidePage(cPage.ePage.VIDEO_LOADING_SCREEN);
 
-            int rdv, rpv;
-            Main.AdFrameworkManager.GetLastReward(m_AdsData[m_CurrentAdType].m_Currency, out rdv, out rpv);
+            int nReward, nError;
+            Main.AdFrameworkManager.GetLastReward(m_AdsData[m_CurrentAdType].m_Currency, out nReward, out nError);
 
-            if (rdv == 0 && rpv != 0)
+            if (nReward == 0 && nError != 0)
             {
                 Main.AdFrameworkManager.AttemptFallback(m_AdsData[m_CurrentAdType].m_Location, m_AdsData[m_CurrentAdType].m_Currency);
                 m_WasFallback = Main.AdFrameworkManager.IsFallbackActive();
@@ -104,9 +104,9 @@ public class cVideoAdsManager : MonoBehaviour
                 return;
             }
 
-            if (rdv > 0)
+            if (nReward > 0)
             {
-                GiveVideoReward(m_CurrentAdType, rdv);
+                GiveVideoReward(m_CurrentAdType, nReward);
 
                 if (!m_WasFallback)
                 {

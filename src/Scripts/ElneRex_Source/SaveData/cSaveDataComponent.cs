@@ -85,8 +85,8 @@ namespace ElneRex.SaveData {
 			BeforeSave();
 			if (m_UseEncryption) {
 				using (FileStream fileStream = File.Create(Application.persistentDataPath + "/" + fileName)) {
-					byte[] iv = Convert.FromBase64String(RalsaTro.GetUniqueGameID());
-					using (CryptoStream csEncryption = StreamEncryption.CreateEncryptionStream(iv, fileStream)) {
+					byte[] key = Convert.FromBase64String(RalsaTro.GetUniqueGameID());
+					using (CryptoStream csEncryption = StreamEncryption.CreateEncryptionStream(key, fileStream)) {
 						var formatter = new BinaryFormatter();
 						formatter.Serialize(csEncryption, SaveData);
 					}
@@ -106,8 +106,8 @@ namespace ElneRex.SaveData {
 			try {
 				if (m_UseEncryption) {
 					using (FileStream fileStream = File.Open(Application.persistentDataPath + "/" + fileName, FileMode.Open)) {
-						byte[] iv = Convert.FromBase64String(RalsaTro.GetUniqueGameID());
-						using (CryptoStream csDecryption = StreamEncryption.CreateDecryptionStream(iv, fileStream)) {
+						byte[] key = Convert.FromBase64String(RalsaTro.GetUniqueGameID());
+						using (CryptoStream csDecryption = StreamEncryption.CreateDecryptionStream(key, fileStream)) {
 							var formatter = new BinaryFormatter();
 							formatter.Binder = new cSaveDataBinder(SaveData.GetType());
 							object obj = formatter.Deserialize(csDecryption);

@@ -68,8 +68,8 @@ public class cSaveDataComponent_Player : cSaveDataComponent {
 		}
 		// Handle advertisement rewards
 		int adReward = 0;
-		int secCooldown = 0;
-		Main.AdFrameworkManager.GetLastReward( "offerwall_gems", out adReward, out secCooldown );
+		int adError = 0;
+		Main.AdFrameworkManager.GetLastReward( "offerwall_gems", out adReward, out adError );
 		if( adReward > 0 ) {
 			GetSaveData().AddOfferWallGems( adReward );
 			Main.SaveDataManager.SaveGame( Main.SaveDataComponentPlayer );
