@@ -344,10 +344,8 @@ public class cAudioManager : MonoBehaviour
 	void Start()
 	{
 		//Initialize soundManager based on player settings
-		bool bMusicEnabled = !Main.SaveDataPlayer.GetPlayerSetting (cSaveDataComponent_Player.ePlayerSettings.PLAYER_HAS_DISBLED_AUDIO);
-		bool bSoundEnabled = !Main.SaveDataPlayer.GetPlayerSetting (cSaveDataComponent_Player.ePlayerSettings.PLAYER_HAS_DISBLED_SFX);
-		m_bMusicEnabled = bMusicEnabled;
-		m_bSoundEnabled = bSoundEnabled;
+		m_bMusicEnabled = !Main.SaveDataPlayer.GetPlayerSetting (cSaveDataComponent_Player.ePlayerSettings.PLAYER_HAS_DISBLED_AUDIO);
+		m_bSoundEnabled = !Main.SaveDataPlayer.GetPlayerSetting (cSaveDataComponent_Player.ePlayerSettings.PLAYER_HAS_DISBLED_SFX);
 
 		if (m_AutoAttachToAudioListener)
 		{

@@ -59,12 +59,12 @@ public class cVideoAdsManager : MonoBehaviour
         Main.VideoAdsManager = this;
         this.enabled = false;
 
-        AdFrameworkManager.AdvertsHaveAudio += new System.Action<bool>(AdvertsHaveAudio);
+        AdFrameworkManager.AdvertsHaveAudio += AdvertsHaveAudio;
     }
 
     private void OnDestroy()
     {
-        AdFrameworkManager.AdvertsHaveAudio -= new System.Action<bool>(AdvertsHaveAudio);
+        AdFrameworkManager.AdvertsHaveAudio -= AdvertsHaveAudio;
     }
 
     public bool IsBusy()
