@@ -1,4 +1,4 @@
-// Stand-in note: the native ad network (the ad SDK this class bridges to) is not here. This is the project's bridge
+// The native ad network (the ad SDK this class bridges to) is not here. This is the project's bridge
 // with a plain in-process "network": an interstitial, rewarded video or offer wall plays for m_fAdDuration seconds
 // (IsActive() is true meanwhile) and completes; a rewarded video then reports the reward set for its location to
 // AdFrameworkManager with SendMessage("RewardGivenCallBack", "{\"<currency>\":<amount>,\"error\":0}") as the native
