@@ -42,13 +42,13 @@ namespace ElneRex.ZendeNor
 			if (Main.SocialPlayerManager != null)
 			{
 					// Get the number of display items we need
-				int NumAvatarDispIteneeded = Mathf.Max (1, Main.SocialPlayerManager.GetNumberOfGlobalNativeSocialPlayers (out m_bNeedToAddMeAtEnd));
+				int NumAvatarDispItemsNeeded = Mathf.Max (1, Main.SocialPlayerManager.GetNumberOfGlobalNativeSocialPlayers (out m_bNeedToAddMeAtEnd));
 				int NumAvatarDispItemNow = m_LeaderboardItems.Count;
 
 					// Do we need to create new items?
-				if (NumAvatarDispIteneeded > NumAvatarDispItemNow)
+				if (NumAvatarDispItemsNeeded > NumAvatarDispItemNow)
 				{
-					for (int i=0; i<(NumAvatarDispIteneeded - NumAvatarDispItemNow); i++)
+					for (int i=0; i<(NumAvatarDispItemsNeeded - NumAvatarDispItemNow); i++)
 					{
 						AddNewAvatarItem ();
 					}
@@ -58,7 +58,7 @@ namespace ElneRex.ZendeNor
 				ResetLeaderboardItems ();
 
 					// Populee the leaderboard display
-				PopulateLeaderboard (NumAvatarDispIteneeded);
+				PopulateLeaderboard (NumAvatarDispItemsNeeded);
 
 					// Show the gamecenter login incentive?
 				ShowGameCenterLoginIncentive (true);

@@ -234,7 +234,7 @@ namespace ElneRex.ZendeNor
 
 		// private
 		private delegate void LoadPictureCallback(Texture texture, cSocialPlayerData playerData);
-		private delegate void LoadInvitableFriendPictureCallback(Texture texture, cFBInvitableFriends inviteId);
+		private delegate void LoadInvitableFriendPictureCallback(Texture texture, cFBInvitableFriends invitableFriend);
 		#endregion
 
 		/// <summary>Conflict</summary>
@@ -966,9 +966,9 @@ namespace ElneRex.ZendeNor
 			{
 				PlayerPrefs.SetString("tmp_objectIDToLike", objectToLike);
 				m_LikeCallback = callback;
-				List<string> readPermissions = new List<string>(1);
-				readPermissions.Add("publish_actions");
-				FB.LogInWithPublishPermissions(readPermissions,LoginWithWritePermissionsForObjectLikeCallback);
+				List<string> publishPermissions = new List<string>(1);
+				publishPermissions.Add("publish_actions");
+				FB.LogInWithPublishPermissions(publishPermissions,LoginWithWritePermissionsForObjectLikeCallback);
 			}
 			else
 			{
@@ -1296,10 +1296,10 @@ namespace ElneRex.ZendeNor
 		/// <param name="inviteID">Invite id.</param>
 		public void DeleteInvitableFriendWithID(string inviteID)
 		{
-			int id = this.GetInvitableFriendIndex(inviteID);
-			if(id >= 0)
+			int index = this.GetInvitableFriendIndex(inviteID);
+			if(index >= 0)
 			{
-				this.m_InvitableFriends.RemoveAt(id);
+				this.m_InvitableFriends.RemoveAt(index);
 			}
 		}
 		

@@ -723,9 +723,9 @@ namespace ElneRex.ZendeNor
                         // Position the items
                         for (int i = 0; i < childCount; ++i)
                         {
-                            Transform parent = m_AddItemsToObjectTransform.GetChild(i).transform;
-                            parent.localPosition = pos;
-                            parent.localScale = new Vector3(1, 1, 1);
+                            Transform child = m_AddItemsToObjectTransform.GetChild(i).transform;
+                            child.localPosition = pos;
+                            child.localScale = new Vector3(1, 1, 1);
 
                             // Take away item height
                             pos.y -= m_ItemHeight;
@@ -746,9 +746,9 @@ namespace ElneRex.ZendeNor
                         // Position the items
                         for (int i = 0; i < childCount; ++i)
                         {
-                            Transform parent = m_AddItemsToObjectTransform.GetChild(i).transform;
-                            parent.localPosition = pos;
-                            parent.localScale = new Vector3(1, 1, 1);
+                            Transform child = m_AddItemsToObjectTransform.GetChild(i).transform;
+                            child.localPosition = pos;
+                            child.localScale = new Vector3(1, 1, 1);
                             
                             // Add item width
                             pos.x += m_ItemWidth;

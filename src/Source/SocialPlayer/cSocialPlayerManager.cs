@@ -330,13 +330,13 @@ namespace ElneRex
 				return localCounter;
 			}
 
-			public int GetNumberOfGlobalNativeSocialPlayers(out bool m_NeedToAddMeAtEnd)
+			public int GetNumberOfGlobalNativeSocialPlayers(out bool bNeedToAddMeAtEnd)
 			{
 				int nNumberOfPlayers = m_GlobalSocialPlayers.Count;
 
 				if (m_Me.IsConnectedToSocialService(eSocialType.SOCIAL_NATIVE) == false)
 				{
-					m_NeedToAddMeAtEnd = false;
+					bNeedToAddMeAtEnd = false;
 					return 0;
 				}
 
@@ -357,7 +357,7 @@ namespace ElneRex
 					++nNumberOfPlayers;
 				}
 
-				m_NeedToAddMeAtEnd = !bMeInList;
+				bNeedToAddMeAtEnd = !bMeInList;
 
 				return nNumberOfPlayers;
 			}
@@ -680,9 +680,9 @@ namespace ElneRex
 						}
 					}
 
-					foreach (KeyValuePair<string, cSocialPlayerScores> highScoreSTs in socialPlayerScores_HighScore)
+					foreach (KeyValuePair<string, cSocialPlayerScores> highScorePair in socialPlayerScores_HighScore)
 					{
-						p2.SetHighscore(highScoreSTs.Value.Score, highScoreSTs.Key, highScoreSTs.Value.AdditionalData, highScoreSTs.Value.NativeRank);
+						p2.SetHighscore(highScorePair.Value.Score, highScorePair.Key, highScorePair.Value.AdditionalData, highScorePair.Value.NativeRank);
 					}
 
 					//delete all player info in p1
