@@ -106,9 +106,7 @@ namespace ElneRex.ZendeNor
 									// Setup the highscore based on highest level, rather than score achieved in this game??
 								if (!string.IsNullOrEmpty (m_GetMyHighscoreFromLeaderboardName))
 								{
-									int MyHighscore = Player.GetHighscore (m_GetMyHighscoreFromLeaderboardName);
-
-									Player.SetScoreFromExternalSource (MyHighscore, m_LeaderboardName);
+									Player.SetScoreFromExternalSource (Player.GetHighscore (m_GetMyHighscoreFromLeaderboardName), m_LeaderboardName);
 								}
 								
 								Rank = Main.SocialPlayerManager.GetMyGlobalRank ();

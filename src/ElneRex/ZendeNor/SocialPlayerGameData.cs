@@ -40,10 +40,7 @@ namespace ElneRex.ZendeNor
         {
             if (dict.ContainsKey (m_HighestLevelKey))
             {
-                int     saveData = Convert.ToInt32 (dict[m_HighestLevelKey]);
-                eUpdateDataRules  rules    = eUpdateDataRules.ONLY_IF_LARGER;
-        
-                UpdateHighestLevel (saveData, rules);
+                UpdateHighestLevel (Convert.ToInt32 (dict[m_HighestLevelKey]), eUpdateDataRules.ONLY_IF_LARGER);
             }
         }
 

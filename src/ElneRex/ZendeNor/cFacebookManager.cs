@@ -539,8 +539,7 @@ namespace ElneRex.ZendeNor
 				return;
 			}
 			
-			IDictionary idict = (IDictionary)dict;
-			List<object> dataList =  (List<object>)( idict["data"] );
+			List<object> dataList =  (List<object>)( dict["data"] );
 			foreach(IDictionary value in dataList)
 			{
 				m_GivenPermissions.Add((string)value["permission"]);

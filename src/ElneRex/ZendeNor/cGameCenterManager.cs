@@ -652,15 +652,13 @@ namespace ElneRex.ZendeNor {
 		
 		public cNativeSocialLeaderboard GetLeaderboardWithName(string name, bool useScopeFilter, cNativeSocialManager.eLeaderboardPlayerScope scopeFilter)
 		{
-			cGameCenterLeaderboard leaderboard = GetGCLeaderboardWithName(name, useScopeFilter, scopeFilter);
-			return leaderboard;
+			return GetGCLeaderboardWithName(name, useScopeFilter, scopeFilter);
 		}
 		
 		//for directly getting scores from a leaderboard
 		public void GetLeaderboardScores(cNativeSocialLeaderboard leaderboard)
 		{
-			cGameCenterLeaderboard leaderboardGC = (cGameCenterLeaderboard)leaderboard;
-			GetGCLeaderboardScores(leaderboardGC);
+			GetGCLeaderboardScores((cGameCenterLeaderboard)leaderboard);
 		}
 		
 		public void SubmitScore(string name, int score, int additionalData)

@@ -28,8 +28,7 @@ namespace ElneRex.ZendeNor
                 } else if (m_NameType == eNameType.LAST_NAME)
                 {
                     string[] names = m_InvitableFriend.m_Name.Split (new char[]{ ' ' });
-                    int noOfNames = names.Length;
-                    m_PlayerName.text = names [Mathf.Max (0, noOfNames - 1)];
+                    m_PlayerName.text = names [Mathf.Max (0, names.Length - 1)];
                 } else
                 {
                     m_PlayerName.text = m_InvitableFriend.m_Name;

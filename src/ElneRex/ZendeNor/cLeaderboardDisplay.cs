@@ -398,7 +398,7 @@ namespace ElneRex.ZendeNor
             RectTransform rectTransform;
 
             // Create the new component from the template
-            GameObject newItem = (GameObject)Instantiate (m_ItemTemplate);
+            GameObject newItem = Instantiate (m_ItemTemplate);
 
             // Change the name to be leaderboard_item_INDEX
             newItem.name = "leaderboard_item_" + m_LeaderboardItems.Count;

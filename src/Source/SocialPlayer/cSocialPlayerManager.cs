@@ -218,8 +218,7 @@ namespace ElneRex
 
 					if (highscores.ContainsKey(mode.Name) == false)
 					{
-						cSocialPlayerScores highscore = new cSocialPlayerScores();
-						highscores.Add(mode.Name, highscore);
+						highscores.Add(mode.Name, new cSocialPlayerScores());
 					}
 				}
 			}
@@ -241,8 +240,7 @@ namespace ElneRex
 
 			public cSocialPlayer GetPlayerAtIndexForSocialService(int index, eSocialType socialType)
 			{
-				eSocialType[] services = new eSocialType[] { socialType};
-				return GetPlayerAtIndexForSocialService(index, services);
+				return GetPlayerAtIndexForSocialService(index, new eSocialType[] { socialType });
 			}
 
 			/// <summary>
@@ -304,8 +302,7 @@ namespace ElneRex
 
 			public int GetNumberOfSocialPlayersForSocialService(eSocialType socialType)
 			{
-				eSocialType[] services = new eSocialType[] { socialType };
-				return GetNumberOfSocialPlayersForSocialService(services);
+				return GetNumberOfSocialPlayersForSocialService(new eSocialType[] { socialType });
 			}
 
 			/// <summary>
