@@ -218,8 +218,7 @@ namespace ElneRex
 
 					if (highscores.ContainsKey(mode.Name) == false)
 					{
-						cSocialPlayerScores highscore = new cSocialPlayerScores();
-						highscores.Add(mode.Name, highscore);
+						highscores.Add(mode.Name, new cSocialPlayerScores());
 					}
 				}
 			}
@@ -241,8 +240,7 @@ namespace ElneRex
 
 			public cSocialPlayer GetPlayerAtIndexForSocialService(int index, eSocialType socialType)
 			{
-				eSocialType[] services = new eSocialType[] { socialType};
-				return GetPlayerAtIndexForSocialService(index, services);
+				return GetPlayerAtIndexForSocialService(index, new eSocialType[] { socialType });
 			}
 
 			/// <summary>
@@ -304,8 +302,7 @@ namespace ElneRex
 
 			public int GetNumberOfSocialPlayersForSocialService(eSocialType socialType)
 			{
-				eSocialType[] services = new eSocialType[] { socialType };
-				return GetNumberOfSocialPlayersForSocialService(services);
+				return GetNumberOfSocialPlayersForSocialService(new eSocialType[] { socialType });
 			}
 
 			/// <summary>
@@ -330,13 +327,13 @@ namespace ElneRex
 				return localCounter;
 			}
 
-			public int GetNumberOfGlobalNativeSocialPlayers(out bool m_NeedToAddMeAtEnd)
+			public int GetNumberOfGlobalNativeSocialPlayers(out bool bNeedToAddMeAtEnd)
 			{
 				int nNumberOfPlayers = m_GlobalSocialPlayers.Count;
 
 				if (m_Me.IsConnectedToSocialService(eSocialType.SOCIAL_NATIVE) == false)
 				{
-					m_NeedToAddMeAtEnd = false;
+					bNeedToAddMeAtEnd = false;
 					return 0;
 				}
 
@@ -357,7 +354,7 @@ namespace ElneRex
 					++nNumberOfPlayers;
 				}
 
-				m_NeedToAddMeAtEnd = !bMeInList;
+				bNeedToAddMeAtEnd = !bMeInList;
 
 				return nNumberOfPlayers;
 			}
@@ -680,9 +677,9 @@ namespace ElneRex
 						}
 					}
 
-					foreach (KeyValuePair<string, cSocialPlayerScores> highScoreSTs in socialPlayerScores_HighScore)
+					foreach (KeyValuePair<string, cSocialPlayerScores> highScorePair in socialPlayerScores_HighScore)
 					{
-						p2.SetHighscore(highScoreSTs.Value.Score, highScoreSTs.Key, highScoreSTs.Value.AdditionalData, highScoreSTs.Value.NativeRank);
+						p2.SetHighscore(highScorePair.Value.Score, highScorePair.Key, highScorePair.Value.AdditionalData, highScorePair.Value.NativeRank);
 					}
 
 					//delete all player info in p1
