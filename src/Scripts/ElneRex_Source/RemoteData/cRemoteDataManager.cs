@@ -24,7 +24,7 @@ namespace ElneRex.RemoteData
 
 		private eState m_State = eState.STATE_NONE;
 
-		private const string m_PrefKey_CRC = "main_cdns";
+		private const string m_PrefKey_CDNs = "main_cdns";
 		private int m_FailureCount = 0;
 		private const int m_FailureMaxLimit = 1;
 		private int m_CurrentDownloadRoot = 0;
@@ -99,24 +99,23 @@ namespace ElneRex.RemoteData
 		{
 			Main.RemoteDataManager = this;
 			m_DownloadRoots.Clear();
-			if (PlayerPrefs.HasKey(m_PrefKey_CRC))
+			if (PlayerPrefs.HasKey(m_PrefKey_CDNs))
 			{
-				string strCRC = PlayerPrefs.GetString(m_PrefKey_CRC);
-				List<object> crcs = Json.Deserialize(strCRC) as List<object>;
-				int iCrcCount = crcs.Count;
-				if (iCrcCount > 0)
+				string strCDNs = PlayerPrefs.GetString(m_PrefKey_CDNs);
+				List<object> cdns = Json.Deserialize(strCDNs) as List<object>;
+				if (cdns.Count > 0)
 				{
-					foreach (object crc in crcs)
+					foreach (object cdn in cdns)
 					{
-						m_DownloadRoots.Add((string)crc);
+						m_DownloadRoots.Add((string)cdn);
 					}
 				}
 			}
 			if (m_DownloadRoots.Count == 0)
 			{
-				foreach (string crc in m_InitialDownloadRoots)
+				foreach (string root in m_InitialDownloadRoots)
 				{
-					m_DownloadRoots.Add(crc);
+					m_DownloadRoots.Add(root);
 				}
 			}
 		}
@@ -363,27 +362,27 @@ namespace ElneRex.RemoteData
 		{
 			if (roots.Length > 0)
 			{
-				string poCrcsEncoded = Json.Serialize(roots);
+				string rootsEncoded = Json.Serialize(roots);
 				m_DownloadRoots.Clear();
-				foreach (string crc in roots)
+				foreach (string root in roots)
 				{
-					m_DownloadRoots.Add(crc);
+					m_DownloadRoots.Add(root);
 				}
 				if (m_CurrentDownloadRoot >= m_DownloadRoots.Count)
 				{
 					m_CurrentDownloadRoot = 0;
 				}
-				if (PlayerPrefs.HasKey(m_PrefKey_CRC))
+				if (PlayerPrefs.HasKey(m_PrefKey_CDNs))
 				{
-					if (String.Compare(poCrcsEncoded, PlayerPrefs.GetString(m_PrefKey_CRC)) != 0)
+					if (String.Compare(rootsEncoded, PlayerPrefs.GetString(m_PrefKey_CDNs)) != 0)
 					{
-						PlayerPrefs.SetString(m_PrefKey_CRC, poCrcsEncoded);
+						PlayerPrefs.SetString(m_PrefKey_CDNs, rootsEncoded);
 						return true;
 					}
 				}
 				else
 				{
-					PlayerPrefs.SetString(m_PrefKey_CRC, poCrcsEncoded);
+					PlayerPrefs.SetString(m_PrefKey_CDNs, rootsEncoded);
 					return true;
 				}
 			}
