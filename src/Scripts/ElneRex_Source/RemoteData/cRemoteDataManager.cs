@@ -162,7 +162,7 @@ namespace ElneRex.RemoteData
 				ffMessageRemoteData.m_SaveAsFileName = "ffmessage01.dat";
 				ffMessageRemoteData.m_CRCName = m_FFMessageCRCName;
 				ffMessageRemoteData.m_FileType = cRemoteData.eFileType.XML;
-				OnRemoteDataProcessed += ProcessFFMessgeJson;
+				OnRemoteDataProcessed += ProcessFFMessageXml;
 			}
 
 			// Setup KMin Vmin and V with defaults if they don't exist
@@ -593,7 +593,7 @@ namespace ElneRex.RemoteData
 
 		#region FF Cross Message
 
-		public void ProcessFFMessgeJson(cRemoteData remoteData, string crcName) {
+		public void ProcessFFMessageXml(cRemoteData remoteData, string crcName) {
 
 			if (String.Compare(m_FFMessageCRCName, crcName) == 0) {
 
