@@ -89,11 +89,11 @@ namespace ElneRex
                 i.Call<AndroidJavaObject>("putExtra", TEXT_EXTRA, notification.alertBody);
                 i.Call<AndroidJavaObject>("putExtra", USERINFO_EXTRA, convertUserInfo(notification.userInfo));
 
-                long fireOffset = convertFireDate(notification.fireDate);
+                long fireTime = convertFireDate(notification.fireDate);
                 long now = systemClass.CallStatic<long>("currentTimeMillis");
 
                 AndroidJavaObject p = getBroadcast(activity, i, false);
-                alarmManager.Call("set", 1, fireOffset, p);
+                alarmManager.Call("set", 1, fireTime, p);
 
                 LocalNotificationAgent.nextNotificationId++;
             }
@@ -113,24 +113,24 @@ namespace ElneRex
 
             if (bundle != null)
             {
-                var map = new List<string>();
+                var keys = new List<string>();
                 var keySet = bundle.Call<AndroidJavaObject>("keySet");
                 var entries = keySet.Call<AndroidJavaObject[]>("toArray");
                 foreach (var key in entries)
                 {
-                    map.Add(key.Call<string>("toString"));
+                    keys.Add(key.Call<string>("toString"));
                 }
 
-                if (map.Contains("deepLink"))
+                if (keys.Contains("deepLink"))
                 {
-                    var temp = new Dictionary<string, string>();
-                    foreach(var key in map)
+                    var userInfo = new Dictionary<string, string>();
+                    foreach(var key in keys)
                     {
                         var val = bundle.Call<AndroidJavaObject>("get", key);
-                        temp.Add(key, val.Call<string>("toString"));
+                        userInfo.Add(key, val.Call<string>("toString"));
                     }
 
-                    return temp;
+                    return userInfo;
                 }
             }
 
