@@ -78,7 +78,7 @@ namespace ElneRex.RemoteData
       base.DataHasChanged();
     }
 
-    public static Action<string, string, bool> OnAssetDataDownloaded = (left, middle, right) => {};
+    public static Action<string, string, bool> OnAssetDataDownloaded = (assetName, text, bUpdateCatalog) => {};
     public static Action OnStartDownloadingAssets = () => {};
     public static Action<bool> OnFinishedDownloadingAssets = (success) => {};
 
@@ -424,20 +424,20 @@ namespace ElneRex.RemoteData
         try
         {
             Crc32 crc32 = new Crc32();
-            int valueUInt = 0;
+            int crcValue = 0;
           //Check the CRC of the asset we received...
           bool bIsRawData = !assetName.Contains( ".json" );
           System.Text.UTF8Encoding utf8NoBom = new System.Text.UTF8Encoding();
           if ( bIsRawData )
           {
-            valueUInt = (int) crc32.ComputeChecksum( request.bytes );
+            crcValue = (int) crc32.ComputeChecksum( request.bytes );
           }
           else
           {
-           valueUInt = (int) crc32.ComputeChecksum(utf8NoBom.GetBytes(request.text));
+           crcValue = (int) crc32.ComputeChecksum(utf8NoBom.GetBytes(request.text));
           }
 
-          string crcString = valueUInt.ToString();
+          string crcString = crcValue.ToString();
 
           if (string.Compare(crcString, expectedCRCValue) != 0)
           {
@@ -643,8 +643,8 @@ namespace ElneRex.RemoteData
 
                 //Default iosBundleID to elnerexgames url
                 string scheme2 = iosBundleID;
-                int slash = scheme2.LastIndexOf(".");
-                scheme2 = scheme2.Remove(0, slash + 1);
+                int dot = scheme2.LastIndexOf(".");
+                scheme2 = scheme2.Remove(0, dot + 1);
                 scheme2 = scheme2.Insert(0, "elnerex");
                 if (!urlSchemes.Contains(scheme2))
                   {
