@@ -333,8 +333,7 @@ namespace ElneRex
 				string outText = string.Empty;
 				System.DateTime now = System.DateTime.Now;
 				System.DateTime time = System.DateTime.Now;
-				int scheduleTime = scheduledTimeInSeconds;
-				time = time.AddSeconds(scheduleTime);
+				time = time.AddSeconds(scheduledTimeInSeconds);
 
 				System.TimeSpan timeRemaining = time - now;
 

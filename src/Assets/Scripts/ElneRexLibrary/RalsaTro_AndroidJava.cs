@@ -44,14 +44,11 @@ namespace ElneRex
 		}
 		#region Utility functions
 		public static AndroidJavaClass GetUnityPlayerClass() {
-			var unityPlayerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-			return unityPlayerClass;
+			return new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		}
 
 		public static AndroidJavaObject GetCurrentActivity() {
-			var unityPlayerClass = GetUnityPlayerClass();
-			var currentActivity = unityPlayerClass.GetStatic<AndroidJavaObject>("currentActivity");
-			return currentActivity;
+			return GetUnityPlayerClass().GetStatic<AndroidJavaObject>("currentActivity");
 		}
 
 		public static AndroidJavaObject CallNullableMethod(AndroidJavaObject obj, string methodName, params object[] args) {

@@ -31,9 +31,7 @@ public class cWindowBase : MonoBehaviour {
 			GUI.Box( m_vWindowRect,string.Empty );
 		}
 
-		string sWindowName = GetWindowName();
-
-		m_vWindowRect = GUILayout.Window((int)m_eWindowType, m_vWindowRect, DrawWindow, sWindowName);
+		m_vWindowRect = GUILayout.Window((int)m_eWindowType, m_vWindowRect, DrawWindow, GetWindowName());
 
 		if( m_bClamped )
 		{

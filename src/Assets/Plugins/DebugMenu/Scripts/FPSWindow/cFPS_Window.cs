@@ -7,9 +7,7 @@ public class cFPS_Window : cWindowBase
 
 	void Awake()
 	{
-		cGraphWidget.cGraphInitialiser initialiser = new cGraphWidget.cGraphInitialiser();
-
-		m_Widget = new cFPSWidget( initialiser );
+		m_Widget = new cFPSWidget( new cGraphWidget.cGraphInitialiser() );
 	}
 
 	// Update is called once per frame
@@ -28,9 +26,7 @@ public class cFPS_Window : cWindowBase
 		base.OnDraw();
 
 		m_Widget.DrawGraph( m_Parent.m_DefaultMaterial );
-		float fTotalYHeight = m_Widget.GetTotalYHeight();
-
-		GUILayout.Space( fTotalYHeight );
+		GUILayout.Space( m_Widget.GetTotalYHeight() );
 
 		GUILayout.BeginHorizontal();
 		{
