@@ -83,7 +83,7 @@ namespace ElneRex
             // if not forced...
             if (bForced == false)
             {
-                int nRunsInThisSession = PlayerPrefs.GetInt("prefs_key_runs_per_session");
+                int nRunsInThisSession = PlayerPrefs.GetInt(cGlobalData.PREFS_KEY_RUNS_PER_SESSION);
                 if (nRunsInThisSession < Main.TweakablesManager.m_NumberOfRunsBeforeFFMessage)
                 {
                     return false;
@@ -121,7 +121,7 @@ namespace ElneRex
         {
             if (CanShowInterstitial(bForced))
             {
-                m_LastSessionRunCount = PlayerPrefs.GetInt("prefs_key_runs_per_session");
+                m_LastSessionRunCount = PlayerPrefs.GetInt(cGlobalData.PREFS_KEY_RUNS_PER_SESSION);
 
                 // Show the internal page
                 bool bShowNativeApp = false;
